@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Talsaro.App.Common
+{
+    /// <summary>
+    /// ドライバコンフィグクラス
+    /// </summary>
+    public class DummyDriverConfig : DriverConfig
+    {
+    }
+}

@@ -1,0 +1,122 @@
+namespace Talsaro.App.DataManagerTypes.Properties {
+    /// <summary>
+    ///   ローカライズされた文字列などを検索するための、厳密に型指定されたリソース クラスです。
+    /// </summary>
+    // このクラスは StronglyTypedResourceBuilder クラスが ResGen
+    // または Visual Studio のようなツールを使用して自動生成されました。
+    // メンバーを追加または削除するには、.ResX ファイルを編集して、/str オプションと共に
+    // ResGen を実行し直すか、または VS プロジェクトをビルドし直します。
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   このクラスで使用されるキャッシュされた ResourceManager インスタンスを返します。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Talsaro.App.DataManagerTypes.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   厳密に型指定されたこのリソース クラスを使用して、すべての検索リソースの現在のスレッドの CurrentUICulture
+        ///   プロパティをオーバーライドします。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///   event のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_EVENT {
+            get {
+                return ResourceManager.GetString("LIST_DATA_EVENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Heavy Alarm のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_HEAVY_ALARM {
+            get {
+                return ResourceManager.GetString("LIST_DATA_HEAVY_ALARM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Light Alarm のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_LIGHT_ALARM {
+            get {
+                return ResourceManager.GetString("LIST_DATA_LIGHT_ALARM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Alarm_Log のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_VIEW_MENU_ALARM {
+            get {
+                return ResourceManager.GetString("LIST_DATA_VIEW_MENU_ALARM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Alarm_Event_Log のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_VIEW_MENU_ALARM_EVENT {
+            get {
+                return ResourceManager.GetString("LIST_DATA_VIEW_MENU_ALARM_EVENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Event_Log のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_VIEW_MENU_EVENTLOG {
+            get {
+                return ResourceManager.GetString("LIST_DATA_VIEW_MENU_EVENTLOG", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Operation_Log のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_VIEW_MENU_OPE {
+            get {
+                return ResourceManager.GetString("LIST_DATA_VIEW_MENU_OPE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recipe_Log のローカライズされた文字列を検索します。
+        /// </summary>
+        internal static string LIST_DATA_VIEW_MENU_RECIPE {
+            get {
+                return ResourceManager.GetString("LIST_DATA_VIEW_MENU_RECIPE", resourceCulture);
+            }
+        }
+    }
+}
