@@ -721,7 +721,7 @@ namespace Talsaro.App.Common
 		/// カメラIDリストを取得する。
 		/// </summary>
 		/// <returns>カメラIDリスト</returns>
-		public IList<int> GetCameraIdList() {
+		public List<int> GetCameraIdList() {
 			List<int> list = new List<int>();
 			for (int i = 0; i < _cameraIdList.Count; i++) {
 				list.Add(_cameraIdList[i]);

@@ -1,4 +1,3 @@
-using CommonGraphID;
 using System;
 using System.Collections.Generic;
 
@@ -318,7 +317,8 @@ namespace Talsaro.App.Common {
 		public enum ConvetFlagType : int {
 			NONE = 0, //変換なし。
 			RANGE_CONVERT, //レンジ変換する。
-			ENG_VALUE_CONVERT //エンジ単位変換する。
+			ENG_VALUE_CONVERT, //エンジ単位変換する。
+			NON_CONVERT = NONE,
 		};
 
 		/// <summary>

@@ -80,7 +80,8 @@ namespace Talsaro.App.Common
             /// <summary>
             /// プロダクト情報の lottype 信号へのインデックス
             /// </summary>
-            LOT_TYPE = 1
+            LOT_TYPE = 1,
+            IDX_LOT_NO = LOT_NO,
         }
 
         public virtual uint? DataLoggingIndex

@@ -1,7 +1,5 @@
-using MCsLogManager;
 using Microsoft.VisualBasic.FileIO;
 using System.IO;
-using Talsaro.App.Plc.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;

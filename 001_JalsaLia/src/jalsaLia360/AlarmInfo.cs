@@ -41,6 +41,7 @@ namespace Talsaro.App.Common
 			CONSTANT = 0,
 			TIMEOUT = 1,
 			GRAPH = 2,
+			NORMAL = CONSTANT,
 		}
 
 		public enum GUARDBAND_DATA_KIND

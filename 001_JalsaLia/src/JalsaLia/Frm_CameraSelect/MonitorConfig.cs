@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
-using Talsaro.App.Common.Properties;
-using Talsaro.CsLogManager;
 
 namespace Talsaro.App.Common
 {
