@@ -1367,6 +1367,7 @@ namespace Talsaro.App.Common
                 if (gc.AlarmID == alarmId)
                 {
                     this.alarmList.RemoveAt(i);
+                    i--;
                 }
             }
         }

@@ -225,9 +225,9 @@ namespace Talsaro.App.Common
 								histInfo.histId = (histIdStr == "") ? -1 : Convert.ToInt32(histIdStr);
 								string histSubIdStr = xmlReader.GetAttribute(1);
 								histInfo.histSubId = (histSubIdStr == "") ? -1 : Convert.ToInt32(histSubIdStr);
-								if (item != null &&
+								if (item == null || (
 									histInfo.histId == -1 &&
-									histInfo.histSubId == -1) {
+									histInfo.histSubId == -1)) {
 									this.lastErrorMsg = string.Format(Define.DT_REG_XML_ERR_NO_ATTR, "element <file>");
 									state = false;
 									break;
@@ -246,7 +246,6 @@ namespace Talsaro.App.Common
 						}
 						if (xmlReader.LocalName.Equals("dataregistlist"))
 						{
-							state = true;
 							break;
 						}
 					}

@@ -587,13 +587,6 @@ namespace Talsaro.App.Common
 
         #endregion
 
-        #region 映像ビューワ
-
-        /// <summary>ネカロク(ネットワークカメラ)の IP アドレス・ポート変更情報</summary>
-        public static ChangeNecaroku CHANGE_NECAROKU = new ChangeNecaroku();
-
-        #endregion
-
         #region INIファイル (kernel32)
 
         /// <summary>INIファイルのセクション名一覧(NUL区切りのANSI文字列)を取得する。</summary>

@@ -349,6 +349,7 @@ namespace Talsaro.App.Common
             DataSize = sc.DataSize;
             ConvertFlag = sc.ConvertFlag;
             Scale = sc.Scale;
+            ScaleText = sc.ScaleText;
             PlcValueMax = sc.PlcValueMax;
             PlcValueMin = sc.PlcValueMin;
             EngValueMax = sc.EngValueMax;

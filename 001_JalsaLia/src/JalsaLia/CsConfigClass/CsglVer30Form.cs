@@ -889,7 +889,7 @@ namespace Talsaro.App.Common
 		/// </summary>
 		private void SetConnectSetting()
 		{
-			ezpartsDriverConfig.CpuTypeStr = melsecCpuDefine.typeStrCSGL;
+			ezpartsDriverConfig.CpuTypeStr = melsecCpuDefine.typeStrGUI;
 			ezpartsDriverConfig.CpuType = melsecCpuDefine.typeId;
 
 			// 局にアクセスする設定をした場合、ネットワークNo. と局番と対象マルチCPUの設定は共通で行われる

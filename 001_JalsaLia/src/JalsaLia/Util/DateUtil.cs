@@ -92,7 +92,7 @@ namespace Talsaro.App.Common
 			{
 				return "--:--:--.---";
 			}
-			string timeString = string.Format("{0:00}:{1:00}:{2:00}.{3:000}", ts.TotalHours, ts.Minutes, ts.Seconds, ts.Milliseconds);
+			string timeString = string.Format("{0:00}:{1:00}:{2:00}.{3:000}", (long)ts.TotalHours, ts.Minutes, ts.Seconds, ts.Milliseconds);
 			return timeString;
 		}
 

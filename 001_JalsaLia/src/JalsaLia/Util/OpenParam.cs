@@ -18,7 +18,7 @@ namespace Talsaro.App.Common {
         private int connectUnitNumber;
         private int iONumber;
         private int cpuType;
-        public static Define.CPU_SERIES cpuSeries;
+        private Define.CPU_SERIES cpuSeries;
         private int unitType;
         private int packetType;
         private int protocolType;

@@ -111,10 +111,10 @@ namespace Talsaro.App.Common
             var list = GetNecarokuIdList(videoViewerIniFileDir);
 
             // DGNetAVxManager.iniファイルを変更する。
-            ChangeAvxManagerIni(list, videoViewerIniFileDir);
+            ChangeAvxManagerIni(changeNecaroku, list, videoViewerIniFileDir);
 
             // Component.iniファイルを変更する
-            ChangeComponentIni(list, videoViewerIniFileDir);
+            ChangeComponentIni(changeNecaroku, list, videoViewerIniFileDir);
 
 
         }
@@ -157,7 +157,7 @@ namespace Talsaro.App.Common
         /// </summary>
         /// <param name="necaIdList">ネカロクIDリスト</param>
         /// <param name="videoViewerIniFileDir">出力先ディレクトリのパス</param>
-        private static void ChangeAvxManagerIni(List<String> necaIdList, string videoViewerIniFileDir)
+        private static void ChangeAvxManagerIni(ChangeNecaroku changeNecaroku, List<String> necaIdList, string videoViewerIniFileDir)
         {
             if (necaIdList == null)
             {
@@ -173,7 +173,7 @@ namespace Talsaro.App.Common
                 string keyIpname = "DEV_IPADDRESS";
                 string keyPortname = "DEV_PORT";
 
-                var info = GetChangeNecarokuInfo(path, necaId, ref necaIp, ref necaPort, keyIpname, keyPortname);
+                var info = GetChangeNecarokuInfo(changeNecaroku, path, necaId, ref necaIp, ref necaPort, keyIpname, keyPortname);
 
                 if( info != null ) 
                 {
@@ -190,7 +190,7 @@ namespace Talsaro.App.Common
         /// </summary>
         /// <param name="necaIdList">ネカロクIDリスト</param>
         /// <param name="videoViewerIniFileDir">出力先ディレクトリのパス</param>
-        private static void ChangeComponentIni(List<String> necaIdList, string videoViewerIniFileDir)
+        private static void ChangeComponentIni(ChangeNecaroku changeNecaroku, List<String> necaIdList, string videoViewerIniFileDir)
         {
             if (necaIdList == null)
             {
@@ -206,7 +206,7 @@ namespace Talsaro.App.Common
                 string keyIpname = "IpAddress";
                 string keyPortname = "Port";
 
-                var info = GetChangeNecarokuInfo(path, necaId, ref necaIp, ref necaPort, keyIpname, keyPortname);
+                var info = GetChangeNecarokuInfo(changeNecaroku, path, necaId, ref necaIp, ref necaPort, keyIpname, keyPortname);
 
                 if (info != null)
                 {
@@ -217,7 +217,8 @@ namespace Talsaro.App.Common
         }
 
         private static ChangeNecarokuInfo GetChangeNecarokuInfo(
-              string path
+              ChangeNecaroku changeNecaroku
+            , string path
             , string necaId
             , ref string necaIp
             , ref string necaPort
@@ -235,7 +236,7 @@ namespace Talsaro.App.Common
                 necaPort = value.ToString();
             }
 
-            ChangeNecarokuInfo info = Define.CHANGE_NECAROKU.GetNecarokuInfo(necaIp, necaPort);
+            ChangeNecarokuInfo info = changeNecaroku.GetNecarokuInfo(necaIp, necaPort);
             return info;
         }
 
