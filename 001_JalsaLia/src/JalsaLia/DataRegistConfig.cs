@@ -270,7 +270,7 @@ namespace Talsaro.App.Common
 		public bool Write()
 		{
 			XmlTextWriter xwriter = null;
-			string registDirPath = Define.DATA_REGIST_DIR_PATH + DateTime.Now.ToString("yyyyMMddHHmmss") + "\\";
+			string registDirPath = Define.DATA_REGIST_DIR_PATH + DateTime.Now.ToString("yyyyMMddHHmmss") + Path.DirectorySeparatorChar;
 			this.filePath = registDirPath + Define.DATA_REGIST_FILE_NAME;
 			if (! Directory.Exists(registDirPath))
 			{

@@ -102,7 +102,7 @@ namespace Talsaro.App.Common
 		// ディレクトリパスを取得
 		public static string GetRootFolderPath(string destination)
 		{
-			string rootFolderPath = Environment.GetEnvironmentVariable("TALSARO_DATA_HOME") + @"\Conf\TalsaroViewer\GuardBand";
+			string rootFolderPath = Environment.GetEnvironmentVariable("TALSARO_DATA_HOME") + Path.Combine(Path.DirectorySeparatorChar + "Conf", "TalsaroViewer", "GuardBand");
 
 			if (string.IsNullOrEmpty(destination) == false)
 			{
@@ -145,7 +145,7 @@ namespace Talsaro.App.Common
 			}
 			else
 			{
-				folderPath = string.Format("{0}\\Project#{1:000000}", GetRootFolderPath(destination), projectId);
+				folderPath = Path.Combine(GetRootFolderPath(destination), string.Format("Project#{0:000000}", projectId));
 			}
 
 			if (Directory.Exists(folderPath) == false)
