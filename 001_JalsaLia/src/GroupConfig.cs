@@ -905,9 +905,9 @@ namespace Talsaro.App.Common
 			clone.IsEffectiveGroup = IsEffectiveGroup;
 			clone.IsSaveAlways = IsSaveAlways;
 			clone.LotNumberSignalConfig = (null == LotNumberSignalConfig) ? null : LotNumberSignalConfig.Clone();
-			clone.LotNumberSignalId = LotNumberSignalId;
+			clone.lotNumberSignalId = LotNumberSignalId;
 			clone.LotTypeSignalConfig = (null == LotTypeSignalConfig) ? null : LotTypeSignalConfig.Clone();
-			clone.LotTypeSignalId = LotTypeSignalId;
+			clone.lotTypeSignalId = LotTypeSignalId;
 			clone.PostSaveTime = PostSaveTime;
 			clone.PreSaveTime = PreSaveTime;
 			clone.SamplingCycle = SamplingCycle;
@@ -923,6 +923,8 @@ namespace Talsaro.App.Common
 			clone.IsAlarmTimeOutDetection = IsAlarmTimeOutDetection;
 			clone.IsTimeOutDetectedAccumulation = IsTimeOutDetectedAccumulation;
 			clone.IsStartupTrigger = IsStartupTrigger;
+			clone.IsVideoSave = IsVideoSave;
+			clone._cameraIdList = new List<int>(_cameraIdList);
 
 			clone.IsAutoCsvOutput = IsAutoCsvOutput;
 			clone.AutoCsvOut = AutoCsvOut;

@@ -342,7 +342,6 @@ namespace Talsaro.App.Common
                 }
                 //改行ごとに分割
                 string[] datas = plotData.TrimEnd().Replace("\r\n", "\n").Split('\n');
-                ret.GraphData.PlotNum = datas.Length;
                 ret.GraphData.PlotData = new List<double>();
                 for (int i = 0; i < datas.Length; i++)
                 {
@@ -352,12 +351,14 @@ namespace Talsaro.App.Common
                         ret.GraphData.PlotData.Add(Convert.ToDouble(item[1])); //union_timeは省く
                     }
                 }
+                ret.GraphData.PlotNum = ret.GraphData.PlotData.Count;
                 //平均化
                 if (ret.Average > 1)
                 {
+                    List<double> orgPlotData = new List<double>(ret.GraphData.PlotData);
                     for (int i = 0; i < ret.GraphData.PlotNum; i++)
                     {
-                        ret.GraphData.PlotData[i] = GuardBandDefine.CalcAverageValue(ret.GraphData.PlotData, i, ret.Average);
+                        ret.GraphData.PlotData[i] = GuardBandDefine.CalcAverageValue(orgPlotData, i, ret.Average);
                     }
                 }
                 //あとは終了

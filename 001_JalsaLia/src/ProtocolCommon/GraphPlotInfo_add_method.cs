@@ -386,7 +386,8 @@ namespace Talsaro.App.Common
                 }
                 else
                 {
-                    Byte[] logEnabledFlagArray = System.Text.Encoding.Unicode.GetBytes(lineItems[15]);
+                    string wkFlag = lineItems[15].Substring(1, lineItems[15].Length - 2);
+                    Byte[] logEnabledFlagArray = (wkFlag.Length == 0) ? new Byte[0] : Array.ConvertAll(wkFlag.Split(FileUtil.CSV_ARRAY_DELIMITER[0]), Byte.Parse);
                     wGraphPlotInfo.logEnabledFlag = logEnabledFlagArray;
                 }
                 //#17885 Change Start

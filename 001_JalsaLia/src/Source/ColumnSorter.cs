@@ -147,6 +147,9 @@ namespace Talsaro.App.Common {
         public int CompareDeviceAddress(string xStr, string yStr, string addrStr) {
             // 「|」を除外した全デバイス文字列の「|」の個数と,デバイス番号取得
             int index = 0, strIndex = AllDeviceStr.IndexOf("|" + addrStr + "|");
+            if (0 > strIndex) {  // デバイスファミリー名以外は文字列比較
+                return String.Compare(xStr, yStr);
+            }
             string allDev = AllDeviceStr.Substring(0, strIndex);
             index = allDev.Length - allDev.Replace("|", "").Length;
 

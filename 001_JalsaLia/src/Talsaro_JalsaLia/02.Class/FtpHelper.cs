@@ -393,7 +393,7 @@ namespace Talsaro.App.Common
         /// <returns>実行結果</returns>
         public FtpStatus UploadFile(string srcFilePath, string srcFileName, string upFilePath, string upFileName)
         {
-            if (!SetConnectSetting(srcFilePath, srcFileName))
+            if (!SetConnectSetting(upFilePath, upFileName))
             {
                 return FtpStatus.ERROR;
             }
@@ -404,7 +404,7 @@ namespace Talsaro.App.Common
             {
                 using (Stream destStream = _ftpReq.GetRequestStream())
                 {
-                    string fileName = Path.Combine(upFilePath, upFileName);
+                    string fileName = Path.Combine(srcFilePath, srcFileName);
                     using (FileStream strFile = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] buffer = new byte[1024];
@@ -553,7 +553,7 @@ namespace Talsaro.App.Common
             }
             if (!string.IsNullOrEmpty(fileName))
             {
-                path = Path.Combine(path, fileName);
+                path = Path.Combine(path ?? string.Empty, fileName);
             }
 
             Uri baseUri;

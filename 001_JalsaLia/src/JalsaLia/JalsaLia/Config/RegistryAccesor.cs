@@ -185,7 +185,9 @@ namespace Talsaro.App.Common
         /// <param name="val">設定する値</param>
         private void SetValue(RegistryInfo info, object val)
         {
-            using (RegistryKey key = info.Key.CreateSubKey(info.SubKey))
+            // ローカルマシンは取得(GetLocalMachineValue32)と同じ32ビットビューに書き込む
+            RegistryKey baseKey = (info.Key == Registry.LocalMachine) ? RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32) : info.Key;
+            using (RegistryKey key = baseKey.CreateSubKey(info.SubKey))
             {
                 key.SetValue(info.Name, val);
             }
