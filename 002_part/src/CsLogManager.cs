@@ -154,7 +154,7 @@ namespace Talsaro.Utility.Log
                 string message = String.Format("{0:yyyy-MM-dd HH:mm:ss}.{1:000} [{2}] <<{3}::({4})>> {5}",
                     dt, dt.Millisecond, type, fileName, lineNum, format);
 
-                stringBuilder.AppendLine(message);
+                stringBuilder.AppendFormat(message, arg).AppendLine();
             }
             catch (Exception e)
             {

@@ -78,7 +78,7 @@ namespace Talsaro.Utility.Log
             }
 
             // ログ出力名称
-            string logFileName = string.Format("{0}\\{1}", path, file);
+            string logFileName = Path.Combine(path, file);
 
             // ログ出力文字列
             try
@@ -149,8 +149,8 @@ namespace Talsaro.Utility.Log
             // 世代数分を繰り返す
             for (int i = fileSedai - 1; i > 0; i--)
             {
-                keepFile = path + "\\" + fileName + "." + (i - 1);
-                renameFile = path + "\\" + fileName + "." + i;
+                keepFile = Path.Combine(path, fileName + "." + (i - 1));
+                renameFile = Path.Combine(path, fileName + "." + i);
 
                 if (File.Exists(keepFile))
                 {
@@ -159,8 +159,8 @@ namespace Talsaro.Utility.Log
             }
 
             // ログファイルのリネーム
-            keepFile = path + "\\" + fileName;
-            renameFile = path + "\\" + fileName + ".0";
+            keepFile = Path.Combine(path, fileName);
+            renameFile = Path.Combine(path, fileName + ".0");
             File.Copy(keepFile, renameFile, true);
 
             File.Delete(keepFile);
