@@ -8,7 +8,7 @@ namespace Talsaro.App.DaldaVik
         {
             return type switch
             {
-                CloudDefine.EnumAdpterType.AzureBlobStorage => new AzureStorageAdapter(),
+                CloudDefine.EnumAdpterType.Azure => new AzureStorageAdapter(),
                 _ => throw new NotSupportedException(),
             };
         }
@@ -17,7 +17,7 @@ namespace Talsaro.App.DaldaVik
         {
             return type switch
             {
-                CloudDefine.EnumAdpterType.AzureBlobStorage => new AzureTableAdapter(),
+                CloudDefine.EnumAdpterType.Azure => new AzureTableAdapter(),
                 _ => throw new NotSupportedException(),
             };
         }

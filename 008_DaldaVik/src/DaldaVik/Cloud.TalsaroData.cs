@@ -8,14 +8,11 @@ using Azure.Data.Tables;
 using Azure.Storage.Files.DataLake;
 using Azure.Storage.Files.DataLake.Models;
 using JalsaLia;
-using CsLogManager;
 
-using DevExpress.Utils.DragDrop;
 using DevExpress.XtraEditors;
 using Microsoft.Azure.Devices.Client;
 using Microsoft.Azure.Devices.Client.Exceptions;
 using Microsoft.Azure.Devices.Shared;
-using DevExpress.XtraEditors.Repository;
 using System.Text.RegularExpressions;
 using System.Reflection.Emit;
 

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Talsaro.App.Common;
 using Talsaro.Utility.Log;
-using static CloudDefine;
+using static Talsaro.App.DaldaVik.CloudDefine;
 
 namespace Talsaro.App.DaldaVik
 {
@@ -133,7 +133,7 @@ namespace Talsaro.App.DaldaVik
             {
                 FolderTreeNode rootNode = new FolderTreeNode { Id = CurrentId++, ParentId = 0, ImageIndex = 0, Name = client.ContainerName };
                 ret.Add(rootNode);
-                string[] firstChildren = client.GetDirectories();
+                string[] firstChildren = client.GetDirectories(string.Empty);
                 ret.AddRange(CreateChildrenNodes(firstChildren, rootNode.Id));
             }
             catch

@@ -1,7 +1,6 @@
 using System.Net.Http;
 
 using System.Text.Json.Serialization;
-using Talsaro.App.DaldaVik.Sender;
 
 namespace Talsaro.App.DaldaVik
 {
