@@ -16,6 +16,7 @@ namespace Talsaro.App.Common
 			RECOVER = 1,
 			CHECK = 2,
 			DELETE = 3,
+			NONE = -1,
 		}
 
 		/// <summary>

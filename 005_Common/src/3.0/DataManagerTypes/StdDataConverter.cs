@@ -108,7 +108,7 @@ namespace Talsaro.App.DataManagerTypes
                             // エラーコードが0以外の場合は、全ての収集データはNaNにする
                             if (errorCode != 0)
                             {
-                                dataTypeTalsaroTrendData = DATA_TYPE.Error;
+                                dataTypeTalsaroTrendData = DATA_TYPE.INVALID;
                             }
                             else
                             {
@@ -132,7 +132,7 @@ namespace Talsaro.App.DataManagerTypes
                             byte[] enabledFlags = row[j] as byte[];
                             graphPlotInfo.LogEnabledFlag = enabledFlags == null ? null : enabledFlags.Clone() as byte[];
                             // ここではビット順序が逆転していないので、逆転する
-                            for (int k = 0; k < enabledFlags.Length; k++)
+                            for (int k = 0; enabledFlags != null && k < enabledFlags.Length; k++)
                             {
                                 string s = Convert.ToString(enabledFlags[k], 2);
 
@@ -148,15 +148,15 @@ namespace Talsaro.App.DataManagerTypes
                             break;
                         case DataUseEnum.GOTDataTrendData: // GOTデータトレンドデータ
                             DATA_TYPE dataTypeGotTrendData = GetDatatype((ushort)stdData.DtEntryDefine.Rows[j]["dataType"]);
-                            bool logEnabledFlag = (logEnabledFlagStringBuilder.ToString(logEnabledFlagIndex, 1) == "0");
+                            bool logEnabledFlag = (logEnabledFlagIndex < logEnabledFlagStringBuilder.Length && logEnabledFlagStringBuilder.ToString(logEnabledFlagIndex, 1) == "0");
 
                             // データ型がfloat、long、または、DWORDの場合、PLCの特殊制約により、データが変わることはないので、
                             // 実際には2つ目のデータを見て、フラグをオンにする。
-                            if (dataTypeGotTrendData == DATA_TYPE.Single || dataTypeGotTrendData == DATA_TYPE.Long || dataTypeGotTrendData == DATA_TYPE.Ulong)
+                            if (dataTypeGotTrendData == DATA_TYPE.FLOAT || dataTypeGotTrendData == DATA_TYPE.LONG || dataTypeGotTrendData == DATA_TYPE.ULONG)
                             {
                                 logEnabledFlagIndex++;
                                 // まだログ許可フラグが立っていない場合は、2つ目を見て、ログ許可フラグを立てる
-                                if (!logEnabledFlag) logEnabledFlag = (logEnabledFlagStringBuilder.ToString(logEnabledFlagIndex, 1) == "0");
+                                if (!logEnabledFlag) logEnabledFlag = (logEnabledFlagIndex < logEnabledFlagStringBuilder.Length && logEnabledFlagStringBuilder.ToString(logEnabledFlagIndex, 1) == "0");
                             }
 
                             graphPlotInfo.AddPlcSignal(plcSignalIndex, dataTypeGotTrendData,
@@ -255,18 +255,24 @@ namespace Talsaro.App.DataManagerTypes
             DataView view1 = stdData.DtEntryDefine.DefaultView;
             view1.Sort = "dataUse";
             DataView view2 = view1;
+            // ソートしたビューの位置を、記録データの列位置(項目定義の行位置)に直す
+            Func<DataUseEnum, int> findColumn = dataUse =>
+            {
+                int viewIdx = view2.Find(((ushort)dataUse).ToString());
+                return (viewIdx < 0) ? viewIdx : stdData.DtEntryDefine.Rows.IndexOf(view2[viewIdx].Row);
+            };
 
-            int alarmDetectIdIdx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmId).ToString());
-            int yearIdx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmStartYear).ToString());
-            int mSecIdx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmStartMSec).ToString());
-            int year2Idx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmRecoverYear).ToString());
-            int mSec2Idx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmRecoverMSec).ToString());
-            int year3Idx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmCheckYear).ToString());
-            int mSec3Idx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmCheckMSec).ToString());
-            int messageIdx = view2.Find(((ushort)DataUseEnum.TalsaroAlarmMessage).ToString());
-            int alarmKindIdx = view2.Find(((ushort)DataUseEnum.AlarmKindData).ToString());
-            int groupIdIdx = view2.Find(((ushort)DataUseEnum.TalsaroGroupId).ToString());
-            int groupNameIdx = view2.Find(((ushort)DataUseEnum.TalsaroGroupMessage).ToString());
+            int alarmDetectIdIdx = findColumn(DataUseEnum.TalsaroAlarmId);
+            int yearIdx = findColumn(DataUseEnum.TalsaroAlarmDetectTimeSecond);
+            int mSecIdx = findColumn(DataUseEnum.TalsaroAlarmDetectTimeMillisecond);
+            int year2Idx = findColumn(DataUseEnum.TalsaroAlarmRevertTimeSecond);
+            int mSec2Idx = findColumn(DataUseEnum.TalsaroAlarmRevertTimeMilliecond);
+            int year3Idx = findColumn(DataUseEnum.TalsaroAlarmConfirmedTimeSecond);
+            int mSec3Idx = findColumn(DataUseEnum.TalsaroAlarmConfirmedTimeMillisecond);
+            int messageIdx = findColumn(DataUseEnum.TalsaroAlarmMessage);
+            int alarmKindIdx = findColumn(DataUseEnum.TalsaroAlarmFlug);
+            int groupIdIdx = findColumn(DataUseEnum.TalsaroAlarmGroupId);
+            int groupNameIdx = findColumn(DataUseEnum.TalsaroAlarmGroupName);
 
             DateTime time;
             foreach (DataRow row in stdData.DtRecordData.Rows)
@@ -430,35 +436,35 @@ namespace Talsaro.App.DataManagerTypes
             switch ((SystemDataTypeEnum)dateTypeVal)
             {
                 case SystemDataTypeEnum.SByte:
-                    return DATA_TYPE.Sbyte;
+                    return DATA_TYPE.BYTE;
                 case SystemDataTypeEnum.Short:
-                    return DATA_TYPE.Short;
+                    return DATA_TYPE.WORD;
                 case SystemDataTypeEnum.Integer:
                 case SystemDataTypeEnum.Long:
-                    return DATA_TYPE.Long;
+                    return DATA_TYPE.LONG;
                 case SystemDataTypeEnum.Byte:
-                    return DATA_TYPE.Byte;
+                    return DATA_TYPE.UBYTE;
                 case SystemDataTypeEnum.Ushort:
-                    return DATA_TYPE.Ushort;
+                    return DATA_TYPE.UWORD;
                 case SystemDataTypeEnum.Uinteger:
                 case SystemDataTypeEnum.Ulong:
-                    return DATA_TYPE.Ulong;
+                    return DATA_TYPE.ULONG;
                 case SystemDataTypeEnum.Single:
-                    return DATA_TYPE.Single;
+                    return DATA_TYPE.FLOAT;
                 case SystemDataTypeEnum.String:
-                    return DATA_TYPE.String;
+                    return DATA_TYPE.STRING;
                 case SystemDataTypeEnum.Bit:
-                    return DATA_TYPE.Bit;
+                    return DATA_TYPE.BIT;
                 case SystemDataTypeEnum.Double:
-                    return DATA_TYPE.Double;
+                    return DATA_TYPE.DOUBLE;
                 case SystemDataTypeEnum.Bcd16:
                     return DATA_TYPE.BCD16;
                 case SystemDataTypeEnum.Bcd32:
                     return DATA_TYPE.BCD32;
                 case SystemDataTypeEnum.Binary:
-                    return DATA_TYPE.Binary;
+                    return DATA_TYPE.BINARY;
                 default:
-                    return DATA_TYPE.Unknown;
+                    return DATA_TYPE.NA;
             }
         }
 
@@ -473,31 +479,31 @@ namespace Talsaro.App.DataManagerTypes
             ret = true;
             switch (dataType)
             {
-                case DATA_TYPE.Sbyte:
+                case DATA_TYPE.BYTE:
                     return SystemDataTypeEnum.SByte;
-                case DATA_TYPE.Short:
+                case DATA_TYPE.WORD:
                     return SystemDataTypeEnum.Short;
-                case DATA_TYPE.Long:
+                case DATA_TYPE.LONG:
                     return SystemDataTypeEnum.Long;
-                case DATA_TYPE.Byte:
+                case DATA_TYPE.UBYTE:
                     return SystemDataTypeEnum.Byte;
-                case DATA_TYPE.Ushort:
+                case DATA_TYPE.UWORD:
                     return SystemDataTypeEnum.Ushort;
-                case DATA_TYPE.Ulong:
+                case DATA_TYPE.ULONG:
                     return SystemDataTypeEnum.Ulong;
-                case DATA_TYPE.Single:
+                case DATA_TYPE.FLOAT:
                     return SystemDataTypeEnum.Single;
-                case DATA_TYPE.String:
+                case DATA_TYPE.STRING:
                     return SystemDataTypeEnum.String;
-                case DATA_TYPE.Bit:
+                case DATA_TYPE.BIT:
                     return SystemDataTypeEnum.Bit;
-                case DATA_TYPE.Double:
+                case DATA_TYPE.DOUBLE:
                     return SystemDataTypeEnum.Double;
                 case DATA_TYPE.BCD16:
                     return SystemDataTypeEnum.Bcd16;
                 case DATA_TYPE.BCD32:
                     return SystemDataTypeEnum.Bcd32;
-                case DATA_TYPE.Binary:
+                case DATA_TYPE.BINARY:
                     return SystemDataTypeEnum.Binary;
                 default:
                     ret = false;
@@ -534,7 +540,7 @@ namespace Talsaro.App.DataManagerTypes
             for (int j = 0; j < view.Count; j++)
             {
                 // PLC信号情報生成
-                graphPlotInfo.AddPlcSignal(j, DATA_TYPE.Empty, 0);
+                graphPlotInfo.AddPlcSignal(j, DATA_TYPE.OVERFLOW_SEPARATOR, 0);
             }
             return graphPlotInfo;
         }

@@ -446,7 +446,10 @@ namespace Talsaro.App.Common
             ServerSerialNo,
             ServerInstallDate,
             ServerBuildVersion,
-            Language
+            Language,
+            SerialNo,
+            InstallDate,
+            LANGS
         }
 
         /// <summary>

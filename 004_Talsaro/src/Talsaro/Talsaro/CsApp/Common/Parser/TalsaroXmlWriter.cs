@@ -4,7 +4,6 @@ using System.Xml;
 using System.Text;
 
 using Talsaro.App.Common;
-using Talsaro.App.TalsaroLogManager;
 
 namespace Talsaro.App.Parser
 {
@@ -198,7 +197,7 @@ namespace Talsaro.App.Parser
             {
                 return false;
             }
-            return true;
+            return isSuccess;
         }
 
         private bool WriteCUnitDriverConfig(CUnitDriverConfig driverConfig)
@@ -243,7 +242,7 @@ namespace Talsaro.App.Parser
                 CUnitDriverConfig.CControllerSetting cControllerSetting = null;
                 Boolean isAssurance = false;
 
-                if ((unitType == Define.UNIT_TYPE.CPU_SHARE_MEM_TYPE) || (unitType == Define.UNIT_TYPE.Q_CPU_UNIT))
+                if ((unitType == Define.UNIT_TYPE.CPU_RE) || (unitType == Define.UNIT_TYPE.REMOTE_CC))
                 {
                     if (collectSetting is CUnitDriverConfig.LinkDeviceSetting)
                     {
@@ -252,7 +251,7 @@ namespace Talsaro.App.Parser
                     }
                 }
 
-                if (unitType == Define.UNIT_TYPE.CONTROLLER_UNIT && ioNum == driverConfig.TargetCpuNo)
+                if (unitType == Define.UNIT_TYPE.IO && ioNum == driverConfig.TargetCpuNo)
                 {
                     if (collectSetting is CUnitDriverConfig.CControllerSetting)
                     {
@@ -269,7 +268,7 @@ namespace Talsaro.App.Parser
                 talsaroXmlWriter.WriteElementString("xynumber", "0x" + driverConfig.ioAssign[ioNum].XYNumber.ToString("X"));
                 talsaroXmlWriter.WriteElementString("target", Convert.ToInt32(driverConfig.ioAssign[ioNum].IsTarget).ToString());
 
-                if (unitType == Define.UNIT_TYPE.CPU_SHARE_MEM_TYPE || unitType == Define.UNIT_TYPE.Q_CPU_UNIT)
+                if (unitType == Define.UNIT_TYPE.CPU_RE || unitType == Define.UNIT_TYPE.REMOTE_CC)
                 {
                     if (linkDeviceSetting != null)
                     {
@@ -296,7 +295,7 @@ namespace Talsaro.App.Parser
                     }
                 }
 
-                if (unitType == Define.UNIT_TYPE.CONTROLLER_UNIT && ioNum == driverConfig.TargetCpuNo)
+                if (unitType == Define.UNIT_TYPE.IO && ioNum == driverConfig.TargetCpuNo)
                 {
                     if (cControllerSetting != null)
                     {
@@ -651,11 +650,11 @@ namespace Talsaro.App.Parser
                 talsaroXmlWriter.WriteAttributeString("id", alarm.AlarmID.ToString());
                 talsaroXmlWriter.WriteAttributeString("type", alarm.AlarmWatchType.ToString().ToLower());
 
-                if (alarm.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.PACE_ALARM)
+                if (alarm.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.TIMEOUT)
                 {
                     talsaroXmlWriter.WriteAttributeString("watch_timeout", alarm.TimeOutValue.ToString());
                 }
-                else if (alarm.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.BAND_ALARM)
+                else if (alarm.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.GRAPH)
                 {
                     talsaroXmlWriter.WriteAttributeString("compare_signal_id", alarm.CompareId.ToString());
 					talsaroXmlWriter.WriteAttributeString("base_graph", alarm.BaseGraphName.ToString());
@@ -740,8 +739,8 @@ namespace Talsaro.App.Parser
                 {
                     talsaroXmlWriter.WriteEndElement();
                 }
-                VoidSaveConditionSignal recoverSignalCond = alarm.RecoverOrDetectToSignalCond;
-                if (null != recoverSignalCond && AlarmInfo.ALARM_WATCH_TYPE.PACE_ALARM != alarm.AlarmWatchType && (Define.ALARM_LEVEL.EVENT != alarm.AlarmLevel))
+                AbsSaveSignalCond recoverSignalCond = alarm.RecoverOrDetectToSignalCond;
+                if (null != recoverSignalCond && AlarmInfo.ALARM_WATCH_TYPE.TIMEOUT != alarm.AlarmWatchType && (Define.ALARM_LEVEL.EVENT != alarm.AlarmLevel))
                 {
                     talsaroXmlWriter.WriteStartElement("recover_condition");
                     talsaroXmlWriter.WriteStartElement("signal_condition");
@@ -818,15 +817,15 @@ namespace Talsaro.App.Parser
         {
             String valStr = String.Empty;
             SignalConfig signalConf = driverConf.GetSignalConfig(signalCond.SignalId);
-            if (null != signalConf.EngValueConvert && (EngValueConvert.ConvetFlagType.NOT_CONVERT != signalConf.EngValueConvert.ConvertFlag))
+            if (null != signalConf.EngValueConvert && (EngValueConvert.ConvetFlagType.NONE != signalConf.EngValueConvert.ConvertFlag))
             {
                 valStr = signalCond.DVal.ToString();
             }
-            else if (Define.DATA_TYPE.TYPE_FLOAT == signalConf.DataType)
+            else if (Define.DATA_TYPE.FLOAT == signalConf.DataType)
             {
                 valStr = signalCond.FVal.ToString();
             }
-            else if (Define.DATA_TYPE.TYPE_DWORD_FLOAT == signalConf.DataType)
+            else if (Define.DATA_TYPE.DOUBLE == signalConf.DataType)
             {
                 valStr = signalCond.DVal.ToString();
             }
@@ -1273,15 +1272,15 @@ namespace Talsaro.App.Parser
                 SignalConfig signalConf = driverConfig.GetSignalConfig(signalCond.SignalId);
                 if (null != signalConf)
                 {
-                    if (null != signalConf.EngValueConvert && (EngValueConvert.ConvetFlagType.NOT_CONVERT != signalConf.EngValueConvert.ConvertFlag))
+                    if (null != signalConf.EngValueConvert && (EngValueConvert.ConvetFlagType.NONE != signalConf.EngValueConvert.ConvertFlag))
                     {
                         talsaroXmlWriter.WriteAttributeString("val", signalCond.DVal.ToString());
                     }
-                    else if (Define.DATA_TYPE.TYPE_FLOAT == signalConf.DataType)
+                    else if (Define.DATA_TYPE.FLOAT == signalConf.DataType)
                     {
                         talsaroXmlWriter.WriteAttributeString("val", signalCond.FVal.ToString());
                     }
-                    else if (Define.DATA_TYPE.TYPE_DWORD_FLOAT == signalConf.DataType)
+                    else if (Define.DATA_TYPE.DOUBLE == signalConf.DataType)
                     {
                         talsaroXmlWriter.WriteAttributeString("val", signalCond.DVal.ToString());
                     }

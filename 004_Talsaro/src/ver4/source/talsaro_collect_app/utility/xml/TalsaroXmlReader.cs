@@ -509,7 +509,7 @@ namespace Talsaro.App.Parser
                                     }
                                     break;
 
-                                case Define.PLC_DRIVER_TYPE.EZ_PARTS:
+                                case Define.PLC_DRIVER_TYPE.EZPARTS:
                                     // EZパーツドライバ
                                     driver = new EZPartsDriverConfig();
 
@@ -531,7 +531,7 @@ namespace Talsaro.App.Parser
                                     }
                                     break;
 
-                                case Define.PLC_DRIVER_TYPE.OPC:
+                                case Define.PLC_DRIVER_TYPE.OPC_DA:
                                 case Define.PLC_DRIVER_TYPE.OPC_UA:
                                     // OPCドライバ
                                     driver = new OpcDriverConfig();
@@ -1527,7 +1527,7 @@ namespace Talsaro.App.Parser
 
                             // OPCパラメータ
                             case "opc":
-                                if (driverConfig.DriverType == Define.PLC_DRIVER_TYPE.OPC)
+                                if (driverConfig.DriverType == Define.PLC_DRIVER_TYPE.OPC_DA)
                                 {
                                     opcDriver.OpcProgid = talsaroXmlNodeReader.GetAttribute("progid");
                                     opcDriver.OpcTagDelim = talsaroXmlNodeReader.GetAttribute("delim");
@@ -1896,7 +1896,7 @@ namespace Talsaro.App.Parser
                                     buf = talsaroXmlNodeReader.GetAttribute("watch_timeout");
                                     alarmConf.TimeOutValue = Convert.ToInt32(buf);
                                 }
-                                else if (alarmConf.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.BAND)
+                                else if (alarmConf.AlarmWatchType == AlarmInfo.ALARM_WATCH_TYPE.GRAPH)
                                 {
                                     // 比較先タグが入っている可能性がある情報を取得しておく
                                     compId = talsaroXmlNodeReader.GetAttribute("compare_signal_id");
@@ -1980,11 +1980,11 @@ namespace Talsaro.App.Parser
                                 break;
 
                             case "detect_condition":
-                                this.ReadAlarmCond(alarmConf, Define.SAVE_COND_SIGNAL_TYPE.DETECT, driverConfig);
+                                this.ReadAlarmCond(alarmConf, Define.SAVE_COND_SIGNAL_TYPE.ALARM_DETECT, driverConfig);
                                 break;
 
                             case "recover_condition":
-                                this.ReadAlarmCond(alarmConf, Define.SAVE_COND_SIGNAL_TYPE.RECOVER, driverConfig);
+                                this.ReadAlarmCond(alarmConf, Define.SAVE_COND_SIGNAL_TYPE.ALARM_RECOVER, driverConfig);
 
                                 break;
 
@@ -1999,7 +1999,7 @@ namespace Talsaro.App.Parser
                                 detectCond.LVal = (Int64)Convert.ToDouble(dVal);
                                 detectCond.DVal = Convert.ToDouble(dVal);
 
-                                AddAlarmCond(alarmConf, detectCond, Define.SAVE_COND_SIGNAL_TYPE.DETECT, driverConfig);
+                                AddAlarmCond(alarmConf, detectCond, Define.SAVE_COND_SIGNAL_TYPE.ALARM_DETECT, driverConfig);
                                 break;
 
                             case "recover_cond":
@@ -2015,7 +2015,7 @@ namespace Talsaro.App.Parser
                                 recoverCond.LVal = (Int64)Convert.ToDouble(rVal);
                                 recoverCond.DVal = Convert.ToDouble(rVal);
 
-                                AddAlarmCond(alarmConf, recoverCond, Define.SAVE_COND_SIGNAL_TYPE.RECOVER, driverConfig);
+                                AddAlarmCond(alarmConf, recoverCond, Define.SAVE_COND_SIGNAL_TYPE.ALARM_RECOVER, driverConfig);
                                 break;
 
                             case "message":
@@ -3484,12 +3484,12 @@ namespace Talsaro.App.Parser
 
             // シグナル種別ごとに読み込み終了タグを定義
             string readUntilDefine = string.Empty;
-            if (type == Define.SAVE_COND_SIGNAL_TYPE.DETECT)
+            if (type == Define.SAVE_COND_SIGNAL_TYPE.ALARM_DETECT)
             {
                 // 発生条件
                 readUntilDefine = "detect_condition";
             }
-            else if (type == Define.SAVE_COND_SIGNAL_TYPE.RECOVER)
+            else if (type == Define.SAVE_COND_SIGNAL_TYPE.ALARM_RECOVER)
             {
                 // 回復条件
                 readUntilDefine = "recover_condition";
@@ -5128,7 +5128,7 @@ namespace Talsaro.App.Parser
                                 {
                                     case Define.PLC_DRIVER_TYPE.CUNIT:
                                         break;
-                                    case Define.PLC_DRIVER_TYPE.EZ_PARTS:
+                                    case Define.PLC_DRIVER_TYPE.EZPARTS:
                                         // EZパーツドライバ生成
                                         dc = new TmpdsEZPartsDriverConfig(pc);
                                         dc.DriverType = parseType;
