@@ -615,6 +615,18 @@ namespace Talsaro.App.DaldaVik
             var client = new DataLakePathClient(fileSystemClient, path);
             var leaseClient = new DataLakeLeaseClient(client, leaseId: null);
             leaseClient.Break();
+
+            lock (lockObject)
+            {
+                // 切ったリースは自動更新をやめる
+                foreach (var pair in new List<KeyValuePair<string, AutoLeaseData>>(this.dictAutoLeeaseData))
+                {
+                    if (pair.Value.Client.Uri == client.Uri)
+                    {
+                        this.dictAutoLeeaseData.Remove(pair.Key);
+                    }
+                }
+            }
         }
         public override void Dispose()
         {

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Azure.Storage.Blobs;
+using Xunit;
+
+namespace Talsaro.Tests
+{
+    // Starts Azurite (node_modules/azurite at the repository root: `npm ci` there) on free 127.0.0.1 ports with a
+    // temp --location, the Data Lake stand-in (stubs/datalake) in front of its blob port, and points the IoT Hub
+    // stand-in at a temp twin folder (TALSARO_IOTHUB_DIR). Shared by the tests of the "Azurite" collection.
+    public sealed class AzuriteFixture : IDisposable
+    {
+        public const string Key = "Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==";
+        private readonly List<Process> processes = new List<Process>();
+        private readonly string temp = Path.Combine(Path.GetTempPath(), "talsaro-azurite-" + Guid.NewGuid().ToString("N"));
+        private int containers;
+
+        public string ConnectionString { get; }
+        public string IotHubDir { get; }
+
+        public AzuriteFixture()
+        {
+            string root = RepoRoot();
+            Directory.CreateDirectory(Path.Combine(temp, "azurite"));
+            IotHubDir = Directory.CreateDirectory(Path.Combine(temp, "iothub")).FullName;
+            Environment.SetEnvironmentVariable("TALSARO_IOTHUB_DIR", IotHubDir);
+
+            Dictionary<string, string> az = Start(root, Path.Combine(root, "node_modules", "azurite", "dist", "src", "azurite.js"),
+                $"--location \"{Path.Combine(temp, "azurite")}\" --blobPort 0 --queuePort 0 --tablePort 0 --disableTelemetry --skipApiVersionCheck",
+                @"Azurite (Blob|Table) service is successfully listening at http://127\.0\.0\.1:(\d+)", 2);
+            Dictionary<string, string> dl = Start(root, Path.Combine(root, "stubs", "datalake", "server.js"),
+                $"--port 0 --blob http://127.0.0.1:{az["Blob"]}", @"(datalake) stand-in ready on http://127\.0\.0\.1:(\d+)", 1);
+            ConnectionString = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=" + Key
+                + $";BlobEndpoint=http://127.0.0.1:{dl["datalake"]}/devstoreaccount1;TableEndpoint=http://127.0.0.1:{az["Table"]}/devstoreaccount1;";
+        }
+
+        // A new empty container.
+        public string NewContainer()
+        {
+            string name = "c" + Interlocked.Increment(ref containers) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            new BlobContainerClient(ConnectionString, name).Create();
+            return name;
+        }
+
+        // Registers a device in the IoT Hub stand-in, its desired property "talsaro" holding the given JSON.
+        public string AddDevice(string deviceId, string talsaroJson)
+        {
+            File.WriteAllText(Path.Combine(IotHubDir, deviceId + ".json"),
+                "{\"deviceId\":\"" + deviceId + "\",\"properties\":{\"desired\":{\"talsaro\":" + talsaroJson + "}}}");
+            return $"HostName=hub.local;DeviceId={deviceId};SharedAccessKey=a2V5";
+        }
+
+        private Dictionary<string, string> Start(string root, string script, string args, string readyPattern, int count)
+        {
+            var found = new Dictionary<string, string>();
+            var output = new System.Text.StringBuilder();
+            var psi = new ProcessStartInfo("node", $"\"{script}\" {args}")
+            {
+                WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
+            };
+            Process p = Process.Start(psi);
+            processes.Add(p);
+            DataReceivedEventHandler read = (s, e) =>
+            {
+                if (e.Data == null) return;
+                lock (found)
+                {
+                    output.AppendLine(e.Data);
+                    Match m = Regex.Match(e.Data, readyPattern);
+                    if (m.Success) found[m.Groups[1].Value] = m.Groups[2].Value;
+                    Monitor.PulseAll(found);
+                }
+            };
+            p.OutputDataReceived += read;
+            p.ErrorDataReceived += read;
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            lock (found)
+            {
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (found.Count < count && !p.HasExited && DateTime.Now < end)
+                {
+                    Monitor.Wait(found, 500);
+                }
+                if (found.Count < count)
+                {
+                    throw new InvalidOperationException($"{Path.GetFileName(script)} did not start: {output}");
+                }
+            }
+            return found;
+        }
+
+        private static string RepoRoot([CallerFilePath] string source = "")
+        {
+            foreach (string start in new[] { Path.GetDirectoryName(source), Environment.CurrentDirectory })
+            {
+                for (string dir = start; !string.IsNullOrEmpty(dir); dir = Path.GetDirectoryName(dir))
+                {
+                    if (File.Exists(Path.Combine(dir, "stubs", "datalake", "server.js"))) return dir;
+                }
+            }
+            throw new DirectoryNotFoundException("repository root (stubs/datalake/server.js) not found");
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in processes)
+            {
+                try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception) { }
+            }
+            try { Directory.Delete(temp, true); } catch (Exception) { }
+        }
+    }
+
+    [CollectionDefinition("Azurite")]
+    public class AzuriteCollection : ICollectionFixture<AzuriteFixture>
+    {
+    }
+}
