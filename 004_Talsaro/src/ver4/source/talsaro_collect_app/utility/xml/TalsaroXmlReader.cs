@@ -1546,6 +1546,10 @@ namespace Talsaro.App.Parser
                                             {
                                                 opcDriver.OpcHost = talsaroXmlNodeReader.ReadString();
                                             }
+                                            if (talsaroXmlNodeReader.LocalName.Equals("client_name"))
+                                            {
+                                                opcDriver.OpcClientName = talsaroXmlNodeReader.ReadString();
+                                            }
                                         }
                                     }
                                 }
@@ -1869,7 +1873,7 @@ namespace Talsaro.App.Parser
 
                                 // シグナルID
                                 signalId = talsaroXmlNodeReader.GetAttribute("signal_id");
-                                if (!string.IsNullOrEmpty(id))
+                                if (!string.IsNullOrEmpty(signalId))
                                 {
                                     detectCond = new AlarmSignalCond();
                                     detectCond.SignalId = Convert.ToInt32(signalId);
@@ -2025,7 +2029,8 @@ namespace Talsaro.App.Parser
 
                             case "level":
                                 string level = talsaroXmlNodeReader.ReadString();
-                                alarmConf.AlarmLevel = (Define.ALARM_LEVEL)Enum.Parse(typeof(Define.ALARM_LEVEL), level.ToUpper());
+                                // 書き込みは Event / Heavy / Light (HEAVY_ALARM / LIGHT_ALARM)
+                                alarmConf.AlarmLevel = (Define.ALARM_LEVEL)Enum.Parse(typeof(Define.ALARM_LEVEL), level.ToUpper() == "EVENT" ? "EVENT" : level.ToUpper() + "_ALARM");
                                 break;
 
                             case "plc_output":
