@@ -124,7 +124,7 @@ namespace Talsaro.App.UDPConnectionUtility
             TalsaroUdpHeader retHeader = new TalsaroUdpHeader();
 
             int headerByteLength = bytes.Length - 8;
-            if (bytes.Length < 0)
+            if (headerByteLength < 0)
             {
                 return null;
             }

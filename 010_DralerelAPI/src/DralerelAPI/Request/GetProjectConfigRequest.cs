@@ -1,4 +1,5 @@
 using System.Text;
+using Talsaro.App.DaldaVik;
 
 namespace Talsaro.App.EvreRel
 {

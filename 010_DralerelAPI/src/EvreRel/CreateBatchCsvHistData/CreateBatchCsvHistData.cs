@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Talsaro.App.Common.Define;
+using static Talsaro.App.Common.Define;
 
 namespace Talsaro.App.EvreRel
 {

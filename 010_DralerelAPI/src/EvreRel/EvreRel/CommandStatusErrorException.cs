@@ -26,7 +26,7 @@ namespace Talsaro.App.EvreRel
     }
 
     private int _status;
-    public int Statsu
+    public int Status
     {
       get { return this._status; }
     }

@@ -31,7 +31,7 @@ namespace Talsaro.App.EvreRel
         internal override string CreateCommandString()
         {
             string commond = base.CreateCommandString();
-            commond = commond + "CsvFilePath :" + this.csvFilePath + "\r\n";
+            commond = commond + "CsvFilePath: " + this.csvFilePath + "\r\n";
             return commond;
         }
     }

@@ -99,7 +99,7 @@ namespace Talsaro.App.EvreRel
     DataTable INetworkCommand.SearchHost(DataTable table)
     {
       // マルチキャスト
-      return UdpRequestClient.SearchHost(table, ServerType.Talsaro, Settings.Default.PortNumber, _timeout);
+      return UdpRequestClient.SearchHost(table, ServerType.Talsaro, Settings.Default.PortNumber, 0);
     }
     #endregion
 

@@ -380,7 +380,8 @@ namespace Talsaro.App.Common
             BuildVersion,
             Edition,
             Product,           //<V3.5.0>
-            AutoExecute
+            AutoExecute,
+            VERSION
         }
         
         /// <summary>

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+namespace Talsaro.App.EvreRel
+{
+    /// <summary>VW設定ファイル保存 応答</summary>
+    public class SaveViewSettingResponse : ResponseBase
+    {
+        /// <summary>結果</summary>
+        private bool result;
+
+        /// <summary>結果</summary>
+        public bool Result
+        {
+            get { return this.result; }
+        }
+
+        /// <summary>応答Text解析</summary>
+        internal static SaveViewSettingResponse Parse(Dictionary<string, string> dict)
+        {
+            SaveViewSettingResponse objRes = new SaveViewSettingResponse();
+            objRes.ParseBaseItem(dict);
+
+            if( objRes.Status == 0 ) {
+                objRes.result = GetInt(dict, "Result") == 1;
+            }
+            return objRes;
+        }
+    }
+}
