@@ -47,6 +47,22 @@ namespace Talsaro.Tests
             return name;
         }
 
+        // A storage adapter on the container, made the way the code makes it.
+        public Talsaro.App.DaldaVik.AbsCloudStorageAdapter Open(string container)
+        {
+            var adapter = Talsaro.App.DaldaVik.CloudStorageAdpterFactory.CreateInstance(Talsaro.App.DaldaVik.CloudDefine.EnumAdpterType.Azure);
+            Assert.True(adapter.InitAdpter(ConnectionString, container));
+            return adapter;
+        }
+
+        public static string ReadText(Talsaro.App.DaldaVik.AbsCloudStorageAdapter adapter, string path, System.Text.Encoding encoding = null)
+        {
+            using (var reader = new StreamReader(adapter.GetBlobStream(path), encoding ?? System.Text.Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
         // Registers a device in the IoT Hub stand-in, its desired property "talsaro" holding the given JSON.
         public string AddDevice(string deviceId, string talsaroJson)
         {

@@ -17,26 +17,11 @@ namespace Talsaro.Tests
             this.az = az;
         }
 
-        private AbsCloudStorageAdapter Open(string container)
-        {
-            AbsCloudStorageAdapter adapter = CloudStorageAdpterFactory.CreateInstance(CloudDefine.EnumAdpterType.Azure);
-            Assert.True(adapter.InitAdpter(az.ConnectionString, container));
-            return adapter;
-        }
-
-        private static string Read(AbsCloudStorageAdapter adapter, string path)
-        {
-            using (var reader = new StreamReader(adapter.GetBlobStream(path)))
-            {
-                return reader.ReadToEnd();
-            }
-        }
-
         [Fact]
         public void DirectoriesFilesListsAndLeases()
         {
             Assert.False(CloudStorageAdpterFactory.CreateInstance(CloudDefine.EnumAdpterType.Azure).InitAdpter(az.ConnectionString, "missing"));
-            AbsCloudStorageAdapter adapter = Open(az.NewContainer());
+            AbsCloudStorageAdapter adapter = az.Open(az.NewContainer());
 
             Assert.True(adapter.CreateDirectory("home/a"));
             Assert.True(adapter.ExistsPath("home/a"));
@@ -44,21 +29,21 @@ namespace Talsaro.Tests
             string local = Path.GetTempFileName();
             File.WriteAllText(local, "two");
             adapter.UploadFile(local, "home/a/y.bin");
-            Assert.Equal("one", Read(adapter, "home/a/x.lst"));
+            Assert.Equal("one", AzuriteFixture.ReadText(adapter, "home/a/x.lst"));
             Assert.Equal(new[] { "home/a/x.lst" }, adapter.GetBlobs("home/a", @"\.lst$"));
             Assert.Equal(new[] { "home/a/x.lst", "home/a/y.bin" }, adapter.GetBlobInfoList("home", true).Select(b => b.Path).OrderBy(n => n));
             Assert.Equal(3u, adapter.GetBlobInfoList("home/a", false).Single(b => b.Path.EndsWith("y.bin")).Size);
 
             Assert.True(adapter.RenameDirectory("home/a", "home/b"));
             Assert.Equal(new[] { "home/b" }, adapter.GetDirectories("home"));
-            Assert.Equal("two", Read(adapter, "home/b/y.bin"));
+            Assert.Equal("two", AzuriteFixture.ReadText(adapter, "home/b/y.bin"));
             Assert.False(adapter.ExistsPath("home/a/y.bin"));
 
             string lease = adapter.AcquireLease("home/b/x.lst", TimeSpan.FromSeconds(15), 1, true);
             Assert.NotEqual("", lease);
             Assert.False(adapter.DeleteFile("home/b/x.lst"));           // leased by another
             adapter.UploadStream(new MemoryStream(Encoding.UTF8.GetBytes("three")), "home/b/x.lst", lease);
-            Assert.Equal("three", Read(adapter, "home/b/x.lst"));
+            Assert.Equal("three", AzuriteFixture.ReadText(adapter, "home/b/x.lst"));
             adapter.ReleaseLease("home/b/x.lst", lease);
             Assert.True(adapter.DeleteFile("home/b/x.lst"));
 
@@ -74,7 +59,7 @@ namespace Talsaro.Tests
         public void AutoRenewalKeepsTheLeasePastItsDuration()
         {
             string container = az.NewContainer();
-            AbsCloudStorageAdapter owner = Open(container), other = Open(container);
+            AbsCloudStorageAdapter owner = az.Open(container), other = az.Open(container);
             owner.UploadStream(new MemoryStream(new byte[] { 1 }), "f.bin");
             Assert.NotEqual("", owner.AcquireLease("f.bin", TimeSpan.FromSeconds(15), 1, true));
             System.Threading.Thread.Sleep(17000);

@@ -108,7 +108,7 @@ namespace Talsaro.App.DaldaVik
 
         public bool ReadXml(Stream stream)
         {
-            bool ret = true;
+            bool ret = false;
             try
             {
                 XmlDocument doc = new XmlDocument();
