@@ -156,5 +156,108 @@ namespace Talsaro.Tests
             Assert.True(d.GetGroupById(21).IsEdgeTriggerCond);
             Assert.Equal(0x1A2B, d.GetGroupById(20).GetCameraIdList()[0]);
         }
+            [Fact]
+        public void TmpdsFileWrittenLoadsBackUnchanged()
+        {
+            var tc = new TmpdsConfig();
+            var plc = new PlcConfig(tc) { IsAutoCollect = true, SequentialSignalId = 3 };
+            tc.PlcConfig = plc;
+            plc.AddDriverList(new TmpdsEZPartsDriverConfig(plc) { DriverType = Define.PLC_DRIVER_TYPE.EZPARTS, CpuTypeStr = "R04", NetworkNumber = 1, StationNumber = 2, HostAddress = "10.0.0.9", CnctCpuDefineStr = "cpu" });
+            plc.AddDriverList(new TmpdsPcDriverConfig(plc) { DriverType = Define.PLC_DRIVER_TYPE.PC, PcBoardType = Define.PC_BOARD_TYPE.FLNET, PcBoardNumber = 2 });
+            var types = new[] { Define.TMPDS_SIGNAL_DATA_TYPE.BOOL, Define.TMPDS_SIGNAL_DATA_TYPE.DINT, Define.TMPDS_SIGNAL_DATA_TYPE.TEXT };
+            for (int i = 0; i < types.Length; i++)
+            {
+                plc.AddSignalList(new TmpdsSignalConfig(plc) { SignalID = i, SignalName = "t" + i, DeviceAddress = "D" + i, DataType = types[i], StringLength = 6, GroupUse = true });
+            }
+            foreach (string type in new[] { "high", "middle", "low" })
+            {
+                var group = new TmpdsGroupConfig(plc) { GroupType = type, Cycle = type.Length * 10 };
+                var packet = new TmpdsPacketConfig(group) { PacketID = type.Length, IsEffectiveGroup = true, PacketSize = 8, Comment = "pk " + type, DestAddr = "127.0.0.1", DestPort = 6000 + type.Length };
+                for (int i = 0; i < 3; i++) { var sc = (TmpdsSignalConfig)plc.SignalList[i]; Assert.True(packet.AddPacketSignal(ref sc)); }
+                group.AddPacketList(packet);
+                plc.AddTmpdsGroupList(group);
+            }
+
+            string first = TempFile("a.xml"), second = TempFile("b.xml");
+            Assert.True(new TalsaroXmlWriter(first).Write(tc));
+            var reader = new TalsaroXmlReader(first, true);
+            Assert.True(reader.Read());
+            Assert.False(reader.TmpdsConfig.IsModify);
+            Assert.True(new TalsaroXmlWriter(second).Write(reader.TmpdsConfig));
+            Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
+
+            PlcConfig read = reader.TmpdsConfig.PlcConfig;
+            Assert.Equal(Define.TMPDS_CONTROLLER_NUMBER, read.ControllerNumber);
+            Assert.IsType<TmpdsEZPartsDriverConfig>(read.GetDriverByIndex(0));
+            Assert.Equal(Define.TMPDS_SIGNAL_DATA_TYPE.TEXT, ((TmpdsSignalConfig)read.SignalList[2]).DataType);
+            Assert.Equal(3, read.GetTmpdsGroupByType("low").GetPacketConfigByIndex(0).Signals.Count);
+
+            // a group type other than high / middle / low is not written
+            plc.GetTmpdsGroupByIndex(0).GroupType = "fast";
+            Assert.False(new TalsaroXmlWriter(TempFile("c.xml")).Write(tc));
+        }
+
+        [Fact]
+        public void PatliteFileWrittenLoadsBackUnchanged()
+        {
+            var config = new PatliteConfig { PatliteInterval = 5, PatliteName = "tower", PatliteHostName = "127.0.0.1", PatlitePortNo = 10001, PatliteDelayTime = 20 };
+            foreach (string kind in Define.PATLITE_OUTPUT_KIND)
+            {
+                var checkKind = (Define.PATLITE_CHECK_KIND)System.Enum.Parse(typeof(Define.PATLITE_CHECK_KIND), kind);
+                config.AddCheckInfo(checkKind, 30 + (int)checkKind);
+                config.PatliteOutputs.Add(new PatliteOutput { CheckKind = checkKind, PatliteSatatus = Define.PATLITE_STATUS.START, PatliteColor = Define.PATLITE_COLOR.GREEN, PatliteLight = Define.PATLITE_LIGHT.ON });
+                config.PatliteOutputs.Add(new PatliteOutput { CheckKind = checkKind, PatliteSatatus = Define.PATLITE_STATUS.ERROR, PatliteColor = Define.PATLITE_COLOR.RED, PatliteLight = Define.PATLITE_LIGHT.BLINK, PatliteBuzzer = Define.PATLITE_BUZZER.ON });
+            }
+
+            string first = TempFile("a.xml"), second = TempFile("b.xml");
+            Assert.True(new TalsaroXmlWriter(first).Write(config));
+            var read = new PatliteConfig();
+            Assert.True(new TalsaroXmlReader().ReadPatliteConfig(first, read));
+            Assert.True(new TalsaroXmlWriter(second).Write(read));
+            Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
+
+            Assert.Equal(30 + (int)Define.PATLITE_CHECK_KIND.COMMAND, read.GetCheckInterval(Define.PATLITE_CHECK_KIND.COMMAND));
+            Assert.Equal(6, read.PatliteOutputs.Count);
+            Assert.Equal(Define.PATLITE_BUZZER.ON, read.PatliteOutputs[5].PatliteBuzzer);
+            Assert.Equal("tower", read.PatliteName);
+            Assert.Equal(20, read.PatliteDelayTime);
+        }
+    
+
+        // A version 2.0 file: alarm and group conditions in the pre-2.1 elements, BCD condition values as their raw code, "datdatype".
+        const string OldProject = @"<project><version>2.0</version><id>1</id><name>old</name>
+<servers sequential_id='1'><server id='1'><host>h</host><drivers sequential_id='1'><driver id='1' type='CUNIT'>
+<signals sequential_id='3'><signal id='1'><name>b</name><addr>X0</addr><datatype>BIT</datatype></signal><signal id='2'><name>w</name><addr>D0</addr><datatype>BCD16</datatype></signal></signals>
+<alarms><alarm id='5' signal_id='1'><detect_cond>GT</detect_cond><detect_condval>0</detect_condval><recover_cond>LE</recover_cond><recover_condval>0</recover_condval><level>HEAVY</level><message>m</message></alarm></alarms>
+<groups sequential_id='3'><group id='1' effect='1'><name>g</name><save_always>0</save_always><save_condition_signal>2</save_condition_signal><save_condition>EQ</save_condition><save_condition_val>12</save_condition_val></group>
+<group id='2' effect='0'><name>h</name><save_always>0</save_always><save_conditions type='level'><save_condition index='0' signal='2' cond='GE' val='18'/></save_conditions></group></groups>
+<tables sequential_id='1'><table id='0' effect='1' datdatype='alarm'><keep_days>3</keep_days></table></tables>
+</driver></drivers></server></servers></project>";
+
+        [Fact]
+        public void OldFormatProjectFileLoads()
+        {
+            var reader = new TalsaroXmlReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(OldProject)));
+            Assert.True(reader.Read());
+            DriverConfig d = reader.ProjectConfigObj.GetServerById(1).GetDriverById(1);
+
+            AlarmConfig alarm = d.GetAlarmById(5);
+            Assert.Equal(Define.ALARM_LEVEL.HEAVY_ALARM, alarm.AlarmLevel);
+            Assert.Equal(AlarmInfo.ALARM_WATCH_TYPE.NORMAL, alarm.AlarmWatchType);
+            // on a BIT signal "> 0" is "= 1" and "<= 0" is "= 0"
+            Assert.Equal(new object[] { 1, "EQ", 1L }, new object[] { alarm.DetectSignalCond.SignalId, alarm.DetectSignalCond.Operator, alarm.DetectSignalCond.LVal });
+            Assert.Equal(new object[] { 1, "EQ", 0L }, new object[] { alarm.RecoverOrDetectToSignalCond.SignalId, alarm.RecoverOrDetectToSignalCond.Operator, alarm.RecoverOrDetectToSignalCond.LVal });
+
+            AbsSaveSignalCond old = d.GetGroupById(1).SaveCondition.GetSignalCond(Define.SAVE_COND_SIGNAL_TYPE.LEVEL, 0);
+            Assert.Equal(new object[] { 2, "EQ", 12L }, new object[] { old.SignalId, old.Operator, old.LVal });
+            // before 2.11 a BCD value was kept as its raw code: 0x12 is 12
+            Assert.Equal(12L, d.GetGroupById(2).SaveCondition.GetSignalCond(Define.SAVE_COND_SIGNAL_TYPE.LEVEL, 0).LVal);
+            Assert.Equal(3, d.GetAlarmDatabaseConfig().GetDatabaseTableConfigByIndex(0).KeepDays);
+
+            // an unknown driver type fails the whole load
+            reader = new TalsaroXmlReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(OldProject.Replace("CUNIT", "EZ_PARTS"))));
+            Assert.False(reader.Read());
+            Assert.Null(reader.ProjectConfigObj);
+        }
     }
 }

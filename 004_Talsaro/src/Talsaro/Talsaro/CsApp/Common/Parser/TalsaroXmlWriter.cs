@@ -33,6 +33,7 @@ namespace Talsaro.App.Parser
         /// <param name="projectConfig">プロジェクト設定情報</param>
         public bool Write(ProjectConfig projectConfig)
         {
+            bool result = false;
             talsaroXmlWriter = new XmlTextWriter(saveFile, Encoding.UTF8);
             talsaroXmlWriter.Formatting = Formatting.Indented;
 
@@ -42,7 +43,7 @@ namespace Talsaro.App.Parser
 
                 talsaroXmlWriter.WriteStartElement("project");   // プロジェクト設定
 
-                WriteProjectConfig(projectConfig);
+                result = WriteProjectConfig(projectConfig);
                 talsaroXmlWriter.WriteEndElement();
 
                 talsaroXmlWriter.WriteEndDocument();
@@ -57,7 +58,7 @@ namespace Talsaro.App.Parser
                 talsaroXmlWriter.Close();
             }
 
-            return true;
+            return result;
         }
 
         /// <summary>
@@ -1731,6 +1732,7 @@ namespace Talsaro.App.Parser
         /// <param name="tmdpdsConfig">TMPDS設定情報</param>
         public bool Write(TmpdsConfig tmdpdsConfig)
         {
+            bool result = false;
             talsaroXmlWriter = new XmlTextWriter(saveFile, Encoding.UTF8);
             talsaroXmlWriter.Formatting = Formatting.Indented;
 
@@ -1740,7 +1742,7 @@ namespace Talsaro.App.Parser
 
                 talsaroXmlWriter.WriteStartElement("tmpds");   // TMPDS設定
 
-                WriteTmpdsConfig(tmdpdsConfig);
+                result = WriteTmpdsConfig(tmdpdsConfig);
                 // タグを自己終了させないようにする。
                 talsaroXmlWriter.WriteFullEndElement();
 
@@ -1756,7 +1758,7 @@ namespace Talsaro.App.Parser
                 talsaroXmlWriter.Close();
             }
 
-            return true;
+            return result;
         }
 
         /// <summary>
