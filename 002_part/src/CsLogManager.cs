@@ -305,6 +305,7 @@ namespace Talsaro.Utility.Log
 
                 // リネーム
                 dataLakeFileClient.Rename(destinationName);
+                ret = true;
             }
             catch (Exception e)
             {
