@@ -750,28 +750,28 @@ namespace Talsaro.App.Common
 			string errMsgBlank = CommonMessageUtil.GetCommonResString("CSGL_VALUE_BLANK_MSG"); // 値が入力されていません。
 			if (textBoxEtherNetwork.Enabled)
 			{
-				if ( ! isValueRange(textBoxEtherNetwork.Text, ETHER_NETWORK_MIN, ETHER_NETWORK_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxEtherNetwork.Text, ETHER_NETWORK_MIN, ETHER_NETWORK_MAX, errMsg, errMsgBlank, label5.Text))
 				{
 					return false;
 				}
 			}
 			if (textBoxEtherStation.Enabled)
 			{
-				if ( ! isValueRange(textBoxEtherStation.Text, ETHER_STATION_MIN, ETHER_STATION_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxEtherStation.Text, ETHER_STATION_MIN, ETHER_STATION_MAX, errMsg, errMsgBlank, label6.Text))
 				{
 					return false;
 				}
 			}
 			if (textBoxHubNetwork.Enabled)
 			{
-				if ( ! isValueRange(textBoxHubNetwork.Text, HUB_NETWORK_MIN, HUB_NETWORK_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxHubNetwork.Text, HUB_NETWORK_MIN, HUB_NETWORK_MAX, errMsg, errMsgBlank, label10.Text))
 				{
 					return false;
 				}
 			}
 			if (textBoxHubStation.Enabled)
 			{
-				if ( ! isValueRange(textBoxHubStation.Text, HUB_STATION_MIN, HUB_STATION_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxHubStation.Text, HUB_STATION_MIN, HUB_STATION_MAX, errMsg, errMsgBlank, label11.Text))
 				{
 					return false;
 				}
@@ -783,13 +783,13 @@ namespace Talsaro.App.Common
 				if (ipaArray.Length != 4)
 				{
 					// IPアドレスが範囲が指定と違っていると設定不可
-					string warning = string.Format(CommonMessageUtil.GetCommonResString("CSGL_VALUE_OVER_MSG"), STR_IP_ADDRESS_MIN, STR_IP_ADDRESS_MAX);
+					string warning = string.Format(CommonMessageUtil.GetCommonResString("CSGL_VALUE_OVER_MSG"), radioButtonIPAddress.Text);
 					DialogResult msgBoxResult = MessageBox.Show(warning, this.Text , MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return false;
 				} else {
 					for (int idx = 0; idx < 4; idx++)
 					{
-						if ( ! isValueRange(ipaArray[idx], IP_ADDRESS_MIN, IP_ADDRESS_MAX, errMsg, errMsgBlank))
+						if ( ! isValueRange(ipaArray[idx], IP_ADDRESS_MIN, IP_ADDRESS_MAX, errMsg, errMsgBlank, radioButtonIPAddress.Text))
 						{
 							return false;
 						}
@@ -798,27 +798,27 @@ namespace Talsaro.App.Common
 			}
 			if (textBoxC24Station.Enabled)
 			{
-				if ( ! isValueRange(textBoxC24Station.Text, C24_STATION_MIN, C24_STATION_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxC24Station.Text, C24_STATION_MIN, C24_STATION_MAX, errMsg, errMsgBlank, label12.Text))
 				{
 					return false;
 				}
 			}
 
-			if ( ! isValueRange(textBoxCheckTime.Text, CHECK_TIME_MIN, CHECK_TIME_MAX, errMsg, errMsgBlank))
+			if ( ! isValueRange(textBoxCheckTime.Text, CHECK_TIME_MIN, CHECK_TIME_MAX, errMsg, errMsgBlank, label20.Text))
 			{
 				return false;
 			}
 
 			if (textBoxCCIECNetwork.Enabled)
 			{
-				if ( ! isValueRange(textBoxCCIECNetwork.Text, CCIEC_NETWORK_MIN, CCIEC_NETWORK_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxCCIECNetwork.Text, CCIEC_NETWORK_MIN, CCIEC_NETWORK_MAX, errMsg, errMsgBlank, label25.Text))
 				{
 					return false;
 				}
 			}
 			if (textBoxCCIEStation.Enabled)
 			{
-				if ( ! isValueRange(textBoxCCIEStation.Text, CCIEC_STATION_MIN, CCIEC_STATION_MAX, errMsg, errMsgBlank))
+				if ( ! isValueRange(textBoxCCIEStation.Text, CCIEC_STATION_MIN, CCIEC_STATION_MAX, errMsg, errMsgBlank, label26.Text))
 				{
 					return false;
 				}
@@ -855,15 +855,16 @@ namespace Talsaro.App.Common
 		/// <param name="valueMax"></param>
 		/// <param name="errMsg"></param>
 		/// <param name="errMsgBlank"></param>
+		/// <param name="itemName">メッセージの {0} に入れる項目名</param>
 		/// <returns></returns>
-		private bool isValueRange(string input, int valueMin, int valueMax, string errMsg, string errMsgBlank)
+		private bool isValueRange(string input, int valueMin, int valueMax, string errMsg, string errMsgBlank, string itemName)
 		{
 			int value;
 
 			if (string.IsNullOrEmpty(input))
 			{
 				// 空白の場合は設定不可
-				DialogResult msgBoxResult = MessageBox.Show(errMsgBlank, this.Text , MessageBoxButtons.OK, MessageBoxIcon.Information);
+				DialogResult msgBoxResult = MessageBox.Show(string.Format(errMsgBlank, itemName), this.Text , MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return false;
 			}
 
@@ -872,7 +873,7 @@ namespace Talsaro.App.Common
 			if (value < valueMin || value > valueMax)
 			{
 				// 範囲外の場合は設定不可
-				errMsg = string.Format(errMsg, valueMin, valueMax);
+				errMsg = string.Format(errMsg, itemName);
 				DialogResult msgBoxResult = MessageBox.Show(errMsg, this.Text , MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return false;
 			}
@@ -1110,6 +1111,7 @@ namespace Talsaro.App.Common
 				ezpartsDriverConfig.DestinationIONumber = 0;
 				ezpartsDriverConfig.MultiDropChannelNumber = 0;
 				ezpartsDriverConfig.ThroughNetworkType = 0;
+				ezpartsDriverConfig.IntelligentPreferenceBit = 0;
 				ezpartsDriverConfig.DidPropertyBit = 1;
 				ezpartsDriverConfig.DsidPropertyBit = 1;
 			}
@@ -1145,6 +1147,8 @@ namespace Talsaro.App.Common
 				ezpartsDriverConfig.PortNumber = 0;
 				ezpartsDriverConfig.BaudRate = 0;
 				ezpartsDriverConfig.DataBits = 0;
+				ezpartsDriverConfig.Parity = 0;
+				ezpartsDriverConfig.StopBits = 0;
 				ezpartsDriverConfig.Control = 0;
 				ezpartsDriverConfig.HostAddress = STR_IP_ADDRESS_MAX;
 				ezpartsDriverConfig.CpuTimeOut = 0;
@@ -1331,6 +1335,7 @@ namespace Talsaro.App.Common
 				}
 				ezpartsDriverConfig.DestinationIONumber = 0;
 				ezpartsDriverConfig.MultiDropChannelNumber = 0;
+				ezpartsDriverConfig.ThroughNetworkType = 0;
 				ezpartsDriverConfig.IntelligentPreferenceBit = 0;
 				ezpartsDriverConfig.DidPropertyBit = 1;
 				ezpartsDriverConfig.DsidPropertyBit = 1;
