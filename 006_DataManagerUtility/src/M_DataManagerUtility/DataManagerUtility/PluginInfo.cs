@@ -249,8 +249,8 @@ namespace Talsaro.App.DataManagerUtility {
                 try
                 {
                     xmlDoc = new XmlDocument();
-                    xmlDoc.Load(path + "\\plugin_ja.xml");
-                    m_ItemListPath = (path + "\\ItemNameList_ja.xml");
+                    xmlDoc.Load(Path.Combine(path, "plugin_ja.xml"));
+                    m_ItemListPath = Path.Combine(path, "ItemNameList_ja.xml");
                 }
                 catch (Exception ex)
                 {
@@ -258,7 +258,7 @@ namespace Talsaro.App.DataManagerUtility {
                     if (_logWrite != null)
                     {
                         _logWrite.Error(string.Format("{0} xml read error path={1}({2}) ret={3}",
-                                        LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), path + "\\plugin_ja.xml",
+                                        LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), Path.Combine(path, "plugin_ja.xml"),
                                         ex.Message, ret));
                     }
                 }
@@ -272,8 +272,8 @@ namespace Talsaro.App.DataManagerUtility {
                 try
                 {
                     xmlDoc = new XmlDocument();
-                    xmlDoc.Load(path + "\\plugin_en.xml");
-                    m_ItemListPath = (path + "\\ItemNameList_en.xml");
+                    xmlDoc.Load(Path.Combine(path, "plugin_en.xml"));
+                    m_ItemListPath = Path.Combine(path, "ItemNameList_en.xml");
                 }
                 catch (Exception ex)
                 {
@@ -281,7 +281,7 @@ namespace Talsaro.App.DataManagerUtility {
                     if (_logWrite != null)
                     {
                         _logWrite.Error(string.Format("{0} xml read error path={1}({2}) ret={3}",
-                                        LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), path + "\\plugin_en.xml",
+                                        LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), Path.Combine(path, "plugin_en.xml"),
                                         ex.Message, ret));
                     }
                 }
@@ -617,8 +617,8 @@ namespace Talsaro.App.DataManagerUtility {
                 ret = 10;
                 if (_logWrite != null)
                 {
-                    _logWrite.Error(string.Format("{0} xml Read error ret={1}"
-                                    , LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), ex.Message));
+                    _logWrite.Error(string.Format("{0} xml Read error({1}) ret={2}"
+                                    , LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), ex.Message, ret));
                 }
 
                 return ret;
@@ -660,6 +660,7 @@ namespace Talsaro.App.DataManagerUtility {
 
                                 foreach (ItemData data2 in dataItemList)
                                 {
+                                    if (_logWrite != null)
                                     _logWrite.Info(string.Format("{0} Item_ID={1} Item_Name={2}"
                                         , LogWriter.GetMethodName(MethodInfo.GetCurrentMethod()), data2.Id, data2.Name));
                                 }

@@ -85,7 +85,7 @@ namespace Talsaro.App.DataManagerUtility
                 {
                     try
                     {
-                        Path = string.Format("{0}\\{1}", _filePath, _fileName);
+                        Path = System.IO.Path.Combine(_filePath, _fileName);
                         
                         if (sf.GetFileLineNumber() != 0)
                         {
@@ -185,8 +185,8 @@ namespace Talsaro.App.DataManagerUtility
 
             for (int count = _maxLogFileCnt; 0 < count; count--)
             {
-                fileName1 = _filePath + @"\" + _fileName + "." + (count - 1).ToString();
-                fileName2 = _filePath + @"\" + _fileName + "." + (count).ToString();
+                fileName1 = System.IO.Path.Combine(_filePath, _fileName + "." + (count - 1).ToString());
+                fileName2 = System.IO.Path.Combine(_filePath, _fileName + "." + (count).ToString());
 
                 if (File.Exists(fileName1))
                 {
@@ -196,12 +196,12 @@ namespace Talsaro.App.DataManagerUtility
 
             if (0 <= _maxLogFileCnt)
             {
-                fileName1 = _filePath + @"\" + _fileName;
-                fileName2 = _filePath + @"\" + _fileName + ".0";
+                fileName1 = System.IO.Path.Combine(_filePath, _fileName);
+                fileName2 = System.IO.Path.Combine(_filePath, _fileName + ".0");
                 File.Copy(fileName1, fileName2, true);
             }
 
-            fileName1 = _filePath + @"\" + _fileName;
+            fileName1 = System.IO.Path.Combine(_filePath, _fileName);
             File.Delete(fileName1);
         }
     }

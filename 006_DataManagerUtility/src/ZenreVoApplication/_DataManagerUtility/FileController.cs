@@ -84,7 +84,7 @@ namespace Talsaro.App.DataManagerUtility
             }
             catch (Exception e)
             {
-                ret = Common.CommonDef.DIRECTORY_CREATE_ERR_CD;
+                ret = Common.CommonDef.FILE_MOVE_ERR_CD;
                 if (logWrite != null)
                 {
                     logWrite.Error($"{LogWriter.GetMethodName(MethodInfo.GetCurrentMethod())} move directory error " +
@@ -611,7 +611,7 @@ namespace Talsaro.App.DataManagerUtility
 
         public static string ConvPathDelimiter(string dirPath)
         {
-            string path2 = dirPath.Replace('/', '\\');
+            string path2 = dirPath.Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
 
             return path2;
         }

@@ -151,7 +151,7 @@ namespace Talsaro.App.DataManagerUtility
                 try
                 {
                     xmlDoc = new XmlDocument();
-                    xmlDoc.Load(path + "\\plugin_ja.xml");
+                    xmlDoc.Load(System.IO.Path.Combine(path, "plugin_ja.xml"));
                 }
                 catch (Exception ex)
                 {
@@ -161,7 +161,7 @@ namespace Talsaro.App.DataManagerUtility
                     {
                         _logWrite.Error(string.Format("{0} xml read error. path={1}({2}) ret={3}",
                                 LogWriter.GetMethodName(MethodBase.GetCurrentMethod()),
-                                path + "\\plugin_ja.xml", ex.Message, ret));
+                                System.IO.Path.Combine(path, "plugin_ja.xml"), ex.Message, ret));
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace Talsaro.App.DataManagerUtility
                 try
                 {
                     xmlDoc = new XmlDocument();
-                    xmlDoc.Load(path + "\\plugin_en.xml");
+                    xmlDoc.Load(System.IO.Path.Combine(path, "plugin_en.xml"));
                 }
                 catch (Exception ex)
                 {
@@ -186,7 +186,7 @@ namespace Talsaro.App.DataManagerUtility
                     {
                         _logWrite.Error(string.Format("{0} xml read error. path={1}({2}) ret={3}",
                                 LogWriter.GetMethodName(MethodBase.GetCurrentMethod()),
-                                path + "\\plugin_en.xml", ex.Message, ret));
+                                System.IO.Path.Combine(path, "plugin_en.xml"), ex.Message, ret));
                     }
                 }
             }

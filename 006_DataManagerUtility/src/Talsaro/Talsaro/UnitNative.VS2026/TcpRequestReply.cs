@@ -319,6 +319,7 @@ namespace Talsaro.App.DataManagerUtility
                     _logWrite.Error(string.Format("{0} not initialized error ret={1}",
                             LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), ret));
                 }
+                return ret;
             }
 
             reqNum = GetCommunicationId();
@@ -334,7 +335,7 @@ namespace Talsaro.App.DataManagerUtility
             ret = FileController.StringToUTF8Byte(sendstr, ref sendByte, _logWrite);
             if (ret == 0)
             {
-                AsyncSend(sendByte);
+                ret = AsyncSend(sendByte);
             }
 
             return ret;
@@ -363,9 +364,10 @@ namespace Talsaro.App.DataManagerUtility
                 ret = 21;
                 if (_logWrite != null)
                 {
-                    _logWrite.Error(string.Format("{0} not initialized error",
+                    _logWrite.Error(string.Format("{0} not initialized error ret={1}",
                             LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), ret));
                 }
+                return ret;
             }
 
             repNum = GetCommunicationId();
@@ -390,7 +392,7 @@ namespace Talsaro.App.DataManagerUtility
             }
             if (ret == 0)
             {
-                AsyncSend(sendByte);
+                ret = AsyncSend(sendByte);
             }
 
             return ret;
