@@ -6,8 +6,6 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using CsHistManager;
-using DataManagerTypes;
-using DataManagerUtility;
 using Talsaro.App.Common;
 using Talsaro.App.PrjManager;
 using Talsaro.Utility.Log;

@@ -46,7 +46,7 @@ namespace Talsaro.App.HistManager
                 for (int j = 0; j < signalCnt; ++j)
                 {
                     EngValueConvert evc = null;
-                    gpi.AddPlcSignal(j, Define.DATA_TYPE.DATA_TYPE_FLOAT, null, evc);
+                    gpi.AddPlcSignal(j, Define.DATA_TYPE.FLOAT, null, evc);
                 }
 
                 retList.Add(gpi);
@@ -140,7 +140,7 @@ namespace Talsaro.App.HistManager
                     for (int j = 0; j < gc.SignalCount; ++j)
                     {
                         EngValueConvert evc = null;
-                        startPlotInfo.AddPlcSignal(j, Define.DATA_TYPE.DATA_TYPE_FLOAT, null, evc);
+                        startPlotInfo.AddPlcSignal(j, Define.DATA_TYPE.FLOAT, null, evc);
                     }
 
                     startPlotInfo.ObjectCopy(gc, cond.showSignalList, (GraphPlotInfo)mappingList[0], startPlotInfo);
@@ -190,7 +190,7 @@ namespace Talsaro.App.HistManager
                         for (int k = 0; k < gc.SignalCount; ++k)
                         {
                             EngValueConvert evc = null;
-                            interpolatedPitch.AddPlcSignal(k, Define.DATA_TYPE.DATA_TYPE_FLOAT, null, evc);
+                            interpolatedPitch.AddPlcSignal(k, Define.DATA_TYPE.FLOAT, null, evc);
                         }
 
                         if (dataPitch.DateTimeGMT == workPlotInfo.DateTimeGMT)
@@ -282,7 +282,7 @@ namespace Talsaro.App.HistManager
                     for (int j = 0; j < gc.SignalCount; ++j)
                     {
                         EngValueConvert evc = null;
-                        startPlotInfo.AddPlcSignal(j, Define.DATA_TYPE.DATA_TYPE_FLOAT, null, evc);
+                        startPlotInfo.AddPlcSignal(j, Define.DATA_TYPE.FLOAT, null, evc);
                     }
 
                     startPlotInfo.ObjectCopy(gc, cond.showSignalList, (GraphPlotInfo)mappingList[0], startPlotInfo);
@@ -333,7 +333,7 @@ namespace Talsaro.App.HistManager
                         for (int k = 0; k < gc.SignalCount; ++k)
                         {
                             EngValueConvert evc = null;
-                            interpolatedPitch.AddPlcSignal(k, Define.DATA_TYPE.DATA_TYPE_FLOAT, null, evc);
+                            interpolatedPitch.AddPlcSignal(k, Define.DATA_TYPE.FLOAT, null, evc);
                         }
 
                         // １：正確な座標の際は、その座標を使用
@@ -478,7 +478,7 @@ namespace Talsaro.App.HistManager
             {
                 if (prevDt == workPlotInfo.DateTimeGMT)
                 {
-                    workPlotInfo.ChangeSignalType(Define.DATA_TYPE.DATA_TYPE_NONE, 0, signalCnt);
+                    workPlotInfo.ChangeSignalType(Define.DATA_TYPE.INVALID, 0, signalCnt);
                 }
                 else
                 {

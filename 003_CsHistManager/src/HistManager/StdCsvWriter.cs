@@ -83,7 +83,7 @@ namespace Talsaro.App.HistManager
         /// <param name="csvName">出力先CSVファイルパス</param>
         public void WriteData(string csvName)
         {
-            if (stdData.FileType == BaseFileType.SEQ)
+            if (stdData.FileType == BaseFileType.AlarmData)
             {
                 // 接続部とのデータを合わせる（順番を先頭に）
                 DataTable recData = stdData.DtRecordData;
@@ -218,7 +218,7 @@ namespace Talsaro.App.HistManager
             string csvHeaderFmt = string.Empty;
             EngValueConvert engConvert = null;
             DataView dDataView;
-            if (stdData.FileType == BaseFileType.SEQ)
+            if (stdData.FileType == BaseFileType.AlarmData)
             {
                 // 接続部とのデータを合わせる（順番を先頭に）
                 DataTable dr = stdData.DtEntryDefine.Clone();
@@ -262,17 +262,17 @@ namespace Talsaro.App.HistManager
                     // プロットデータファイルが存在しない場合は、時刻やシグナルの部分を出力しない
                     if (!this.stdData.IsExistPlotDateFile)
                     {
-                        if ((dataUse == DataUseEnum.SIGNAL_POINT_DATA) ||
-                            (dataUse == DataUseEnum.SIGNAL_POINT_DATA_VC) ||
-                            (dataUse == DataUseEnum.DATE_TIME) ||
-                            (dataUse == DataUseEnum.SIGNAL_POINT_DATA_VL) ||
-                            (dataUse == DataUseEnum.TIME_STAMP))
+                        if ((dataUse == DataUseEnum.HsdlDataLoggingIndex) ||
+                            (dataUse == DataUseEnum.SpuLoggingDataIndex) ||
+                            (dataUse == DataUseEnum.HsdlDataLoggingDateTimeNanosecond) ||
+                            (dataUse == DataUseEnum.SpuLoggingDataSampleIndex) ||
+                            (dataUse == DataUseEnum.HsdlEventLoggingDateTimeNanosecond))
                         {
                             continue;
                         }
                     }
                     // 再生タイトル情報()は出力しない
-					if (dataUse != DataUseEnum.REPRODUCT_TITLE)
+					if (dataUse != DataUseEnum.TalsaroLinkDataInfo)
                     {
                         if (csvDataTyp != string.Empty) { csvDataTyp += SEPARATOR; }
                         if (csvDataType != string.Empty) { csvDataType += SEPARATOR; }
@@ -280,16 +280,16 @@ namespace Talsaro.App.HistManager
 
                         csvDataTyp += typeDefine.GetCsvDataTypeInfoColumn((ushort)row["dataUse"], (ushort)row["dataType"]);
                         // CSVに変換式が含まれていることを検索ツール側に伝える。
-                        if (engConvert.ConvertFlag != EngValueConvert.ConvetFlagType.None)
+                        if (engConvert.ConvertFlag != EngValueConvert.ConvetFlagType.NONE)
                         {
                             csvDataTyp += "*";
                         }
                         csvDataType += row["dataUse"];
 
-                        if ((DataUseEnum)dataUse == DataUseEnum.COMMENT_SIGNAL ||
-                            (DataUseEnum)dataUse == DataUseEnum.VALUE_CHANGE_SIGNAL_VALUE ||
-                            (DataUseEnum)dataUse == DataUseEnum.TIME_SERIES_SIGNAL_COLOR ||
-                            (DataUseEnum)dataUse == DataUseEnum.BRC_TIME)
+                        if ((DataUseEnum)dataUse == DataUseEnum.HsdlEventLoggingMonitoringData ||
+                            (DataUseEnum)dataUse == DataUseEnum.GOTRecipeDeviceValue ||
+                            (DataUseEnum)dataUse == DataUseEnum.TalsaroTrendData ||
+                            (DataUseEnum)dataUse == DataUseEnum.SpuLoggingDataTrendData)
                         {
                             csvHeaderFmt += ConvertCsvField(
                                 String.Format(
@@ -316,7 +316,7 @@ namespace Talsaro.App.HistManager
         /// <param name="sw">書き込み先</param>
         protected void WriteDataRecord(StreamWriter sw, DataTable recData)
         {
-            this.WriteDataRecord(sw, recData, null, Talsaro.App.Common.Define.DISP_FORM_OF_SIGNAL_VALUE.LABEL);
+            this.WriteDataRecord(sw, recData, null, Talsaro.App.Common.Define.DISP_FORM_OF_SIGNAL_VALUE.DEC);
         }
         /// <summary>
         /// データ出力本体部を出力する
@@ -334,7 +334,7 @@ namespace Talsaro.App.HistManager
             //初回始端の出力順番を直さないといけないので対応
             dataView_temp.Sort = ("dataUse");
             DataView viewData;
-            if (stdData.FileType == BaseFileType.SEQ)
+            if (stdData.FileType == BaseFileType.AlarmData)
             {
                 // 接続部とのデータを合わせる（順番を先頭に）
                 DataTable dr = stdData.DtEntryDefine.Clone();
@@ -397,22 +397,22 @@ namespace Talsaro.App.HistManager
                     if (lineData != string.Empty || hasLine == true) { lineData = lineData + SEPARATOR; }
                     switch (dataUse)
                     {
-                        case DataUseEnum.TIME_SERIES_SIGNAL:
-                        case DataUseEnum.TIME_SERIES_SIGNAL_VC:
-                        case DataUseEnum.TIME_SERIES_SIGNAL_VL:
-                        case DataUseEnum.RECORD_TIME:
+                        case DataUseEnum.TalsaroTrendCollectTimeSecond:
+                        case DataUseEnum.TalsaroAlarmDetectTimeSecond:
+                        case DataUseEnum.TalsaroAlarmRevertTimeSecond:
+                        case DataUseEnum.TalsaroAlarmConfirmedTimeSecond:
                             DateTime datetimeDate1 = DateUtil.ConvertToLocalDateTime((DateTime)recData.Rows[rows][col]);
                             lineData = lineData + ConvertCsvField(String.Format("{0:yyyy/MM/dd}", datetimeDate1) + String.Format(" {0:HH:mm:ss}", datetimeDate1));
                             break;
-                        case DataUseEnum.TIME_SERIES_SIGNAL_MS:
-                        case DataUseEnum.TIME_SERIES_SIGNAL_MS_VC:
-                        case DataUseEnum.TIME_SERIES_SIGNAL_MS_VL:
-                        case DataUseEnum.RECORD_TIME_MS:
+                        case DataUseEnum.TalsaroTrendCollectTimeMillisecond:
+                        case DataUseEnum.TalsaroAlarmDetectTimeMillisecond:
+                        case DataUseEnum.TalsaroAlarmRevertTimeMilliecond:
+                        case DataUseEnum.TalsaroAlarmConfirmedTimeMillisecond:
                             int msColumnIndex = -1;    // mili second column index
 
-                            if (dataUse == DataUseEnum.TIME_SERIES_SIGNAL_MS)
+                            if (dataUse == DataUseEnum.TalsaroTrendCollectTimeMillisecond)
                             {
-                                msColumnIndex = dataView_temp.Find(((UInt16)DataUseEnum.TIME_SERIES_SIGNAL).ToString());
+                                msColumnIndex = dataView_temp.Find(((UInt16)DataUseEnum.TalsaroTrendCollectTimeSecond).ToString());
                             }
                             else
                             {
@@ -425,13 +425,13 @@ namespace Talsaro.App.HistManager
                                 lineData += ConvertCsvField(((DateTime)recData.Rows[rows][col]).Millisecond.ToString().PadLeft(3, '0'));
                             }
                             break;
-                        case DataUseEnum.PLOT_DATA_LINE_FLAG:
+                        case DataUseEnum.TalsaroTrendErrorCode:
                             isKessoku = (((int)recData.Rows[rows][col]) != 0);
                             // "dataflag" output
                             lineData += ConvertCsvField(recData.Rows[rows][col].ToString());
                             break;
-                        case DataUseEnum.TIME_SERIES_SIGNAL_COLOR:
-                        case DataUseEnum.TIME_SERIES_SIGNAL_COLOR_VC:
+                        case DataUseEnum.TalsaroTrendData:
+                        case DataUseEnum.GOTDataTrendData:
                             string colorDataStr = string.Empty;
                             if (isKessoku)
                             {
@@ -448,33 +448,33 @@ namespace Talsaro.App.HistManager
                             }
                             lineData += ConvertCsvField(colorDataStr);
                             break;
-                        case DataUseEnum.VALUE_CHANGE_SIGNAL_COLOR:
+                        case DataUseEnum.GOTAlarmExtLevel:
                             lineData += StdDataConverter.GetAlarmLevelString(recData.Rows[rows][col].ToString());
                             break;
-                        case DataUseEnum.ALARM_ACK_TIME:
-                        case DataUseEnum.ALARM_END_ACK_TIME:
+                        case DataUseEnum.GOTAlarmConfirmDate:
+                        case DataUseEnum.GOTAlarmExtConfirmDate:
                             if (!recData.Rows[rows].IsNull(col))
                             {
                                 DateTime alarmAckAndEndTime = (DateTime)recData.Rows[rows][col];
                                 lineData += alarmAckAndEndTime.ToString("HH:mm:ss");
                             }
                             break;
-                        case DataUseEnum.DI_ON_TIME_ACCUMULATOION:
-                        case DataUseEnum.VALUE_CHANGE_SIGNAL_TIMEACCUMULATION:
-                        case DataUseEnum.VALUE_CHANGE_SIGNAL_TIMEACCUMULATION_VL:
+                        case DataUseEnum.GOTAlarmIncreaseTime:
+                        case DataUseEnum.GOTAlarmExtDownIncreaseTime:
+                        case DataUseEnum.GOTAlarmExtDownTime:
                             if (!recData.Rows[rows].IsNull(col))
                             {
                                 DateTime diOnTimeAccumu = (DateTime)recData.Rows[rows][col];
                                 lineData += StdDataConverter.GetAccumulateTimeString(diOnTimeAccumu);
                             }
                             break;
-                        case DataUseEnum.VALUE_CHANGE_SIGNAL_COMMENT:
+                        case DataUseEnum.GOTDataLogEnabledFlug:
                             lineData += ByteArrayToString(recData.Rows[rows][col] as byte[]);
                             break;
-                        case DataUseEnum.BIT_CHANGE_INFO_TIME:
-                        case DataUseEnum.BRC_TIME:
-                        case DataUseEnum.BIT_CHANGE_INFO_TIME_VC:
-                        case DataUseEnum.BIT_CHANGE_INFO_TIME_VL:
+                        case DataUseEnum.HsdlDataLoggingTrendData:
+                        case DataUseEnum.SpuLoggingDataTrendData:
+                        case DataUseEnum.DbTrendData:
+                        case DataUseEnum.DbEventData:
                             Define.DATA_TYPE dataType_enum = StdDataConverter.GetDatatype(dataType);
                             object valueObj = null;
                             if (dataType_enum == Define.DATA_TYPE.STRING)
@@ -494,13 +494,13 @@ namespace Talsaro.App.HistManager
                             lineData = lineData + data;
 
                             break;
-                        case DataUseEnum.DATE_TIME:
-                        case DataUseEnum.TIME_STAMP:
-                        case DataUseEnum.START_END_TIME:
-                        case DataUseEnum.ALARM_OCCUR_TIME:
+                        case DataUseEnum.HsdlDataLoggingDateTimeNanosecond:
+                        case DataUseEnum.HsdlEventLoggingDateTimeNanosecond:
+                        case DataUseEnum.SpuLoggingDataNanoSecond:
+                        case DataUseEnum.DbTrendDateTimeNanosecond:
                             lineData += String.Format("{0:D9}", recData.Rows[rows][col]);
                             break;
-                        case DataUseEnum.TIME_YEAR:
+                        case DataUseEnum.HsdlDataLoggingDateTimeSecond:
                             DateTime yymdDate = (DateTime)recData.Rows[rows][col];
                             lineData += ConvertCsvField(yymdDate.ToString());
 
@@ -516,22 +516,22 @@ namespace Talsaro.App.HistManager
                             }
                             lineData += yymdMil;
                             break;
-                        case DataUseEnum.REPRODUCT_TITLE:
+                        case DataUseEnum.TalsaroLinkDataInfo:
                             //再生タイトル情報の改行分削除
                             lineData = lineData.TrimEnd(SEPARATOR.ToCharArray());
                             break;
                         default:
                             string data2 = string.Empty;
-                            if (StdDataConverter.GetDatatype(dataType) == Define.DATA_TYPE.BIT_STREAM)
+                            if (StdDataConverter.GetDatatype(dataType) == Define.DATA_TYPE.BINARY)
                             {
                                 data2 = GraphPlotInfo.ToDispSignalValueString(
-                                    recData.Rows[rows][col], Define.DATA_TYPE.BIT_STREAM,
+                                    recData.Rows[rows][col], Define.DATA_TYPE.BINARY,
                                     signalFormat, true,
                                     string.Empty);
                             }
                             else
                             {
-                                if (engConvert.ConvertFlag == EngValueConvert.ConvetFlagType.None)
+                                if (engConvert.ConvertFlag == EngValueConvert.ConvetFlagType.NONE)
                                 {
                                     // 規程値変換不要。
                                     data2 = recData.Rows[rows][col].ToString();
@@ -560,11 +560,11 @@ namespace Talsaro.App.HistManager
                     {
                         if (!this.stdData.IsExistPlotDateFile)
                         {
-                            if ((dataUse == DataUseEnum.SIGNAL_POINT_DATA) ||
-                                (dataUse == DataUseEnum.SIGNAL_POINT_DATA_VC) ||
-                                (dataUse == DataUseEnum.DATE_TIME) ||
-                                (dataUse == DataUseEnum.SIGNAL_POINT_DATA_VL) ||
-                                (dataUse == DataUseEnum.TIME_STAMP))
+                            if ((dataUse == DataUseEnum.HsdlDataLoggingIndex) ||
+                                (dataUse == DataUseEnum.SpuLoggingDataIndex) ||
+                                (dataUse == DataUseEnum.HsdlDataLoggingDateTimeNanosecond) ||
+                                (dataUse == DataUseEnum.SpuLoggingDataSampleIndex) ||
+                                (dataUse == DataUseEnum.HsdlEventLoggingDateTimeNanosecond))
                             {
                                 hasLine = false;
                                 continue;

@@ -12,7 +12,9 @@ using Talsaro.App.Common;
 using Talsaro.App.DataManagerTypes;
 using Talsaro.App.DataManagerUtility;
 using Talsaro.Utility.Log;
-using Talsaro.App.Common.EngValueConvert;
+using static Talsaro.App.Common.EngValueConvert;
+using Define = Talsaro.App.Common.Define;
+using LogWriter = Talsaro.Utility.Log.LogWriter;
 
 namespace Talsaro.App.HistManager
 {
@@ -314,16 +316,16 @@ namespace Talsaro.App.HistManager
                 #region サブヘッダー
                 switch (dataUse)
                 {
-                    case DataUseEnum.HISTLOT_ID:
+                    case DataUseEnum.TalsaroTrendLotNo:
                         namelineList.Add(ConvertCsvField(string.Format(this.TREND_SIGNAL_DATA_HEADER_STRING, lotNoSc.SignalName, lotNoSc.DeviceAddress, lotNoSc.Unit)));
-                        if (lotNoSc.ConvertFlag != ConvetFlagType.Normal)
+                        if (lotNoSc.ConvertFlag != ConvetFlagType.NONE)
                         {
                             dataList[i] += "*";
                         }
                         break;
-                    case DataUseEnum.LOT_TYPE:
+                    case DataUseEnum.TalsaroTrendLotType:
                         namelineList.Add(ConvertCsvField(string.Format(this.TREND_SIGNAL_DATA_HEADER_STRING, lotTypeSc.SignalName, lotTypeSc.DeviceAddress, lotTypeSc.Unit)));
-                        if (lotTypeSc.ConvertFlag != ConvetFlagType.Normal)
+                        if (lotTypeSc.ConvertFlag != ConvetFlagType.NONE)
                         {
                             dataList[i] += "*";
                         }
@@ -350,7 +352,7 @@ namespace Talsaro.App.HistManager
             List<string> namelineList = new List<string>();
 
             // 変換フラグは設定ファイルからの読み出しに変更
-            if (sc.ConvertFlag == ConvetFlagType.Normal)
+            if (sc.ConvertFlag == ConvetFlagType.NONE)
             {
                 dataList.Add(sc.DataTypeString);
             }
@@ -360,7 +362,7 @@ namespace Talsaro.App.HistManager
             }
             uselineList.Add(((ushort)dataUse).ToString());
 
-            if (dataUse == DataUseEnum.TREND_SIGNAL_VALUE || (int)dataUse == 504)
+            if (dataUse == DataUseEnum.TalsaroTrendData || (int)dataUse == 504)
             {
                 namelineList.Add(ConvertCsvField(string.Format(this.TREND_SIGNAL_DATA_HEADER_STRING, sc.SignalName, sc.DeviceAddress, sc.Unit)));
             }
@@ -514,67 +516,67 @@ namespace Talsaro.App.HistManager
 
                 //通常のデータ出力ではなく、Q_...列のデータ出力
                 // データ出力ではなく、用途出力
-                if ((dtype != Define.DATA_TYPE.SIGNAL_ATTR &&
-                   dtype != Define.DATA_TYPE.SIGNAL_EXTRA_DATA &&
-                   dtype != Define.DATA_TYPE.SIGNAL_ALARM &&
-                   dtype != Define.DATA_TYPE.PULSE))
+                if ((dtype != Define.DATA_TYPE.USER &&
+                   dtype != Define.DATA_TYPE.OTHER &&
+                   dtype != Define.DATA_TYPE.ALARM &&
+                   dtype != Define.DATA_TYPE.DIGITALEVENT))
                 {
                     switch (dataUse)
                     {
                         // トレンド、ログ
-                        case DataUseEnum.RECORDINIT_TIMESTAMP:
-                        case DataUseEnum.RECORD_TIMESTAMP:
-                        case DataUseEnum.HEADER_TIMESTAMP:
-                        case DataUseEnum.DATALOGGING_START_TIMESTAMP:
-                        case DataUseEnum.DATALOGGING_END_TIMESTAMP:
+                        case DataUseEnum.TalsaroTrendCollectTimeSecond:
+                        case DataUseEnum.GOTDataCollectTimeSecond:
+                        case DataUseEnum.DbTrendDateTimeSecond:
+                        case DataUseEnum.HsdlDataLoggingDateTimeSecond:
+                        case DataUseEnum.SpuLoggingDataDateTimeSecond:
                             // #20884 出力データの時刻を事象時刻にする
                             {
                                 var temptime = this.GetLocalTime(plot.DateTimeGMT);
                                 data = string.Format("{0:yyyy/MM/dd}", temptime) + string.Format(" {0:HH:mm:ss}", temptime);
                             }
                             break;
-                        case DataUseEnum.MILLISECOND:
+                        case DataUseEnum.TalsaroTrendCollectTimeMillisecond:
                             // トレンド
                             data = plot.DateTimeGMT.Millisecond.ToString().PadLeft(3, '0');
                             break;
 
-                        case DataUseEnum.ERROR_CODE:
+                        case DataUseEnum.TalsaroTrendErrorCode:
                             // トレンド
                             data = plot.ErrorCode.ToString();
                             break;
 
-                        case DataUseEnum.SEQ_NO:
+                        case DataUseEnum.TalsaroTrendSequenceNo:
                             // トレンド
                             data = plot.SeqNo.ToString();
                             break;
 
-                        case DataUseEnum.HISTLOT_ID:
+                        case DataUseEnum.TalsaroTrendLotNo:
                             data = GraphPlotInfo.GetDispLotNoString(plot, true);
                             //Primary Lot Solt出力
                             break;
 
-                        case DataUseEnum.LOT_TYPE:
+                        case DataUseEnum.TalsaroTrendLotType:
                             data = GraphPlotInfo.GetDispLotTypeString(plot, true);
                             //Primary Lot Type出力
                             break;
 
-                        case DataUseEnum.RECORD_INDEX:
+                        case DataUseEnum.SpuLoggingDataIndex:
                             // ログ
                             data = plot.RecordIndex.ToString();
                             break;
 
-                        case DataUseEnum.DATALOGGING_INDEX:
-                        case DataUseEnum.DATALOGGING_END_INDEX:
+                        case DataUseEnum.HsdlDataLoggingIndex:
+                        case DataUseEnum.SpuLoggingDataSampleIndex:
                             data = (plot.DataLoggingIndex == null ? string.Empty : plot.DataLoggingIndex.ToString());
                             // ログ
                             break;
 
-                        case DataUseEnum.TRIGGER_OCCURRED_FLAG:
+                        case DataUseEnum.HsdlDataLoggingTriggerOccurredFlag:
                             data = ((int)plot.TriggerOccurredFlag).ToString();
                             // ログ
                             break;
 
-                        case DataUseEnum.LOGENABLED_FLAG:
+                        case DataUseEnum.GOTDataLogEnabledFlug:
                             data = ByteArrayToString(plot.LogEnabledFlag);
                             break;
 
@@ -583,7 +585,7 @@ namespace Talsaro.App.HistManager
                     }
 
                     // 精度が-9になる場合があるから、0で埋める
-                    if (dataUse == DataUseEnum.DATETIME_PRECISION || dataUse == DataUseEnum.LOG_TIMESTAMP_PRECISION || dataUse == DataUseEnum.DATALOGGING_TIMESTAMP_PRECISION)
+                    if (dataUse == DataUseEnum.HsdlDataLoggingDateTimeNanosecond || dataUse == DataUseEnum.SpuLoggingDataNanoSecond || dataUse == DataUseEnum.DbTrendDateTimeNanosecond)
                     {
                         data = string.Format("{0:D9}", plot.NanoSecond);
                     }
@@ -613,12 +615,12 @@ namespace Talsaro.App.HistManager
             for (int signalId = 0, count = plot.GetTypeLength(); signalId < count; signalId++)
             {
                 int dtype = (int)plot.GetType(signalId);
-                if (dtype != (int)Define.DATA_TYPE.SIGNAL_ATTR &&
-                   dtype != (int)Define.DATA_TYPE.SIGNAL_EXTRA_DATA &&
-                   dtype != (int)Define.DATA_TYPE.MESSAGE_ID1 &&
-                   dtype != (int)Define.DATA_TYPE.MONITOR_DATA &&
-                   dtype != (int)Define.DATA_TYPE.SIGNAL_ALARM &&
-                   dtype != (int)Define.DATA_TYPE.PULSE)
+                if (dtype != (int)Define.DATA_TYPE.USER &&
+                   dtype != (int)Define.DATA_TYPE.OTHER &&
+                   dtype != (int)Define.DATA_TYPE.INTERLOCK &&
+                   dtype != (int)Define.DATA_TYPE.ENUM &&
+                   dtype != (int)Define.DATA_TYPE.ALARM &&
+                   dtype != (int)Define.DATA_TYPE.DIGITALEVENT)
                 {
                     ret = false;
                 }

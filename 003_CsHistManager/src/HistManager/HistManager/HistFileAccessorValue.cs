@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using Talsaro.App.Common;
-using Talsaro.App.Common.Define;
-using Talsaro.App.Common.ValueSearchInfo;
+using static Talsaro.App.Common.Define;
+using static Talsaro.App.Common.ValueSearchInfo;
 using Talsaro.Utility.Log;
 
 namespace Talsaro.App.HistManager
@@ -11,7 +11,7 @@ namespace Talsaro.App.HistManager
     {
         public ArrayList valueSummaryList;
         public string DevAddress = string.Empty;
-        public CONDITION_OPERATOR TermID = CONDITION_OPERATOR.CO_NOT_DEFINED;
+        public CONDITION_OPERATOR TermID = CONDITION_OPERATOR.NONE;
         public int changePointSearch;
         public DATA_TYPE DataType;
         public object ConditionValue;
@@ -60,7 +60,7 @@ namespace Talsaro.App.HistManager
             GraphPlotInfo gpInfoBefore = null;
             int hitIdx = -1;
 
-            if (termID == CONDITION_OPERATOR.CO_MINIMUM)
+            if (termID == CONDITION_OPERATOR.MIN)
                 hitVal = Convert.ToDouble("-1.797E308");
             else
                 hitVal = Convert.ToDouble("1.797E308");
@@ -76,16 +76,16 @@ namespace Talsaro.App.HistManager
 
                     switch (this.DataType)
                     {
-                        case DATA_TYPE.DT_SINT:
-                        case DATA_TYPE.DT_INT:
-                        case DATA_TYPE.DT_UINT:
-                        case DATA_TYPE.DT_ENUM:
-                        case DATA_TYPE.DT_WORD:
-                        case DATA_TYPE.DT_TIME:
-                        case DATA_TYPE.DT_DATE:
-                        case DATA_TYPE.DT_SET:
+                        case DATA_TYPE.BYTE:
+                        case DATA_TYPE.WORD:
+                        case DATA_TYPE.UWORD:
+                        case DATA_TYPE.UBYTE:
+                        case DATA_TYPE.LONG:
+                        case DATA_TYPE.ULONG:
+                        case DATA_TYPE.BCD16:
+                        case DATA_TYPE.BCD32:
                             long tmpInt = Convert.ToInt64(tmpObj);
-                            if (termID == CONDITION_OPERATOR.CO_MINIMUM)
+                            if (termID == CONDITION_OPERATOR.MIN)
                             {
                                 if (tmpInt > hitVal)
                                     isSelected = true;
@@ -104,10 +104,10 @@ namespace Talsaro.App.HistManager
                             }
                             break;
 
-                        case DATA_TYPE.DT_REAL:
-                        case DATA_TYPE.DT_CHANNEL_STATUS:
+                        case DATA_TYPE.FLOAT:
+                        case DATA_TYPE.DOUBLE:
                             double tmpDouble = Convert.ToDouble(tmpObj.ToString());
-                            if (termID == CONDITION_OPERATOR.CO_MINIMUM)
+                            if (termID == CONDITION_OPERATOR.MIN)
                             {
                                 if (tmpDouble > hitVal)
                                     isSelected = true;
@@ -159,7 +159,7 @@ namespace Talsaro.App.HistManager
 
                     switch (this.DataType)
                     {
-                        case DATA_TYPE.DT_BOOL:
+                        case DATA_TYPE.BIT:
                             bool val = ResultBoolValCompare(termID, tmpObj);
                             if (val == false || i == 0)   // Don't forget 0 piece!
                                 continue;
@@ -169,12 +169,12 @@ namespace Talsaro.App.HistManager
                             type = gpInfo.GetType(this.SignalIndex);
                             switch (type)
                             {
-                                case DATA_TYPE.DT_NO_DATA:
-                                case DATA_TYPE.DT_ERROR:
+                                case DATA_TYPE.INVALID:
+                                case DATA_TYPE.NA:
                                     hitIdx = i;
                                     break;
 
-                                case DATA_TYPE.DT_BOOL:
+                                case DATA_TYPE.BIT:
                                     Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                     bool tmpBeforeBool = Convert.ToBoolean(tmpBefObjVal);
                                     if (tmpBool == tmpBeforeBool)
@@ -226,18 +226,18 @@ namespace Talsaro.App.HistManager
                     EngValueConvert engValueConvert = gpInfoBefore.GetEngValConf(this.SignalIndex);
 
                     DATA_TYPE convertDataType;
-                    if (engValueConvert == null || engValueConvert.ConvertFlag == EngValueConvert.ConvetFlagType.BASIC)
+                    if (engValueConvert == null || engValueConvert.ConvertFlag == EngValueConvert.ConvetFlagType.NONE)
                     {
                         convertDataType = DataType;
                     }
                     else
                     {
-                        convertDataType = DATA_TYPE.DT_REAL;
+                        convertDataType = DATA_TYPE.FLOAT;
                     }
 
                     switch (convertDataType)
                     {
-                        case DATA_TYPE.DT_BOOL:
+                        case DATA_TYPE.BIT:
                             bool val = ResultBoolValCompare(termID, tmpObj);
                             if (val == false)
                                 continue;
@@ -254,12 +254,12 @@ namespace Talsaro.App.HistManager
                             type = gpInfo.GetType(this.SignalIndex);
                             switch (type)
                             {
-                                case DATA_TYPE.DT_NO_DATA:
-                                case DATA_TYPE.DT_ERROR:
+                                case DATA_TYPE.INVALID:
+                                case DATA_TYPE.NA:
                                     hitIdx = i;
                                     break;
 
-                                case DATA_TYPE.DT_BOOL:
+                                case DATA_TYPE.BIT:
                                     Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                     bool tmpBeforeBool = Convert.ToBoolean(tmpBefObjVal);
                                     if (tmpBool == tmpBeforeBool)
@@ -270,14 +270,14 @@ namespace Talsaro.App.HistManager
                             }
                             break;
 
-                        case DATA_TYPE.DT_UINT:
-                        case DATA_TYPE.DT_SINT:
-                        case DATA_TYPE.DT_ENUM:
-                        case DATA_TYPE.DT_TIME:
-                        case DATA_TYPE.DT_INT:
-                        case DATA_TYPE.DT_WORD:
-                        case DATA_TYPE.DT_DATE:
-                        case DATA_TYPE.DT_SET:
+                        case DATA_TYPE.UWORD:
+                        case DATA_TYPE.BYTE:
+                        case DATA_TYPE.UBYTE:
+                        case DATA_TYPE.ULONG:
+                        case DATA_TYPE.WORD:
+                        case DATA_TYPE.LONG:
+                        case DATA_TYPE.BCD16:
+                        case DATA_TYPE.BCD32:
                             val = ResultLongValCompare(termID, tmpObj);
                             if (val == false)
                                 continue;
@@ -294,19 +294,19 @@ namespace Talsaro.App.HistManager
                             type = gpInfo.GetType(this.SignalIndex);
                             switch (type)
                             {
-                                case DATA_TYPE.DT_NO_DATA:
-                                case DATA_TYPE.DT_ERROR:
+                                case DATA_TYPE.INVALID:
+                                case DATA_TYPE.NA:
                                     hitIdx = i;
                                     break;
 
-                                case DATA_TYPE.DT_SINT:
-                                case DATA_TYPE.DT_INT:
-                                case DATA_TYPE.DT_UINT:
-                                case DATA_TYPE.DT_ENUM:
-                                case DATA_TYPE.DT_SET:
-                                case DATA_TYPE.DT_TIME:
-                                case DATA_TYPE.DT_WORD:
-                                case DATA_TYPE.DT_DATE:
+                                case DATA_TYPE.BYTE:
+                                case DATA_TYPE.WORD:
+                                case DATA_TYPE.UWORD:
+                                case DATA_TYPE.UBYTE:
+                                case DATA_TYPE.BCD32:
+                                case DATA_TYPE.ULONG:
+                                case DATA_TYPE.LONG:
+                                case DATA_TYPE.BCD16:
                                     Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                     long tmpBeforeLong = Convert.ToInt64(tmpBefObjVal);
                                     if (tmpLong == tmpBeforeLong)
@@ -317,8 +317,8 @@ namespace Talsaro.App.HistManager
                             }
                             break;
 
-                        case DATA_TYPE.DT_REAL:
-                        case DATA_TYPE.DT_CHANNEL_STATUS:
+                        case DATA_TYPE.FLOAT:
+                        case DATA_TYPE.DOUBLE:
                             tmpObj = engValueConvert.ConvertValue(double.Parse(tmpObj.ToString()));
                             val = ResultDoubleValCompare(termID, tmpObj);
                             if (val == false)
@@ -335,27 +335,27 @@ namespace Talsaro.App.HistManager
                             gpInfo = (GraphPlotInfo)histData[i - 1];
                             EngValueConvert engValConfBef = gpInfo.GetEngValConf(this.SignalIndex);
 
-                            if (engValConfBef.ConvertFlag == EngValueConvert.ConvetFlagType.BASIC)
+                            if (engValConfBef.ConvertFlag == EngValueConvert.ConvetFlagType.NONE)
                             {
                                 type = gpInfo.GetType(this.SignalIndex);
                             }
                             else
                             {
-                                type = DATA_TYPE.DT_REAL;
+                                type = DATA_TYPE.FLOAT;
                             }
 
                             switch (type)
                             {
-                                case DATA_TYPE.DT_NO_DATA:
-                                case DATA_TYPE.DT_ERROR:
+                                case DATA_TYPE.INVALID:
+                                case DATA_TYPE.NA:
                                     hitIdx = i;
                                     break;
 
-                                case DATA_TYPE.DT_REAL:
-                                case DATA_TYPE.DT_CHANNEL_STATUS:
+                                case DATA_TYPE.FLOAT:
+                                case DATA_TYPE.DOUBLE:
                                     Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                     double tmpBeforeDouble = Convert.ToDouble(tmpBefObjVal.ToString());
-                                    if (engValConfBef.ConvertFlag != EngValueConvert.ConvetFlagType.BASIC)
+                                    if (engValConfBef.ConvertFlag != EngValueConvert.ConvetFlagType.NONE)
                                     {
                                         tmpBeforeDouble = engValConfBef.ConvertValue(tmpBeforeDouble);
                                     }
@@ -398,22 +398,22 @@ namespace Talsaro.App.HistManager
             {
                 switch (termID)
                 {
-                    case CONDITION_OPERATOR.CO_TRUE:
+                    case CONDITION_OPERATOR.RISING:
                         if (tmpConditionVal == true)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_FALSE:
+                    case CONDITION_OPERATOR.FALLING:
                         if (tmpConditionVal == false)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_EQUAL:
+                    case CONDITION_OPERATOR.EQ:
                         if (tmpConditionVal == this.boolConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_NOT_EQUAL:
+                    case CONDITION_OPERATOR.NE:
                         if (tmpConditionVal != this.boolConditionValue)
                             retVal = true;
                         break;
@@ -442,32 +442,32 @@ namespace Talsaro.App.HistManager
             {
                 switch (termID)
                 {
-                    case CONDITION_OPERATOR.CO_EQUAL:
+                    case CONDITION_OPERATOR.EQ:
                         if (tmpConditionVal == this.longConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_NOT_EQUAL:
+                    case CONDITION_OPERATOR.NE:
                         if (tmpConditionVal != this.longConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_SMALLER:
+                    case CONDITION_OPERATOR.LT:
                         if (tmpConditionVal < this.longConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_SMALLER_EQUAL:
+                    case CONDITION_OPERATOR.LE:
                         if (tmpConditionVal <= this.longConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_LARGER:
+                    case CONDITION_OPERATOR.GT:
                         if (tmpConditionVal > this.longConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_LARGER_EQUAL:
+                    case CONDITION_OPERATOR.GE:
                         if (tmpConditionVal >= this.longConditionValue)
                             retVal = true;
                         break;
@@ -496,32 +496,32 @@ namespace Talsaro.App.HistManager
             {
                 switch (termID)
                 {
-                    case CONDITION_OPERATOR.CO_EQUAL:
+                    case CONDITION_OPERATOR.EQ:
                         if (tmpConditionVal == this.doubleConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_NOT_EQUAL:
+                    case CONDITION_OPERATOR.NE:
                         if (tmpConditionVal != this.doubleConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_SMALLER:
+                    case CONDITION_OPERATOR.LT:
                         if (tmpConditionVal < this.doubleConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_SMALLER_EQUAL:
+                    case CONDITION_OPERATOR.LE:
                         if (tmpConditionVal <= this.doubleConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_LARGER:
+                    case CONDITION_OPERATOR.GT:
                         if (tmpConditionVal > this.doubleConditionValue)
                             retVal = true;
                         break;
 
-                    case CONDITION_OPERATOR.CO_LARGER_EQUAL:
+                    case CONDITION_OPERATOR.GE:
                         if (tmpConditionVal >= this.doubleConditionValue)
                             retVal = true;
                         break;
@@ -558,7 +558,7 @@ namespace Talsaro.App.HistManager
 
                     switch (this.DataType)
                     {
-                        case DATA_TYPE.DT_TSTR:
+                        case DATA_TYPE.STRING:
                             string ss = tmpObj.ToString();
                             if (ss.Contains(stringConditionValue) == true)
                             {
@@ -573,12 +573,12 @@ namespace Talsaro.App.HistManager
 
                                     gpInfo = (GraphPlotInfo)histData[i - 1];
                                     type = gpInfo.GetType(this.SignalIndex);
-                                    if (type == DATA_TYPE.DT_NO_DATA || type == DATA_TYPE.DT_ERROR)
+                                    if (type == DATA_TYPE.INVALID || type == DATA_TYPE.NA)
                                     {
                                         hitIdx = i;
                                         break;
                                     }
-                                    else if (type == DATA_TYPE.DT_TSTR)
+                                    else if (type == DATA_TYPE.STRING)
                                     {
                                         Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                         string tmpBeforeString = tmpBefObjVal.ToString();

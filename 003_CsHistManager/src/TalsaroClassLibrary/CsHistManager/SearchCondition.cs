@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Talsaro.App.Common;
-using Talsaro.App.Common.Define;
+using static Talsaro.App.Common.Define;
 using Talsaro.App.EvreRel;
 
 namespace Talsaro.App.HistManager
@@ -68,7 +68,7 @@ namespace Talsaro.App.HistManager
         public List<VALUE_SEARCH_CONDITION> valueSearchList;
 
         /// <summary>Csv一括取得form表示の表示形式</summary>
-        public DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.IND;  // CSV一括取得form表示の表示形式
+        public DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.DEC;  // CSV一括取得form表示の表示形式
         /// <summary>CSVファイルのエンコード</summary>
         public int CsvEncoding = 1;               // CSVファイルのエンコード
 

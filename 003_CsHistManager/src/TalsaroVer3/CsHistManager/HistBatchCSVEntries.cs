@@ -1,7 +1,3 @@
-using Talsaro.App.HistManager.TrendData;
-using Talsaro.App.EvreRelClient;
-using Talsaro.App.HistManagerUtility.TrendDataFile;
-using Talsaro.App.ProjectManager;
 using Talsaro.App.Common;
 using Talsaro.Utility.Log;
 using System.Collections.Generic;
@@ -11,11 +7,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Talsaro.App.DataManagerTypes;
-using Talsaro.App.HistManagerUtility.TrendDataFile.TrendDataDefinition;
 using Talsaro.App.DataManagerUtility;
-using Talsaro.App.Client;
-using Talsaro.Utility.Device;
-using Talsaro.App.ConfigManagerClient;
+using Define = Talsaro.App.Common.Define;
 
 namespace Talsaro.App.HistManager
 {
@@ -67,7 +60,7 @@ namespace Talsaro.App.HistManager
 
         public DataUseEnum GetDataUseOfTrend()
         {
-            return DataUseEnum.TYPE_TREND;
+            return DataUseEnum.TalsaroTrendData;
         }
 
         private List<EntryDefine> MakeOutputEntriesForTalsaro(GroupConfig originalGc)
@@ -95,33 +88,33 @@ namespace Talsaro.App.HistManager
                     DataUseEnum dataUse = (DataUseEnum)ushort.Parse(itemId);
 
                     // we need to use the definition of Group.ini. after 
-                    Define.DATA_TYPE magnetDataType = Define.DATA_TYPE.TYPE_UINT16;
-                    SystemDataTypeEnum systemDataType = SystemDataTypeEnum.TYPE_UINT16;
+                    Define.DATA_TYPE magnetDataType = Define.DATA_TYPE.UWORD;
+                    SystemDataTypeEnum systemDataType = SystemDataTypeEnum.Ushort;
 
                     // GetLotNumberSignal, LotTypeSignal
                     bool isUsedSignalConfig = false;
                     bool isStdDataType = false;
-                    if (dataUse == DataUseEnum.TYPE_LOTNUMBER)
+                    if (dataUse == DataUseEnum.TalsaroTrendLotNo)
                     {
                         Debug.Assert(originalGc.LotNumberSignalConfig != null);
                         if (originalGc.LotNumberSignalConfig == null) continue;
                         magnetDataType = originalGc.LotNumberSignalConfig.DataType;
                         systemDataType = StdDataConverter.GetStdDatatype(magnetDataType, ref isStdDataType);
-                        systemDataType = (isStdDataType == true) ? systemDataType : SystemDataTypeEnum.TYPE_BYTEARRAY;
+                        systemDataType = (isStdDataType == true) ? systemDataType : SystemDataTypeEnum.Binary;
                         isUsedSignalConfig = true;
                     }
-                    if (dataUse == DataUseEnum.TYPE_LOTTYPE)
+                    if (dataUse == DataUseEnum.TalsaroTrendLotType)
                     {
                         Debug.Assert(originalGc.LotTypeSignalConfig != null);
                         if (originalGc.LotTypeSignalConfig == null) continue;
                         magnetDataType = originalGc.LotTypeSignalConfig.DataType;
                         systemDataType = StdDataConverter.GetStdDatatype(magnetDataType, ref isStdDataType);
-                        systemDataType = (isStdDataType == true) ? systemDataType : SystemDataTypeEnum.TYPE_BYTEARRAY;
+                        systemDataType = (isStdDataType == true) ? systemDataType : SystemDataTypeEnum.Binary;
                         isUsedSignalConfig = true;
                     }
 
                     // Declaring an instance of the output destination text.
-                    if (dataUse != DataUseEnum.TYPE_RECORDING)
+                    if (dataUse != DataUseEnum.TalsaroLinkDataInfo)
                     {
                         EntryDefine newEntry = new EntryDefine();
                         if (isUsedSignalConfig == true) { newEntry.DataType = systemDataType; } // *** It does not usually appear if the Trend data.
@@ -176,7 +169,7 @@ namespace Talsaro.App.HistManager
 
         private IFileTypeDefine CreateFileTypeDefineOfTalsaro()
         {
-            IFileTypeDefine def = FileTypeDefineFactory.CreateFileTypeDefine(BaseFileType.TYPE_TALSARO);
+            IFileTypeDefine def = FileTypeDefineFactory.CreateFileTypeDefine(BaseFileType.TrendData);
 
             return def;
         }

@@ -1,5 +1,4 @@
 using System;
-using Talsaro.DataAccess.LongTermHist;
 using Talsaro.Utility.Log;
 using System.Collections;
 using System.Data;
@@ -1360,7 +1359,7 @@ namespace Talsaro.App.HistManager {
 				string primaryLotNumber, primaryLotType;
 
 				if (groupConfig.IsLevelTriggerCond) {
-					sigType = Define.SAVE_COND_SIGNAL_TYPE.LEVEL_COND;
+					sigType = Define.SAVE_COND_SIGNAL_TYPE.LEVEL;
 					sigCondCnt  = groupConfig.SaveCondition.GetSignalCondCount(sigType);
 					for (int i = 0; i < sigCondCnt; i++) {
 						List<SignalConfig> signalList = groupConfig.SaveCondition.GetSignalConfig(groupConfig, sigType, i);
@@ -1371,7 +1370,7 @@ namespace Talsaro.App.HistManager {
 						}
 					}
 				} else if (groupConfig.IsEdgeTriggerCond) {
-					sigType = Define.SAVE_COND_SIGNAL_TYPE.EDGE_COND;
+					sigType = Define.SAVE_COND_SIGNAL_TYPE.EDGE_START;
 					sigCondCnt  = groupConfig.SaveCondition.GetSignalCondCount(sigType);
 					for (int i = 0; i < sigCondCnt; i++) {
 						List<SignalConfig> signalList = groupConfig.SaveCondition.GetSignalConfig(groupConfig, sigType, i);
@@ -1381,7 +1380,7 @@ namespace Talsaro.App.HistManager {
 							// 該当しなかったので捨てる
 						}
 					}
-					sigType = Define.SAVE_COND_SIGNAL_TYPE.EDGE_LEVEL_COND;
+					sigType = Define.SAVE_COND_SIGNAL_TYPE.EDGE_END;
 					sigCondCnt  = groupConfig.SaveCondition.GetSignalCondCount(sigType);
 					for (int i = 0; i < sigCondCnt; i++) {
 						List<SignalConfig> signalList = groupConfig.SaveCondition.GetSignalConfig(groupConfig, sigType, i);
@@ -2178,7 +2177,7 @@ namespace Talsaro.App.HistManager {
 				GraphPlotInfo plotInfo = new GraphPlotInfo();
 				plotInfo.DateTimeGMT = nextTime;
 				for(int i=0; i<num; i++) {
-					plotInfo.AddPlcSignal(i, Define.DATA_TYPE.EMPTY, 0);
+					plotInfo.AddPlcSignal(i, Define.DATA_TYPE.INVALID, 0);
 				}
 
 				if(isAsc) {
@@ -3173,11 +3172,11 @@ namespace Talsaro.App.HistManager {
 			this.valueSearch.DataType = valueCond.DataType;
 
 			this.valueSearch.TermID = valueCond.TermID;
-			if (this.valueSearch.TermID == ValueSearchInfo.CONDITION_OPERATOR.MAXIMUM)
+			if (this.valueSearch.TermID == ValueSearchInfo.CONDITION_OPERATOR.MAX)
 			{
 				this.valueSearch.maxmumVal = Convert.ToDouble("-1.797E308");
 			}
-			else if (this.valueSearch.TermID == ValueSearchInfo.CONDITION_OPERATOR.MINIMUM)
+			else if (this.valueSearch.TermID == ValueSearchInfo.CONDITION_OPERATOR.MIN)
 			{
 				this.valueSearch.minimumVal = Convert.ToDouble("1.797E308");
 			}
@@ -3190,14 +3189,14 @@ namespace Talsaro.App.HistManager {
 				case Define.DATA_TYPE.BIT:
 					this.valueSearch.boolConditionValue = (bool)this.valueSearch.ConditionValue;
 					break;
-				case Define.DATA_TYPE.INT16:
-				case Define.DATA_TYPE.INT32:
-				case Define.DATA_TYPE.UINT16:
-				case Define.DATA_TYPE.UINT32:
-				case Define.DATA_TYPE.INT64:
-				case Define.DATA_TYPE.UINT64:
-				case Define.DATA_TYPE.TIMESTAMP:
-				case Define.DATA_TYPE.TIMER:
+				case Define.DATA_TYPE.WORD:
+				case Define.DATA_TYPE.LONG:
+				case Define.DATA_TYPE.UWORD:
+				case Define.DATA_TYPE.ULONG:
+				case Define.DATA_TYPE.BYTE:
+				case Define.DATA_TYPE.UBYTE:
+				case Define.DATA_TYPE.BCD16:
+				case Define.DATA_TYPE.BCD32:
 					this.valueSearch.longConditionValue = (long)this.valueSearch.ConditionValue;
 					this.valueSearch.doubleConditionValue = Convert.ToDouble(this.valueSearch.ConditionValue);
 					break;
@@ -3379,7 +3378,7 @@ namespace Talsaro.App.HistManager {
 			GraphPlotInfo graphInfo = null;
 			switch (this.valueSearch.TermID)
 			{
-				case ValueSearchInfo.CONDITION_OPERATOR.MAXIMUM:
+				case ValueSearchInfo.CONDITION_OPERATOR.MAX:
 					//検索範囲で最大(1回目は何も入っていないので必ず最大となる)
 					graphInfo = this.valueSearch.SearchGraphPlotInfoMaxMin(this.valueSearch.TermID, histDataList, out MaxVal);
 					if (graphInfo != null)
@@ -3395,7 +3394,7 @@ namespace Talsaro.App.HistManager {
 						}
 					}
 					break;
-				case ValueSearchInfo.CONDITION_OPERATOR.MINIMUM:
+				case ValueSearchInfo.CONDITION_OPERATOR.MIN:
 					//検索範囲で最小(1回目は何も入っていないので必ず最小となる)
 					graphInfo = this.valueSearch.SearchGraphPlotInfoMaxMin(this.valueSearch.TermID, histDataList, out MinVal);
 					if (graphInfo != null)
@@ -3416,12 +3415,12 @@ namespace Talsaro.App.HistManager {
 					//立ち上がり/立ち下がり
 					graphInfo = this.valueSearch.SearchGraphPlotInfoRisingFalling(this.valueSearch.TermID, histDataList);
 					break;
-				case ValueSearchInfo.CONDITION_OPERATOR.EQUAL:
-				case ValueSearchInfo.CONDITION_OPERATOR.NOT_EQUAL:
-				case ValueSearchInfo.CONDITION_OPERATOR.LARGER:
-				case ValueSearchInfo.CONDITION_OPERATOR.LESS:
-				case ValueSearchInfo.CONDITION_OPERATOR.LARGER_EQ:
-				case ValueSearchInfo.CONDITION_OPERATOR.LESS_EQ:
+				case ValueSearchInfo.CONDITION_OPERATOR.EQ:
+				case ValueSearchInfo.CONDITION_OPERATOR.NE:
+				case ValueSearchInfo.CONDITION_OPERATOR.GT:
+				case ValueSearchInfo.CONDITION_OPERATOR.LT:
+				case ValueSearchInfo.CONDITION_OPERATOR.GE:
+				case ValueSearchInfo.CONDITION_OPERATOR.LE:
 					//関係演算子
 					graphInfo = this.valueSearch.SearchGraphPlotInfoRelationalOperator(this.valueSearch.TermID, histDataList, this.valueSearch.changePointSearch);
 					break;

@@ -6,13 +6,8 @@ using System.Collections;
 using System.Xml;
 using System.Collections.Generic;
 
-using Talsaro.Utility.Encoding.Convert;
 using Talsaro.Utility.Log;
-using Talsaro.Utility.Xml;
 using Talsaro.App.Common;
-using Talsaro.Common.OS.Process;
-using Talsaro.Common.Net.Message;
-using Talsaro.App.MdManager;
 
 using static Talsaro.App.Common.Define;
 
@@ -28,8 +23,13 @@ namespace Talsaro.App.HistManager
 		public enum RESULT_ENUM
 		{
 			OK = 0, NG,		     CANCEL, NG_SAVE_VIDEO, NG_SAVE_ALARM,
-			RUN = -1, STOP = -2
+			RUN = -1, STOP = -2,
+			NORMAL = OK
 		};
+		/// <summary>アラームファイルのヘッダサイズ(byte)</summary>
+		public const int ALARM_BIN_HEADER_BYTE = AlarmBinarySearch.ALARM_HEADER_SIZE;
+		/// <summary>アラームファイルの1レコードのサイズ(byte)</summary>
+		public const int ALARM_BIN_BODY_BYTE = AlarmBinarySearch.ALARM_BODY_SIZE;
         public delegate void OnExcetionCallback(Exception ex);
 		public delegate void SearchHistSummaryReadCallback(Form cancelForm);
 		public SearchHistSummaryReadCallback finishSearchCallback;
@@ -162,6 +162,7 @@ namespace Talsaro.App.HistManager
 		}
         public static HistoryAccessor GetInstance(ProjectConfig pc, bool isBackup, bool isCloud = false)
         {
+#if TALSARO_HISTAZURE
             if (isCloud)
             {
                 if (cloudAccessorInstance == null)
@@ -178,6 +179,7 @@ namespace Talsaro.App.HistManager
                 }
                 return cloudAccessorInstance;
             }
+#endif
             // ローカルの場合は共通加工ツール等も含める
             if (isBackup && (Define.SYSTEM_TYPE_RD || Define.SYSTEM_TERMINAL_TYPE == Define.TerminalType.REMOTE_TERMINAL || Define.SYSTEM_TERMINAL_TYPE == Define.TerminalType.COMMON_EDITOR))
             {
@@ -418,7 +420,7 @@ namespace Talsaro.App.HistManager
 
             if (groupConfig.IsLevelTriggerCond)
             {
-                SAVE_COND_SIGNAL_TYPE signalType = SAVE_COND_SIGNAL_TYPE.LEVEL_COND;
+                SAVE_COND_SIGNAL_TYPE signalType = SAVE_COND_SIGNAL_TYPE.LEVEL;
 
                 for (int i = 0; i < groupConfig.SaveCondition.GetSignalCondCount(signalType); i++)
                 {
@@ -434,7 +436,7 @@ namespace Talsaro.App.HistManager
             else if(groupConfig.IsEdgeTriggerCond)
             {
                 // 山谷条件常時記録
-                SAVE_COND_SIGNAL_TYPE signalType = SAVE_COND_SIGNAL_TYPE.EDGE_COND_U;
+                SAVE_COND_SIGNAL_TYPE signalType = SAVE_COND_SIGNAL_TYPE.EDGE_START;
                 for (int i = 0; i < groupConfig.SaveCondition.GetSignalCondCount(signalType); i++)
                 {
                     List<SignalConfig> signalConfigList = groupConfig.SaveCondition.GetSignalConfig(groupConfig, signalType, i);
@@ -445,7 +447,7 @@ namespace Talsaro.App.HistManager
                     }
                 }
 
-                signalType = SAVE_COND_SIGNAL_TYPE.EDGE_COND_D;
+                signalType = SAVE_COND_SIGNAL_TYPE.EDGE_END;
                 for (int i = 0; i < groupConfig.SaveCondition.GetSignalCondCount(signalType); i++)
                 {
                     List<SignalConfig> signalConfigList = groupConfig.SaveCondition.GetSignalConfig(groupConfig, signalType, i);
@@ -461,16 +463,16 @@ namespace Talsaro.App.HistManager
             recvValue = GetByteToSignalValue(summary.groupConfig.LotNumberSignalConfig, ref reader);
             if (recvValue != null)
             {
-                dataType = plotInfo.ErrorCode != 0 ? DATA_TYPE.S32 : summary.groupConfig.LotNumberSignalConfig.DataType;
-                plotInfo.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.PRODUCT_NO_INDEX, dataType, recvValue, summary.groupConfig.LotNumberSignalConfig.EngValueConvert);
+                dataType = plotInfo.ErrorCode != 0 ? DATA_TYPE.LONG : summary.groupConfig.LotNumberSignalConfig.DataType;
+                plotInfo.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.LOT_NO, dataType, recvValue, summary.groupConfig.LotNumberSignalConfig.EngValueConvert);
             }
 
             // create ctrl type
             recvValue = GetByteToSignalValue(summary.groupConfig.LotTypeSignalConfig, ref reader);
             if (recvValue != null)
             {
-                dataType = plotInfo.ErrorCode != 0 ? DATA_TYPE.S32 : summary.groupConfig.LotTypeSignalConfig.DataType;
-                plotInfo.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.PRODUCT_CODE_INDEX, dataType, recvValue, summary.groupConfig.LotTypeSignalConfig.EngValueConvert);
+                dataType = plotInfo.ErrorCode != 0 ? DATA_TYPE.LONG : summary.groupConfig.LotTypeSignalConfig.DataType;
+                plotInfo.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.LOT_TYPE, dataType, recvValue, summary.groupConfig.LotTypeSignalConfig.EngValueConvert);
             }
 
             for (int index = 0; index < summary.groupConfig.SignalCount; index++)
@@ -478,7 +480,7 @@ namespace Talsaro.App.HistManager
                 SignalConfig signalConfig = summary.groupConfig.GetSignalConfigByIndex(index);
                 if (plotInfo.ErrorCode != 0)
                 {
-                    dataType = DATA_TYPE.S32;
+                    dataType = DATA_TYPE.LONG;
                     engValueConvert = EngValueConvertHolder.ENG_VALUE_TYPE_NONE;
                 }
                 else
@@ -561,8 +563,8 @@ namespace Talsaro.App.HistManager
             GraphPlotInfo retPlot = new GraphPlotInfo();
             DATA_TYPE dataType = (DATA_TYPE)(-2);
 
-            retPlot.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.PRODUCT_NO_INDEX, dataType, null, null);
-            retPlot.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.PRODUCT_CODE_INDEX, dataType, null, null);
+            retPlot.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.LOT_NO, dataType, null, null);
+            retPlot.SetProductSignal(GraphPlotInfo.PRODUCT_INDEX.LOT_TYPE, dataType, null, null);
 
             for (int i = 0; i < signalCount; i++)
             {
@@ -794,18 +796,18 @@ namespace Talsaro.App.HistManager
 
             switch (signalConfig.DataType)
             {
-                case DATA_TYPE.S16:
-                case DATA_TYPE.H16:
+                case DATA_TYPE.WORD:
+                case DATA_TYPE.BIT:
                     tmpInt16 = reader.ReadInt16();
                     data = tmpInt16;
                     break;
 
-                case DATA_TYPE.B16:
+                case DATA_TYPE.BCD16:
                     tmpUInt16 = reader.ReadUInt16();
                     data = (short)BcdUtil.ConvertDecimalToBcd(tmpUInt16);
                     break;
 
-                case DATA_TYPE.C8:
+                case DATA_TYPE.BYTE:
                     tmpUInt16 = reader.ReadUInt16();
                     tmpUInt16 %= 256;
                     if (tmpUInt16 > 127)
@@ -819,43 +821,43 @@ namespace Talsaro.App.HistManager
                     data = tmpInt16;
                     break;
 
-                case DATA_TYPE.U8:
+                case DATA_TYPE.UBYTE:
                     tmpUInt16 = reader.ReadUInt16();
                     tmpUInt16 %= 256;
                     data = tmpUInt16;
                     break;
 
-                case DATA_TYPE.A8:
+                case DATA_TYPE.UWORD:
                     tmpUInt16 = reader.ReadUInt16();
                     data = tmpUInt16;
                     break;
 
-                case DATA_TYPE.H32:
+                case DATA_TYPE.LONG:
                     tmpInt32 = reader.ReadInt32();
                     data = tmpInt32;
                     break;
 
-                case DATA_TYPE.B32:
+                case DATA_TYPE.BCD32:
                     tmpInt32 = reader.ReadInt32();
                     data = (int)BcdUtil.ConvertDecimalToBcd(tmpInt32);
                     break;
 
-                case DATA_TYPE.U32:
+                case DATA_TYPE.ULONG:
                     tmpUInt32 = reader.ReadUInt32();
                     data = tmpUInt32;
                     break;
 
-                case DATA_TYPE.R32:
+                case DATA_TYPE.FLOAT:
                     tmpFloat = reader.ReadSingle();
                     data = (Single)tmpFloat;
                     break;
 
-                case DATA_TYPE.R64:
+                case DATA_TYPE.DOUBLE:
                     tmpDouble = reader.ReadDouble();
                     data = (Double)tmpDouble;
                     break;
 
-                case DATA_TYPE.ST:
+                case DATA_TYPE.STRING:
                     byte[] charValues = reader.ReadBytes(signalConfig.StringLength);
 
                     int convertCount = 0;

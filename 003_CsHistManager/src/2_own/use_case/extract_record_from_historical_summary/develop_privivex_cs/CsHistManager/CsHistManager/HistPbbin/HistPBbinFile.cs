@@ -205,7 +205,7 @@ namespace CsHistManager
         }
         public bool WriteRecord(GraphPlotInfo plot)
         {
-            DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.DISP_DECIMAL;
+            DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.DEC;
             FileType = (int)PBDataFileType.Pbbin;
             try
             {
@@ -244,7 +244,7 @@ namespace CsHistManager
                 {
                     if(!skipSignalId.Contains(i))
                     {
-                        string value = GraphPlotInfo.GetDispSignalValueString(plot, i, dispForm, true);
+                        string value = GraphPlotInfo.GetDispSignalValueString(plot, i, dispForm, true, "");
                         SignalConfig signalConfig = (SignalConfig)GroupConfig.Signals[i];
                         byte[] byteValues = null;
                         result = GetByteArraySignalValue(value, signalConfig.DataType, out byteValues);
@@ -279,7 +279,7 @@ namespace CsHistManager
         }
         public bool WriteRecordForMulti(List<GraphPlotInfo> plotList)
         {
-            DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.DISP_DECIMAL;
+            DISP_FORM_OF_SIGNAL_VALUE dispForm = DISP_FORM_OF_SIGNAL_VALUE.DEC;
             FileType = (int)PBDataFileType.Ibin;
             try
             {
@@ -320,7 +320,7 @@ namespace CsHistManager
                     DATA_TYPE dataType = pbSignal.EnumDataType;
                     int groupIndex = PBSignalsIndexs[i].Item1;
                     int signalIndex = PBSignalsIndexs[i].Item2;
-                    string value = GraphPlotInfo.GetDispSignalValueString(plotList[groupIndex], signalIndex, dispForm, true);
+                    string value = GraphPlotInfo.GetDispSignalValueString(plotList[groupIndex], signalIndex, dispForm, true, "");
                     byte[] byteValues = null;
                     result = GetByteArraySignalValue(value, dataType, out byteValues);
                     if (result == false)
@@ -406,17 +406,17 @@ namespace CsHistManager
             switch (type)
             {
                 case DATA_TYPE.BIT:
-                case DATA_TYPE.C_PLC_INT16:
-                case DATA_TYPE.INT8:
-                case DATA_TYPE.UINT8:
                 case DATA_TYPE.WORD:
+                case DATA_TYPE.BYTE:
+                case DATA_TYPE.UBYTE:
+                case DATA_TYPE.UWORD:
                 case DATA_TYPE.BCD16:
                     size = 2;
                     break;
 
-                case DATA_TYPE.C_PLC_INT32:
+                case DATA_TYPE.LONG:
                 case DATA_TYPE.FLOAT:
-                case DATA_TYPE.UINT32:
+                case DATA_TYPE.ULONG:
                 case DATA_TYPE.BCD32:
                     size = 4;
                     break;
@@ -425,7 +425,7 @@ namespace CsHistManager
                     size = 8;
                     break;
 
-                case DATA_TYPE.ASCII:
+                case DATA_TYPE.STRING:
                     size = STRING_MAX_BYTE;
                     break;
                 default:
@@ -466,7 +466,7 @@ namespace CsHistManager
             PBSignal pbSignal = null;
 
             // データタイプの検証
-            if (!CheckDataType(signalConfig.DataType, signalConfig.ConvertFlag != CONVERT_FLAG.PLANE, true, true))
+            if (!CheckDataType(signalConfig.DataType, signalConfig.ConvertFlag != EngValueConvert.ConvetFlagType.NONE, true, true))
             {
                 return pbSignal;
             }
@@ -516,18 +516,18 @@ namespace CsHistManager
                 switch (dataType)
                 {
                     case DATA_TYPE.BIT:
-                    case DATA_TYPE.C_PLC_INT16:
-                    case DATA_TYPE.C_PLC_INT32:
-                    case DATA_TYPE.FLOAT:
-                    case DATA_TYPE.INT8: 
-                    case DATA_TYPE.UINT8:
                     case DATA_TYPE.WORD:
-                    case DATA_TYPE.UINT32:
+                    case DATA_TYPE.LONG:
+                    case DATA_TYPE.FLOAT:
+                    case DATA_TYPE.BYTE: 
+                    case DATA_TYPE.UBYTE:
+                    case DATA_TYPE.UWORD:
+                    case DATA_TYPE.ULONG:
                     case DATA_TYPE.DOUBLE:
                     case DATA_TYPE.BCD16:
                     case DATA_TYPE.BCD32:
                         return true;
-                    case DATA_TYPE.ASCII:
+                    case DATA_TYPE.STRING:
                         if (validString == true)
                         {
                             return true;
@@ -567,7 +567,7 @@ namespace CsHistManager
                     return false;
 
                 // INT8 
-                case DATA_TYPE.INT8:
+                case DATA_TYPE.BYTE:
                     {
                         sbyte result;
                         if (sbyte.TryParse(value, out result))
@@ -579,7 +579,7 @@ namespace CsHistManager
                         return false;
                     }
                 // UINT8
-                case DATA_TYPE.UINT8:
+                case DATA_TYPE.UBYTE:
                     {
                         byte result;
                         if (byte.TryParse(value, out result))
@@ -592,7 +592,7 @@ namespace CsHistManager
                     }
 
                 // C_PLC_INT16
-                case DATA_TYPE.C_PLC_INT16:
+                case DATA_TYPE.WORD:
                     {
                         Int16 result;
                         if (Int16.TryParse(value, out result))
@@ -603,7 +603,7 @@ namespace CsHistManager
                         return false;
                     }
                 // WORD
-                case DATA_TYPE.WORD:
+                case DATA_TYPE.UWORD:
                     {
                         UInt16 result;
                         if (UInt16.TryParse(value, out result))
@@ -614,7 +614,7 @@ namespace CsHistManager
                         return false;
                     }
                 // C_PLC_INT32
-                case DATA_TYPE.C_PLC_INT32:
+                case DATA_TYPE.LONG:
                     {
                         int result;
                         if (int.TryParse(value, out result))
@@ -626,7 +626,7 @@ namespace CsHistManager
                         return false;
                     }
                 // UINT32
-                case DATA_TYPE.UINT32:
+                case DATA_TYPE.ULONG:
                     {
                         uint result;
                         if (uint.TryParse(value, out result))
@@ -733,7 +733,7 @@ namespace CsHistManager
                         LogWriter.Error(ex.StackTrace);
                         return false;
                     }
-                case DATA_TYPE.ASCII:
+                case DATA_TYPE.STRING:
                     {
                         byte[] byteString = System.Text.Encoding.Default.GetBytes(value);
                         byteValues = new byte[STRING_MAX_BYTE];
