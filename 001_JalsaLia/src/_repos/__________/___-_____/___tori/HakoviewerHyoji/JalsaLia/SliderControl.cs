@@ -495,7 +495,7 @@ namespace Talsaro.App.Common
 
             if (m_SliderWidthDefault < this.sliderArea.Width)
             {
-                double plotDouble = sliderArea.Width / m_SliderWidthDefault;
+                double plotDouble = (double)sliderArea.Width / m_SliderWidthDefault;
                 setLongCycle = Convert.ToInt32(Math.Ceiling(setLongCycle / plotDouble));
                 setShortCycle = Convert.ToInt32(Math.Ceiling(setShortCycle / plotDouble));
                 while (setLongCycle % setShortCycle > 0)
