@@ -14,7 +14,7 @@ namespace Talsaro.Tests
             {
                 DiguardSettingAuth = "[Auth]\r\nUser=管理者\r\n",
                 DiguardSettingCommap = "[Map]\r\nA=1\r\n",
-                DiguardSettingComponent = "[0x02010001]\r\nIpAddress=192.168.0.10\r\nPort=80\r\n[0x01000001]\r\nIpAddress=192.168.0.10\r\nPort=80\r\n",
+                DiguardSettingComponent = "[0x02010001]\r\nName=入口カメラ\r\nIpAddress=192.168.0.10\r\nPort=80\r\n[0x01000001]\r\nIpAddress=192.168.0.10\r\nPort=80\r\n",
                 DiguardSettingDgNetAvxManager = "[0x02010001]\r\nDEV_IPADDRESS=192.168.0.10\r\nDEV_PORT=80\r\n",
                 DiguardSettingCamconf = "[Cam]\r\n",
             };
@@ -39,6 +39,7 @@ namespace Talsaro.Tests
             Assert.Equal("10.0.0.5", sb.ToString());
             Win32.GetPrivateProfileString("0x01000001", "IpAddress", "", sb, 256, component);
             Assert.Equal("192.168.0.10", sb.ToString());
+            Assert.Contains("Name=入口カメラ", File.ReadAllText(component, Encoding.GetEncoding("shift_jis")));
             string avx = Path.Combine(dir, "DGNetAVxManager.ini");
             Win32.GetPrivateProfileString("0x02010001", "DEV_PORT", "", sb, 256, avx);
             Assert.Equal("8080", sb.ToString());
