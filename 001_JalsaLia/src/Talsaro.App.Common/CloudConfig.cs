@@ -234,7 +234,7 @@ namespace Talsaro.App.Common
         private string csglver;
 
         private System.Diagnostics.Process melsecCnctProcess = new System.Diagnostics.Process();
-        private string melsecInfMakerAppName = Define.GetHomePath() + "\\bin\\MelsecInfMaker.exe";
+        private string melsecInfMakerAppName = System.IO.Path.Combine(Define.GetHomePath(), "bin", "MelsecInfMaker.exe");
 
         /// <summary>
         /// CSGLバージョン16
@@ -366,7 +366,7 @@ namespace Talsaro.App.Common
 
             if (cnctSettingFile.CnctCpuDefineStr != null && cnctSettingFile.CnctCpuDefineStr.Length > 0)
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(cpu_file, false, System.Text.Encoding.Default))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(cpu_file, false, System.Text.Encoding.GetEncoding("shift-jis")))
                 {
                     sw.Write(cnctSettingFile.CnctCpuDefineStr);
                 }
@@ -374,7 +374,7 @@ namespace Talsaro.App.Common
 
             if (string.IsNullOrEmpty(cnctSettingFile.CnctCpu3DefineStr) == false)
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(cpu3_file, false, System.Text.Encoding.Default))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(cpu3_file, false, System.Text.Encoding.GetEncoding("shift-jis")))
                 {
                     sw.Write(cnctSettingFile.CnctCpu3DefineStr);
                 }
@@ -382,7 +382,7 @@ namespace Talsaro.App.Common
 
             if (cnctSettingFile.CnctEpcDefineStr != null && cnctSettingFile.CnctEpcDefineStr.Length > 0)
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(epc_file, false, System.Text.Encoding.Default))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(epc_file, false, System.Text.Encoding.GetEncoding("shift-jis")))
                 {
                     sw.WriteLine(cnctSettingFile.CnctEpcDefineStr);
                 }
@@ -409,7 +409,7 @@ namespace Talsaro.App.Common
             }
             if (cnctSettingFile.CnctParamDefineStr != null && cnctSettingFile.CnctParamDefineStr.Length > 0)
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(param_file, false, System.Text.Encoding.Default))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(param_file, false, System.Text.Encoding.GetEncoding("shift-jis")))
                 {
                     sw.WriteLine(cnctSettingFile.CnctParamDefineStr);
                 }
