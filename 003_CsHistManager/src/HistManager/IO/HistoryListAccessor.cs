@@ -525,9 +525,9 @@ namespace Talsaro.App.HistManager
         virtual protected string GetHistBinFilePath(string dataPath, HistoricalSummary summary)
         {
             DateTime dt = summary.saveBeginTimeGMT; // 保存開始時間
-            string path = string.Format(@"\Y{0:D4}\M{1:D2}\D{2:D2}", dt.Year, dt.Month, dt.Day) + @"\";
+            string path = Path.Combine(string.Format("Y{0:D4}", dt.Year), string.Format("M{0:D2}", dt.Month), string.Format("D{0:D2}", dt.Day));
             string binFile = string.Format("HistoryId{0:0000000000}.{1:000000}.bin", summary.historicalId, summary.historicalSubId);
-            string historyPath = dataPath + path + binFile;
+            string historyPath = Path.Combine(dataPath, path, binFile);
             return historyPath; //バイナリファイルのフルパス
         }
 

@@ -350,19 +350,19 @@ namespace Talsaro.App.HistManager {
 
 			switch(targetLevel) {
 				case TARGET_LEVEL.PROJECT:
-					listFilePath = targetPath + "\\Project.lst";
+					listFilePath = Path.Combine(targetPath, "Project.lst");
 					targetSection = "PROJECT_INFO";
 					break;
 				case TARGET_LEVEL.SERVER:
-					listFilePath = targetPath + "\\Server.lst";
+					listFilePath = Path.Combine(targetPath, "Server.lst");
 					targetSection = "SERVER_INFO";
 					break;
 				case TARGET_LEVEL.DRIVER:
-					listFilePath = targetPath + "\\Driver.lst";
+					listFilePath = Path.Combine(targetPath, "Driver.lst");
 					targetSection = "DRIVER_INFO";
 					break;
 				case TARGET_LEVEL.GROUP:
-					listFilePath = targetPath + "\\Group.lst";
+					listFilePath = Path.Combine(targetPath, "Group.lst");
 					targetSection = "GROUP_INFO";
 					break;
 			}
@@ -377,7 +377,7 @@ namespace Talsaro.App.HistManager {
 				return;
 			}
 
-			string[] projectDirs = Directory.GetDirectories(historicalPath + "\\", "Project#*");
+			string[] projectDirs = Directory.GetDirectories(historicalPath + Path.DirectorySeparatorChar, "Project#*");
 			HistoricalSummary histSummary = new HistoricalSummary();
 
 			for(int i=0; i<projectDirs.Length; i++) {
@@ -385,7 +385,7 @@ namespace Talsaro.App.HistManager {
                 {
                     break;
                 }
-				string preName = historicalPath + "\\Project#";
+				string preName = Path.Combine(historicalPath, "Project#");
 				string workId = projectDirs[i].Replace(preName, "");
 				string workIdStr = workId;
 				string name = GetNameByIdStr(workIdStr, TARGET_LEVEL.PROJECT, historicalPath);
@@ -408,7 +408,7 @@ namespace Talsaro.App.HistManager {
                 {
                     break;
                 }
-				string preName = projectPath + "\\Server#";
+				string preName = Path.Combine(projectPath, "Server#");
 				string workId = serverDirs[i].Replace(preName, "");
 				string workIdStr = workId;
 				string name = GetNameByIdStr(workIdStr, TARGET_LEVEL.SERVER, projectPath);
@@ -431,7 +431,7 @@ namespace Talsaro.App.HistManager {
                 {
                     break;
                 }
-				string preName = serverPath + "\\Driver#";
+				string preName = Path.Combine(serverPath, "Driver#");
 				string workId = driverDirs[i].Replace(preName, "");
 				string workIdStr = workId;
 				string name = GetNameByIdStr(workIdStr, TARGET_LEVEL.DRIVER, serverPath);
@@ -487,7 +487,7 @@ namespace Talsaro.App.HistManager {
                 {
                     break;
                 }
-				string preName = driverPath + "\\Group#";
+				string preName = Path.Combine(driverPath, "Group#");
 				string workId = groupDirs[i].Replace(preName, "");
 				string workIdStr = workId;
 				string name = GetNameByIdStr(workIdStr, TARGET_LEVEL.GROUP, driverPath);
@@ -1714,7 +1714,7 @@ namespace Talsaro.App.HistManager {
 		public static string GetGroupMutexName(HistoricalSummary summary)
 		{
 			// ex "D:\TalsaroData\History\Project#000001\Server#000001\Driver#000001\Group#000001\Y2009\M04\D09\";
-			int index = summary.saveFilePath.LastIndexOf(@"\");
+			int index = summary.saveFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 			string mutexName = summary.saveFilePath.Substring(0, index).ToUpper();
 			mutexName = mutexName.Replace(@"\", "");
 			mutexName = mutexName.Replace("/", "");

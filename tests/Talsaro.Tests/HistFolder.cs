@@ -1,0 +1,127 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+using Talsaro.App.Common;
+using Talsaro.App.HistManager;
+using Talsaro.App.Parser;
+using Talsaro.App.PrjManager;
+using Xunit;
+
+namespace Talsaro.Tests
+{
+    /// <summary>History tests share accessor singletons and Define flags: they run one at a time.</summary>
+    [CollectionDefinition("Hist")]
+    public class HistCollection { }
+
+    /// <summary>
+    /// A history data folder laid out as HistFileAccessor reads it: Project.lst .. Group.lst, TalsaroHistory0000.lst,
+    /// Y/M/D/HistoryIdNNNNNNNNNN.SSSSSS.bin, Driver#/Alarm; the project file in TALSARO_DATA_HOME/Conf/ConfMng.
+    /// Group 1 of driver 1: level condition on "temp", lot number "lot" and lot type "kind" (STRING 12), signals temp (WORD), press (FLOAT), run (BIT).
+    /// </summary>
+    internal sealed class HistFolder
+    {
+        static int nextConfId = 100;
+        public readonly string DataRoot = TalsaroXmlTests.TempFile("TalsaroData");
+        public readonly int ConfId = nextConfId++;
+        public ProjectConfig Project;
+        public GroupConfig Group;
+        public string GroupDir;
+
+        public HistFolder()
+        {
+            Directory.CreateDirectory(DataRoot);
+            string confMng = Path.Combine(DataRegistConfigTests.UseDataHome(), "Conf", "ConfMng");
+            Directory.CreateDirectory(confMng);
+            string mpj = "line" + ConfId + "_20240101_000000.mpj";
+            Assert.True(new TalsaroXmlWriter(Path.Combine(confMng, mpj)).Write(Build()));
+            Win32.WritePrivateProfileString("PROJECTFILE_INFO", ConfId.ToString(), mpj, Path.Combine(confMng, "TalsaroProject.lst"));
+            var pm = new ProjectManager();
+            Assert.True(pm.LoadProject(ConfId));
+            Project = pm.GetProjectConfig();
+            Group = Project.GetServerById(1).GetDriverById(1).GetGroupById(1);
+
+            GroupDir = Path.Combine(DataRoot, "Project#000001", "Server#000001", "Driver#000001", "Group#000001");
+            Directory.CreateDirectory(GroupDir);
+            Win32.WritePrivateProfileString("PROJECT_INFO", "000001", "line", Path.Combine(DataRoot, "Project.lst"));
+            Win32.WritePrivateProfileString("SERVER_INFO", "000001", "srv", Path.Combine(DataRoot, "Project#000001", "Server.lst"));
+            Win32.WritePrivateProfileString("DRIVER_INFO", "000001", "drv", Path.Combine(DataRoot, "Project#000001", "Server#000001", "Driver.lst"));
+            Win32.WritePrivateProfileString("GROUP_INFO", "000001", "grp", Path.Combine(GroupDir, "..", "Group.lst"));
+        }
+
+        ProjectConfig Build()
+        {
+            var pc = new ProjectConfig { ProjectId = 1, ProjectName = "line", HistoricalPath = DataRoot };
+            var server = new ServerConfig { ServerId = 1, Host = "127.0.0.1", Comment = "srv", ParentProjectConfig = pc };
+            pc.AddServerConfig(server);
+            var d = new EZPartsDriverConfig { DriverId = 1, DriverType = Define.PLC_DRIVER_TYPE.EZPARTS, CpuTypeStr = "Q06H", HostAddress = "127.0.0.1", Comment = "drv", ParentServerConfig = server };
+            server.AddDriverConfig(d);
+            string[] names = { "temp", "press", "lot", "kind", "run" };
+            var types = new[] { Define.DATA_TYPE.WORD, Define.DATA_TYPE.FLOAT, Define.DATA_TYPE.STRING, Define.DATA_TYPE.STRING, Define.DATA_TYPE.BIT };
+            for (int i = 0; i < names.Length; i++)
+            {
+                d.AddSignalList(new SignalConfig { SignalID = i + 1, SignalName = names[i], DeviceAddress = "D" + (100 + 10 * i), DataType = types[i], StringLength = 12, Unit = "u", ParentDriverConfig = d });
+            }
+            var g = new GroupConfig { GroupID = 1, GroupName = "grp", IsEffectiveGroup = true, SamplingCycle = 1000, ParentDriverConfig = d };
+            var cond = new LevelTriggerCond();
+            cond.AddSaveCondition(Define.SAVE_COND_SIGNAL_TYPE.LEVEL, new LevelSignalCond { SignalId = 1, Operator = "GE", LVal = 0 });
+            g.SaveCondition = cond;
+            foreach (int id in new[] { 1, 2, 5 }) { SignalConfig sc = d.GetSignalConfig(id); g.AddGroupSignal(ref sc, g.SignalCount); }
+            g.LotNumberSignalId = 3;
+            g.LotTypeSignalId = 4;
+            d.AddGroupList(g);
+            return pc;
+        }
+
+        static string Pad(string s) { return s.PadRight(12).Substring(0, 12); }
+
+        /// <summary>Writes a history .bin of n records one second apart (temp = 10*i, press = i/2, run = i%2) and its row in the .lst.</summary>
+        public HistoricalSummary Add(int histIndex, int histId, int subId, DateTime beginGmt, int n, string lot = "LOT1", string kind = "A", bool open = false, DateTime? endGmt = null)
+        {
+            string dir = Path.Combine(GroupDir, string.Format("Y{0:0000}", beginGmt.Year), string.Format("M{0:00}", beginGmt.Month), string.Format("D{0:00}", beginGmt.Day));
+            Directory.CreateDirectory(dir);
+            string bin = Path.Combine(dir, string.Format("HistoryId{0:0000000000}.{1:000000}.bin", histId, subId));
+            using (var w = new BinaryWriter(File.Create(bin)))
+            {
+                foreach (int v in new[] { histId, subId, 1, 1, 1, 1, 17, n, 1, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
+                for (int i = 0; i < n; i++)
+                {
+                    DateTime t = beginGmt.AddSeconds(i);
+                    w.Write((uint)(i + 1)); w.Write(0);
+                    foreach (int v in new[] { t.Year, t.Month, (int)t.DayOfWeek, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond, 0, 0 }) w.Write((short)v);
+                    w.Write((short)(10 * i));
+                    w.Write(Encoding.ASCII.GetBytes(Pad(lot))); w.Write(Encoding.ASCII.GetBytes(Pad(kind)));
+                    w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2));
+                }
+            }
+            string end = open ? "----/--/-- --:--:--.---" : DateUtil.MakeTimeString(endGmt ?? beginGmt.AddSeconds(n - 1));
+            WriteRow(histIndex, string.Format(" {0:0000000000}.{1:000000}={2},{3},{4},{5},{6:000000}   ", histId, subId, Pad(lot), Pad(kind), DateUtil.MakeTimeString(beginGmt), end, ConfId));
+            return new HistoricalSummary { projectId = 1, serverId = 1, driverId = 1, groupId = 1, historicalId = histId, historicalSubId = subId, histIndex = histIndex,
+                saveBeginTimeGMT = beginGmt, saveEndTimeGMT = beginGmt.AddSeconds(n - 1), confFileId = ConfId, saveFilePath = bin, groupConfig = Group, primaryLotNumber = Pad(lot), primaryLotType = Pad(kind) };
+        }
+
+        /// <summary>Writes one fixed-width row (102 characters and CRLF) of TalsaroHistoryNNNN.lst, filling earlier rows with '#' rows.</summary>
+        public void WriteRow(int histIndex, string row)
+        {
+            string lst = Path.Combine(GroupDir, string.Format("TalsaroHistory{0:0000}.lst", histIndex / 10000));
+            if (!File.Exists(lst)) File.WriteAllText(lst, "[HISTORY_INFO]\r\n");
+            using (var fs = new FileStream(lst, FileMode.Open, FileAccess.ReadWrite))
+            {
+                string empty = "#----------.------=------------,------------,----/--/-- --:--:--.---,----/--/-- --:--:--.---,------   \r\n";
+                while (fs.Length < 16 + 104 * (histIndex % 10000)) { fs.Seek(0, SeekOrigin.End); fs.Write(Encoding.ASCII.GetBytes(empty), 0, 104); }
+                fs.Seek(16 + 104 * (histIndex % 10000), SeekOrigin.Begin);
+                fs.Write(Encoding.ASCII.GetBytes(row + "\r\n"), 0, 104);
+            }
+        }
+
+        public SearchCondition Cond()
+        {
+            return new SearchCondition { projectId = 1, serverId = 1, driverId = 1, groupId = 1, isAllPeriod = true, searchTargetPath = DataRoot, isHitSavingData = true };
+        }
+
+        public static HistFileAccessor Accessor(ProjectConfig pc)
+        {
+            return new HistFileAccessor { projectConfig = pc };
+        }
+    }
+}
