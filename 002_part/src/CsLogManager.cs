@@ -89,6 +89,8 @@ namespace Talsaro.Utility.Log
 
         public static void Terminate()
         {
+            // Initialize されていなければ止める書き込みタスクも書き出す先も無い
+            if (writeTask == null) return;
             tokenSource.Cancel();
             writeTask.Wait();
             tokenSource.Dispose();

@@ -735,7 +735,7 @@ namespace Talsaro.App.HistManager
         )
         {
             HistoricalSummary result = null;
-            this.GetSummaryDetectGMT(DetectGMTPositionType.Current, targetGroupConfig, findDateTimeGMT, ref result);
+            this.GetSummaryDetectGMT(DetectGMTPositionType.Equals, targetGroupConfig, findDateTimeGMT, ref result);
 
             return result;
         }
@@ -772,7 +772,7 @@ namespace Talsaro.App.HistManager
         )
         {
             HistoricalSummary result = null;
-            this.GetSummaryDetectGMT(DetectGMTPositionType.Current, targetGroupConfig, findDateTimeGMT, ref result);
+            this.GetSummaryDetectGMT(DetectGMTPositionType.Equals, targetGroupConfig, findDateTimeGMT, ref result);
 
             return result;
         }

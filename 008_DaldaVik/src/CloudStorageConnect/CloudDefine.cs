@@ -10,6 +10,22 @@ namespace Talsaro.App.DaldaVik
         {
             Azure
         };
+
+        /// <summary>
+        /// CalleRel(Azure Functions)のレスポンス Status。値はクライアント(HistAzureAccessor)が読む
+        /// 管理サーバのステータス番号(Talsaro.App.DataManagerUtility.Error)。
+        /// </summary>
+        public enum ResponceStatusEnum
+        {
+            Successful = 0,             // OK
+            ProccessingFailure = 1,     // INTERNAL_ERR
+            NoProjectFile = 2,          // FILE_NOT_FOUND_ERR
+            UnableInformation = 4,      // FILE_READ_ERR
+            InvalidData = 14,           // COMMUNICATION_FORMAT_ERR
+            NoHistoryFile = 34,         // TARGET_DATA_NOT_FOUND_ERR
+            NoTargetId = 34,            // TARGET_DATA_NOT_FOUND_ERR
+            OverRecordSearchLimit = 35, // SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT
+        };
         public static readonly int AccessTimeout = 60000;
 
         public static readonly int AccessTimeoutShort = 10000;

@@ -201,6 +201,13 @@ namespace Talsaro.App.DaldaVik
 
     public class HistValueSearchResponse
     {
+        // Status の値(Talsaro.App.DataManagerUtility.Error の番号)
+        public enum RESULT_CODE
+        {
+            ERR_UNKONWN = 1,                    // INTERNAL_ERR
+            ERR_INVALID_PARAM = 14,             // COMMUNICATION_FORMAT_ERR
+            ERR_NO_HIT_WITHIN_LIMITATION = 35,  // SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT
+        }
         public int Status { get; set; }
         public System.Collections.Generic.List<HistValueSummaryData> SummaryList { get; set; }
             = new System.Collections.Generic.List<HistValueSummaryData>();

@@ -20,7 +20,7 @@ namespace Talsaro.App.CalleRel
 
             // ストレージアクセスインスタンス生成
             AbsCloudStorageAdapter storageAdapter = CloudStorageAdpterFactory.CreateInstance
-                (CloudDefine.EnumAdpterType.ENUM_AZURE_STORAGE_ADAPTER);
+                (CloudDefine.EnumAdpterType.Azure);
 
             if (storageAdapter.InitAdpter(connectString, containerName))
             {

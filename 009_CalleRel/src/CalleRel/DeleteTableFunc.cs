@@ -73,7 +73,7 @@ namespace CalleRel
                 LogCloudWriter.Log(
                     $"DeleteRealtimeTrend Before DateTime:{utcTime.ToString(CloudDefine.UtcDateTimeFormat)} Count:{tobeRemovedData.Count}");
 
-                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.ENUM_DELETE, tobeRemovedData);
+                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.Delete, tobeRemovedData);
 
                 LogCloudWriter.Log($" DeleteRealtimeTrend Success.");
 
@@ -98,7 +98,7 @@ namespace CalleRel
 
                 LogCloudWriter.Log($" DeleteAlarmEvent Before DateTime:{utcTime.ToString(CloudDefine.UtcDateTimeFormat)} Count:{tobeRemovedData.Count}");
 
-                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.ENUM_DELETE, tobeRemovedData);
+                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.Delete, tobeRemovedData);
 
                 LogCloudWriter.Log($" DeleteAlarmEvent Success.");
             }
@@ -122,7 +122,7 @@ namespace CalleRel
 
                 LogCloudWriter.Log($" DeleteWindowMonitor Before DateTime:{utcTime.ToString(CloudDefine.UtcDateTimeFormat)} Count:{tobeRemovedData.Count}");
 
-                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.ENUM_DELETE, tobeRemovedData);
+                adapter.ManipulateBatchData(AzureTableAdapter.EnumBatchType.Delete, tobeRemovedData);
 
                 LogCloudWriter.Log($" DeleteWindowMonitor Success.");
 

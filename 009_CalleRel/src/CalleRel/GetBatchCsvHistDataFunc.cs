@@ -86,7 +86,8 @@ namespace Talsaro.App.CalleRel
                     using (Stream stream = storageAdapter.GetBlobStream(csvFilePath))
                     {
                         fileBytes = new byte[stream.Length];
-                        stream.Read(fileBytes, 0, fileBytes.Length);
+                        // Read は一度にバッファ１回分しか返さないので、全体を読むまで繰り返す
+                        for (int pos = 0, read; pos < fileBytes.Length && 0 < (read = stream.Read(fileBytes, pos, fileBytes.Length - pos)); pos += read) { }
                     }
 
                     // UTF-8 BOM付き(EF BB BF)の場合は、文字列時に先頭にBOMが文字に入ってしまうため。

@@ -89,7 +89,7 @@ namespace Talsaro.App.CalleRel
                     {
                         histSummary = histFileAccessor.FindHistoricalPrevSummary(searchGroupConfig, detectTimeGMT, searchTargetPath);
                     }
-                    else if( position == DetectGMTPositionType.At )
+                    else if( position == DetectGMTPositionType.Equals )
                     {
                         histSummary = histFileAccessor.FindHistoricalSummary(searchGroupConfig, detectTimeGMT, searchTargetPath);
                     }

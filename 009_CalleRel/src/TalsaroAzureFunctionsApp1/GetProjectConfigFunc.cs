@@ -91,7 +91,7 @@ namespace Talsaro.App.CalleRel
             // プロジェクト構成情報を編集
             if( status == (int)CloudDefine.ResponceStatusEnum.Successful )
             {
-                status = EditProjectConfigXml(doc, request.ResponseType, request.ServerId, request.DriverId, request.GroupId);
+                status = EditProjectConfigXml(doc, (int)request.ResponseType, request.ServerId, request.DriverId, request.GroupId);
             }
 
             // XMLを先頭3バイトを除いて文字列に変換
@@ -127,7 +127,8 @@ namespace Talsaro.App.CalleRel
                     {
                         settingId = CloudProfileUtil.GetProfileString("CURRNET_PROJECT", "id", string.Empty, projectStream);
                     }
-                    projectFileName = CloudProfileUtil.GetProfileString("PROJECT_HISTORY", settingId, string.Empty, projectStream);
+                    // GetProfileString は読んだストリームを閉じるので、開き直して読む
+                    projectFileName = CloudProfileUtil.GetProfileString("PROJECT_HISTORY", settingId, string.Empty, storageAdapter.GetBlobStream(iniFileName));
                     string fileDir = storageAdapter.GetDirectoryName(iniFileName);
                     projectFileName = fileDir + '/' + Path.GetFileName(projectFileName);
                 }

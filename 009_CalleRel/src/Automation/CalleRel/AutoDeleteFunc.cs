@@ -63,11 +63,11 @@ namespace CalleRel
                         return;
                     }
 
-                    if (registInfo.AutoDeleteMode == AutoDeleteRegistInfo.AutoDeleteMode.KeepDays)
+                    if (registInfo.AutoDeleteMode == (int)TalsaroRegistInfo.EnumAutoDeleteMode.KeepDays)
                     {
                         AutoDeleteKeepDays(adapter, request, registInfo);
                     }
-                    else if (AutoDeleteRegistInfo.AutoDeleteMode.StorageSize == registInfo.AutoDeleteMode)
+                    else if ((int)TalsaroRegistInfo.EnumAutoDeleteMode.StorageSize == registInfo.AutoDeleteMode)
                     {
                         AutoDeleteStorageSize(adapter, request, registInfo);
                     }
@@ -143,6 +143,8 @@ namespace CalleRel
                 while ((deleteSize > CalcFilesSize(deleteFiles)) && 0 < dictGroupFiles.Sum(i => i.Value.Count))
                 {
                     FindData data = FindOldHistId(adapter, indexes, dictListFiles);
+                    // どのリストにも残りの履歴が無ければ、これ以上削除候補は増えない
+                    if (data.hId == -1) break;
                     time = data.EndDateTime;
                     // groupごとに同じものを抽出
                     MoveHisIdFiles(data, dictGroupFiles, deleteFiles);
@@ -258,7 +260,7 @@ namespace CalleRel
             for (int i = 0; i < dictListFiles.Count; i++)
             {
                 var sources = dictListFiles.ElementAt(i);
-                var curHistId = hlListAcc.GetOldHistData(sources.Value, ref indexes[i]);
+                (int hId, int sId, DateTime date) curHistId = hlListAcc.GetOldHistData(sources.Value, ref indexes[i]);
                 if (data.EndDateTime > curHistId.date)
                 {
                     data.group = sources.Key;

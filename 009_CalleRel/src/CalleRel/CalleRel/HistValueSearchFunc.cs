@@ -123,16 +123,17 @@ namespace Talsaro.App.CalleRel
             {
                 switch (valueCond.DataType)
                 {
-                    case Common.Define.DATA_TYPE.BOOL:
+                    case Common.Define.DATA_TYPE.BIT:
                         valueCond.ConditionValue = ((JsonElement)valueCond.ConditionValue).GetBoolean();
                         break;
-                    case Common.Define.DATA_TYPE.SBYTE:
-                    case Common.Define.DATA_TYPE.SHORT:
+                    case Common.Define.DATA_TYPE.BYTE:
+                    case Common.Define.DATA_TYPE.WORD:
                     case Common.Define.DATA_TYPE.LONG:
                     case Common.Define.DATA_TYPE.UBYTE:
-                    case Common.Define.DATA_TYPE.USHORT:
+                    case Common.Define.DATA_TYPE.UWORD:
                     case Common.Define.DATA_TYPE.ULONG:
-                    case Common.Define.DATA_TYPE.BCD:
+                    case Common.Define.DATA_TYPE.BCD16:
+                    case Common.Define.DATA_TYPE.BCD32:
                     case Common.Define.DATA_TYPE.BINARY:
                         valueCond.ConditionValue = ((JsonElement)valueCond.ConditionValue).GetInt64();
                         break;

@@ -24,7 +24,10 @@ namespace Talsaro.App.HistManager
 		{
 			OK = 0, NG,		     CANCEL, NG_SAVE_VIDEO, NG_SAVE_ALARM,
 			RUN = -1, STOP = -2,
-			NORMAL = OK
+			NORMAL = OK,
+			// CalleRel(009)の名前。アラーム件数超過はクライアントが読むステータス番号(Error.SEARCH_ALARM_COUNT_OVER_LIMIT)
+			RESULT_OK = OK, NORMAL_END = OK, SUCCESS = OK, Success = OK,
+			RESULT_ERROR_FROM_HISTORY_ACCESSOR = NG, RESULT_ALARM_COUNT_IS_OVER_LIMIT = 32
 		};
 		/// <summary>アラームファイルのヘッダサイズ(byte)</summary>
 		public const int ALARM_BIN_HEADER_BYTE = AlarmBinarySearch.ALARM_HEADER_SIZE;
