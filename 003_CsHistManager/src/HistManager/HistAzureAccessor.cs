@@ -73,6 +73,14 @@ namespace Talsaro.App.HistManager
             get { return this.chartSupportFlg; }
         }
 
+        /// <summary>
+        /// チャート表示対応(アラーム検索の結果)
+        /// </summary>
+        public override bool GetChartSupportFlg()
+        {
+            return this.chartSupportFlg;
+        }
+
         //2017/04/06 R644 値別トレンド検索対応
         private ArrayList valueSummaryList = null;   // 検索中履歴値サマリリスト
 
@@ -703,7 +711,7 @@ namespace Talsaro.App.HistManager
                     summary.serverId = current.serverId;
                     summary.serverName = current.serverName;
                 }
-                else if (status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
+                else if (response.Status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
                 {
                     LogWriter.Error("HistCloudAccessor::GetSummaryNextData() error status=<{0}>", response.Status);
                     status = response.Status;
@@ -1472,7 +1480,7 @@ namespace Talsaro.App.HistManager
                 NumberOfRows = searchCond.numberOfRows,
                 DispForm = (int)searchCond.dispForm,
                 CsvEncoding = this.csvEncoding == Encoding.UTF8 ? 1 : 0,
-                ShowSignalList = new List<int>(searchCond.showSignalList)
+                ShowSignalList = new List<int>(searchCond.showSignalList ?? new int[0])
             };
 
             return request;
@@ -1588,7 +1596,7 @@ namespace Talsaro.App.HistManager
                             string csvData = this.csvEncoding.GetString(mstr.ToArray());
                             csvDataStr = csvData;
 
-                            string outCsvFile = this.saveCsvFilePath + "\\" + Path.GetFileName(request.CsvFilePath);
+                            string outCsvFile = Path.Combine(this.saveCsvFilePath, Path.GetFileName(request.CsvFilePath));
 
                             //CSV作成
                             this.CreateCsvFile(outCsvFile, csvDataStr);
