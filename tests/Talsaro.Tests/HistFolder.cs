@@ -17,7 +17,8 @@ namespace Talsaro.Tests
     /// <summary>
     /// A history data folder laid out as HistFileAccessor reads it: Project.lst .. Group.lst, TalsaroHistory0000.lst,
     /// Y/M/D/HistoryIdNNNNNNNNNN.SSSSSS.bin, Driver#/Alarm; the project file in TALSARO_DATA_HOME/Conf/ConfMng.
-    /// Group 1 of driver 1: level condition on "temp", lot number "lot" and lot type "kind" (STRING 12), signals temp (WORD), press (FLOAT), run (BIT).
+    /// Group 1 of driver 1: level condition on "temp", lot number "lot" and lot type "kind" (STRING 12), signals temp (WORD), press (FLOAT), run (BIT);
+    /// a record holds the condition signal, lot, type and signals: 17 words, padded to 18.
     /// </summary>
     internal sealed class HistFolder
     {
@@ -83,7 +84,7 @@ namespace Talsaro.Tests
             string bin = Path.Combine(dir, string.Format("HistoryId{0:0000000000}.{1:000000}.bin", histId, subId));
             using (var w = new BinaryWriter(File.Create(bin)))
             {
-                foreach (int v in new[] { histId, subId, 1, 1, 1, 1, 17, n, 1, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
+                foreach (int v in new[] { histId, subId, 1, 1, 1, 1, 18, n, 1, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
                 for (int i = 0; i < n; i++)
                 {
                     DateTime t = beginGmt.AddSeconds(i);
@@ -91,7 +92,7 @@ namespace Talsaro.Tests
                     foreach (int v in new[] { t.Year, t.Month, (int)t.DayOfWeek, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond, 0, 0 }) w.Write((short)v);
                     w.Write((short)(10 * i));
                     w.Write(Encoding.ASCII.GetBytes(Pad(lot))); w.Write(Encoding.ASCII.GetBytes(Pad(kind)));
-                    w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2));
+                    w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2)); w.Write((short)0);
                 }
             }
             string end = open ? "----/--/-- --:--:--.---" : DateUtil.MakeTimeString(endGmt ?? beginGmt.AddSeconds(n - 1));

@@ -324,7 +324,7 @@ namespace Talsaro.App.HistManager
             if (!File.Exists(filePath))
             {
                 // 年月日を取り除く
-                Regex ymdRegex = new Regex(@"Y[0-9]{4}\\M[0-9]{2}\\D[0-9]{2}\\");
+                Regex ymdRegex = new Regex(@"Y[0-9]{4}[\\/]M[0-9]{2}[\\/]D[0-9]{2}[\\/]");
                 if (ymdRegex.IsMatch(filePath))
                 {
                     filePath = ymdRegex.Replace(filePath, "");

@@ -1142,7 +1142,7 @@ namespace Talsaro.App.HistManager {
 
 				if (!File.Exists(fileName))
 				{
-					Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 
 					if (sdatePath.IsMatch(fileName))
 					{
@@ -1176,7 +1176,7 @@ namespace Talsaro.App.HistManager {
 
 				if (!File.Exists(fileName))
 				{
-					Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 
 					if (sdatePath.IsMatch(fileName))
 					{
@@ -1213,7 +1213,7 @@ namespace Talsaro.App.HistManager {
 
 				if (!File.Exists(fileName))
 				{
-					Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 
 					if (sdatePath.IsMatch(fileName))
 					{
@@ -1251,7 +1251,7 @@ namespace Talsaro.App.HistManager {
 
 				if (!File.Exists(fileName))
 				{
-					Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 
 					if (sdatePath.IsMatch(fileName))
 					{
@@ -1287,7 +1287,7 @@ namespace Talsaro.App.HistManager {
 
 				if (!File.Exists(fileName))
 				{
-					Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 
 					if (sdatePath.IsMatch(fileName))
 					{
@@ -1626,7 +1626,7 @@ namespace Talsaro.App.HistManager {
 					string dataPath = summary.saveFilePath;
 					if(!File.Exists(dataPath))
 					{
-					  Regex sdatePath = new Regex("Y[0-9]{4}\\\\M[0-9]{2}\\\\D[0-9]{2}\\\\");
+					  Regex sdatePath = new Regex("Y[0-9]{4}[\\\\/]M[0-9]{2}[\\\\/]D[0-9]{2}[\\\\/]");
 					  if(sdatePath.IsMatch(dataPath))
 					  {
 					    dataPath = sdatePath.Replace(dataPath, "");
