@@ -166,19 +166,6 @@ namespace Talsaro.App.Common
             CONFIRM,
             CANCEL,
             EXCEED_MAX,
-            // 値検索条件の型(EvreRel HistValueSearchRequest の名前。要求には数値で送る)
-            DATA_BOOL,
-            DATA_INT16,
-            DATA_INT32,
-            DATA_UINT16,
-            DATA_UINT32,
-            DATA_INT64,
-            DATA_UINT64,
-            DATA_FLOAT,
-            DATA_DOUBLE,
-            DATA_STRING,
-            DATA_DATE_TIME,
-            DATA_HIST_VIEW,
         }
 
         public enum DISP_FORM_OF_SIGNAL_VALUE

@@ -562,7 +562,7 @@ namespace Talsaro.App.HistManager
                     // グループコンフィグの設定
                     summary.groupConfig = current.groupConfig;
                 }
-                else if (status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
+                else if (getSummaryNextDataResponse.Status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
                 {
                     LogWriter.Error("HistRemorteAccessor::GetSummaryNextData() error status=<{0}>",
                         getSummaryNextDataResponse.Status);
@@ -734,7 +734,7 @@ namespace Talsaro.App.HistManager
                     // グループコンフィグの設定
                     summary.groupConfig = targetGroupConfig;
                 }
-                else if (status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
+                else if (getSummaryDetectGMTResponse.Status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
                 {
                     LogWriter.Error("HistRemorteAccessor::GetSummaryDetectGMT() error status=<{0}>",
                         getSummaryDetectGMTResponse.Status);
@@ -781,7 +781,7 @@ namespace Talsaro.App.HistManager
                 getSummaryAssignRequest.HistoricalId = historicalId;
                 getSummaryAssignRequest.HistoricalSubId = historicalSubId;
 
-                GetSummaryAssignResponse getSummaryAssignResponse = (GetSummaryAssignResponse)talsaroCommand.GetSummaryDetectGMT(getSummaryAssignRequest);
+                GetSummaryAssignResponse getSummaryAssignResponse = (GetSummaryAssignResponse)talsaroCommand.GetSummaryAssign(getSummaryAssignRequest);
 
                 if (getSummaryAssignResponse.Status == TalsaroRespons.OK)
                 {
@@ -800,7 +800,7 @@ namespace Talsaro.App.HistManager
                     // グループコンフィグの設定
                     summary.groupConfig = targetGroupConfig;
                 }
-                else if (status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
+                else if (getSummaryAssignResponse.Status != TalsaroRespons.ERROR_TARGET_DATA_NOT_FOUND_ERR)
                 {
                     LogWriter.Error("HistRemorteAccessor::GetSummaryDetectGMT() error status=<{0}>",
                         getSummaryAssignResponse.Status);
@@ -1523,7 +1523,7 @@ namespace Talsaro.App.HistManager
                 {
                     searchAutoEvent.WaitOne();
 
-                    SetCancelFormStatus(0, this.csvFilePathList.Count, 0);
+                    SetCancelFormStatus(0, this.readCsvFilePathList.Count, 0);
                 }
                 finally
                 {
@@ -1534,7 +1534,7 @@ namespace Talsaro.App.HistManager
                 // メインスレッドが進捗状況を更新できるようにする
                 Thread.Sleep(5);
 
-                for (int cnt = 0; cnt < this.csvFilePathList.Count; cnt++)
+                for (int cnt = 0; cnt < this.readCsvFilePathList.Count; cnt++)
                 {
                     // キャンセルした場合
                     if (IsCancel)
@@ -1547,7 +1547,7 @@ namespace Talsaro.App.HistManager
                         searchAutoEvent.WaitOne();
 
                         // CSVファイル数を取得し、進捗状況を表示する
-                        SetCancelFormStatus(0, this.csvFilePathList.Count, cnt + 1);
+                        SetCancelFormStatus(0, this.readCsvFilePathList.Count, cnt + 1);
                     }
                     finally
                     {
@@ -1559,7 +1559,7 @@ namespace Talsaro.App.HistManager
                         Thread.Sleep(5);
 
                     GetBatchCsvHistDataRequest getBatchCsvHistDataRequest = new GetBatchCsvHistDataRequest();
-                    getBatchCsvHistDataRequest.CsvFilePath = this.csvFilePathList[cnt].ToString();
+                    getBatchCsvHistDataRequest.CsvFilePath = this.readCsvFilePathList[cnt].ToString();
                     GetBatchCsvHistDataResponse getBatchCsvHistDataResponse 
                         = (GetBatchCsvHistDataResponse)talsaroCommand.GetBatchCsvHistData(getBatchCsvHistDataRequest);
                     if (getBatchCsvHistDataResponse.Status == TalsaroRespons.OK)
@@ -1574,7 +1574,7 @@ namespace Talsaro.App.HistManager
                                 convCSVString = csvEncoding.GetString(ms.ToArray());
 
                                 // 作成するCSVファイル名を作成し、CSVファイルを作成する
-                                string csvFileName = this.saveCsvFilePath + @"\" + Path.GetFileName(getBatchCsvHistDataRequest.CsvFilePath);
+                                string csvFileName = Path.Combine(this.saveCsvFilePath, Path.GetFileName(getBatchCsvHistDataRequest.CsvFilePath));
                                 this.CreateCsvFile(csvFileName, convCSVString);
                             }
                             // CSVファイル作成中にエラーが発生した場合
@@ -2167,7 +2167,7 @@ namespace Talsaro.App.HistManager
 
         #region ソフト情報取得
 
-        public override bool GetServerVersion(string version, out int productId)
+        public override bool GetServerVersion(ref string version, out int productId)
         {
             productId = 0;
             bool result = false;

@@ -191,7 +191,7 @@ namespace Talsaro.App.EvreRel
                 #region DATATYPEによって変換する
                 switch( this.valueSearchList[loop].DataType ) {
                 // Bool型
-                case Define.DATA_TYPE.DATA_BOOL:
+                case Define.DATA_TYPE.BIT:
                     dataBool = (bool)this.valueSearchList[loop].ConditionValue;
                     if (dataBool == true)
                     {
@@ -203,28 +203,28 @@ namespace Talsaro.App.EvreRel
                     break;
 
                 // Int16型 // Int32型 // UInt16型 // UInt32型 // Int64型 // UInt64型 // DateTime型 HistVew内部データ型
-                case Define.DATA_TYPE.DATA_INT16:
-                case Define.DATA_TYPE.DATA_INT32:
-                case Define.DATA_TYPE.DATA_UINT16:
-                case Define.DATA_TYPE.DATA_UINT32:
-                case Define.DATA_TYPE.DATA_INT64:
-                case Define.DATA_TYPE.DATA_UINT64:
-                case Define.DATA_TYPE.DATA_DATE_TIME:
-                case Define.DATA_TYPE.DATA_HIST_VIEW:
+                case Define.DATA_TYPE.WORD:
+                case Define.DATA_TYPE.LONG:
+                case Define.DATA_TYPE.UWORD:
+                case Define.DATA_TYPE.ULONG:
+                case Define.DATA_TYPE.BYTE:
+                case Define.DATA_TYPE.UBYTE:
+                case Define.DATA_TYPE.BCD16:
+                case Define.DATA_TYPE.BCD32:
                             
                     dataLong = (Int64)this.valueSearchList[loop].ConditionValue;
                     builder.AppendLine(string.Format("ConditionValue{0}: {1}", (loop + 1), dataLong));
                     break;
 
                 // Float型 // Double型
-                case Define.DATA_TYPE.DATA_FLOAT:
-                case Define.DATA_TYPE.DATA_DOUBLE:
+                case Define.DATA_TYPE.FLOAT:
+                case Define.DATA_TYPE.DOUBLE:
                     dataDouble = (double)this.valueSearchList[loop].ConditionValue;
                     builder.AppendLine(string.Format("ConditionValue{0}: {1}", (loop + 1), dataDouble));
                     break;
                 
                 // String型
-                case Define.DATA_TYPE.DATA_STRING:
+                case Define.DATA_TYPE.STRING:
                     dataString = (String)this.valueSearchList[loop].ConditionValue;
                     builder.AppendLine(string.Format("ConditionValue{0}: {1}", (loop + 1), dataString));
                     break;

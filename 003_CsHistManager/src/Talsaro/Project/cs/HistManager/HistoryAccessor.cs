@@ -1314,7 +1314,7 @@ namespace Talsaro.App.HistManager
             return true;
         }
 
-		public virtual bool GetServerVersion(string version, out int productId)
+		public virtual bool GetServerVersion(ref string version, out int productId)
 		{
 			productId = 0;
 			return false;
