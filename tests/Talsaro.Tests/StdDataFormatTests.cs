@@ -143,6 +143,21 @@ namespace Talsaro.Tests
             Assert.Equal(DATA_TYPE.INVALID, plot.GetType(0));
         }
 
+        [Fact]
+        public void GotDataLogFlagsMarkMissingSignals()
+        {
+            // flag bits are read from the lowest bit up; a FLOAT takes two bits and is missing when either is 0
+            object[][] entries = { Entry(200, SystemDataTypeEnum.Uinteger, 4, "time", "sec"), Entry(201, SystemDataTypeEnum.Byte, 1, "flags"),
+                Entry(202, SystemDataTypeEnum.Short, 2, "w1"), Entry(202, SystemDataTypeEnum.Single, 4, "f1"), Entry(202, SystemDataTypeEnum.Short, 2, "w2") };
+            var std = new StdDataFormat();
+            std.Load(new MemoryStream(WriteStdFile(1, BaseFileType.DataLog, entries, 13, bw => { bw.Write(UTime(T0)); bw.Write((byte)0x0D); bw.Write((short)1); bw.Write(2f); bw.Write((short)3); })));
+            Assert.True(std.IsExistPlotDateFile);
+            var plot = (GraphPlotInfo)StdDataConverter.ToGraphPlotInfoList(std)[0];
+            Assert.Equal(new[] { false, true, false }, new[] { plot.IsMissingData(0), plot.IsMissingData(1), plot.IsMissingData(2) });
+            Assert.Equal(new byte[] { 0x0D }, plot.LogEnabledFlag);
+            Assert.Equal(DATA_TYPE.FLOAT, plot.GetType(1));
+        }
+
         // alarm file entries deliberately not in dataUse order
         static readonly object[][] AlarmEntries =
         {
