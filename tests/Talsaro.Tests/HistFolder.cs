@@ -115,6 +115,30 @@ namespace Talsaro.Tests
             }
         }
 
+        /// <summary>Writes Driver#/Alarm/AlarmNNNNNN.bin (48-byte header, 160-byte records, detect times GMT) and its line in TalsaroAlarm.lst.</summary>
+        public void AddAlarms(int manageId, params (int group, DateTime detect, string msg)[] alarms)
+        {
+            string dir = Path.Combine(GroupDir, "..", "Alarm");
+            Directory.CreateDirectory(dir);
+            using (var w = new BinaryWriter(File.Create(Path.Combine(dir, string.Format("Alarm{0:000000}.bin", manageId)))))
+            {
+                foreach (int v in new[] { 1, 1, 1, -1, alarms.Length, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
+                for (int i = 0; i < alarms.Length; i++)
+                {
+                    DateTime t = alarms[i].detect;
+                    foreach (int v in new[] { 100 * manageId + i, alarms[i].group, i, 0, 10 }) w.Write(v);
+                    w.Write((short)0); w.Write((short)0); w.Write(0); w.Write(0);
+                    foreach (int v in new[] { t.Year, t.Month, (int)t.DayOfWeek, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond }) w.Write((short)v);
+                    w.Write(new byte[32]);
+                    byte[] msg = new byte[80];
+                    Encoding.GetEncoding("shift_jis").GetBytes(alarms[i].msg).CopyTo(msg, 0);
+                    w.Write(msg);
+                }
+            }
+            File.AppendAllText(Path.Combine(dir, "TalsaroAlarm.lst"), string.Format("{0:000000},{1},{2}\r\n", manageId,
+                DateUtil.MakeTimeString(alarms[0].detect), DateUtil.MakeTimeString(alarms[alarms.Length - 1].detect)));
+        }
+
         public SearchCondition Cond()
         {
             return new SearchCondition { projectId = 1, serverId = 1, driverId = 1, groupId = 1, isAllPeriod = true, searchTargetPath = DataRoot, isHitSavingData = true };

@@ -95,8 +95,8 @@ namespace Talsaro.App.Common
         /// <summary>履歴のリンクフォルダ名({0}:履歴ID {1}:履歴サブID)</summary>
         public const string HISTORY_DATA_LINK_DIR = "HistoryId{0:0000000000}.{1:000000}";
 
-        /// <summary>アラームメッセージが UTF-8 であることを示すメッセージ長</summary>
-        public const int ALARM_MESSAGE_UTF8_FLG = -1;
+        /// <summary>アラームファイルのメッセージの文字コードが UTF-8 であることを示す値(0:Shift_JIS)</summary>
+        public const int ALARM_MESSAGE_UTF8_FLG = 1;
 
         /// <summary>
         /// グループの履歴データフォルダ(データルートからの相対パス、区切り文字で終わる)を取得する。

@@ -87,7 +87,7 @@ namespace Talsaro.App.HistManager
 
                 int low2 = mid2 - 1;
                 isRead = false;
-                while (!isRead)
+                while (!isRead && low2 >= 0)
                 {
                     isRead = GetDetectTime(cond, low2, ref lowDetectTimeGMT);
                     if (!isRead)

@@ -304,7 +304,10 @@ namespace Talsaro.App.HistManager {
 				this.CloseCancelForm();
 			}
 			SetIsCancel(false);
-			this.finishSearchCallback(this.cancelForm);
+			if (this.finishSearchCallback != null)
+			{
+				this.finishSearchCallback(this.cancelForm);
+			}
 		}
 
         private int GetProgressMaxCount(List<ValueTuple<SEARCH_TYPE, SearchCondition>> conditions)
@@ -847,7 +850,7 @@ namespace Talsaro.App.HistManager {
 
 			SetCancelFormMessage(HistMessageUtil.GetResString("HISTMNG_SEARCHING_ALARMDATA_MSG"));
 			// alarm lst
-			string oldAlarmLstFile = driverPath + @"\Alarm\TalsaroAlarm.lst";
+			string oldAlarmLstFile = Path.Combine(driverPath, "Alarm", "TalsaroAlarm.lst");
 			if (!System.IO.File.Exists(oldAlarmLstFile))
 			{
 				return;
@@ -902,7 +905,7 @@ namespace Talsaro.App.HistManager {
 
 						if (cond.isAllPeriod || !(cond.searchEndTimeLocal <= detectDateTime.ToLocalTime()))
 						{
-							string oldData = string.Format(@"{0}\Alarm\Alarm{1:000000}.bin", driverPath, alarmID);
+							string oldData = Path.Combine(driverPath, "Alarm", string.Format("Alarm{0:000000}.bin", alarmID));
 
 							if (File.Exists(oldData))
 							{
@@ -1112,7 +1115,7 @@ namespace Talsaro.App.HistManager {
 
 		protected virtual Stream CreateTalsaroAlarmListFileStream(string driverPath)
 		{
-			string mirAlarmLstPath = driverPath + "\\Alarm\\TalsaroAlarm.lst";
+			string mirAlarmLstPath = Path.Combine(driverPath, "Alarm", "TalsaroAlarm.lst");
 			if (!File.Exists(mirAlarmLstPath))
 			{
 				return null;
@@ -1122,7 +1125,7 @@ namespace Talsaro.App.HistManager {
 
 		protected virtual Stream CreateAlarmDataFileStream(string driverPath, int manageId)
 		{
-			string alarmDataPath = string.Format(@"{0}\Alarm\Alarm{1:000000}.bin", driverPath, manageId);
+			string alarmDataPath = Path.Combine(driverPath, "Alarm", string.Format("Alarm{0:000000}.bin", manageId));
 			if (!File.Exists(alarmDataPath))
 			{
 				return null;
