@@ -113,33 +113,33 @@ namespace MgmtServer
                     case "CreateBatchCsvHistDataStop": Stop(owner + "CreateBatchCsvHistData", r, false); break;
                     case "HistValueSearchStop": Stop(owner + "HistValueSearch", r, true); break;
                     case "CheckViewSetting":
-                        Result(r, new HistFileAccessor().CheckViewSetting(I(d, "ProjectId"), null, null, null)); break;
+                        Result(r, Accessor().CheckViewSetting(I(d, "ProjectId"), null, null, null)); break;
                     case "GetViewSettingList": GetViewSettingList(d, r); break;
-                    case "CheckViewSettingFile": Result(r, new HistFileAccessor().CheckViewSettingFile(S(d, "FilePath"))); break;
+                    case "CheckViewSettingFile": Result(r, Accessor().CheckViewSettingFile(S(d, "FilePath"))); break;
                     case "ReadViewSettingFile": ReadViewSetting(d, r); break;
                     case "CanSaveViewSettingFile":
-                        Result(r, new HistFileAccessor().CanSaveViewSetting(I(d, "ProjectId"), S(d, "FilePath"))); break;
-                    case "DeleteViewSettingFile": Result(r, new HistFileAccessor().DeleteViewSetting(S(d, "FilePath"))); break;
+                        Result(r, Accessor().CanSaveViewSetting(I(d, "ProjectId"), S(d, "FilePath"))); break;
+                    case "DeleteViewSettingFile": Result(r, Accessor().DeleteViewSetting(S(d, "FilePath"))); break;
                     case "CountViewSettingGroup":
-                        r.Add("Count", new HistFileAccessor().CountViewSettingGroup(S(d, "FilePath"), I(d, "GroupId"), S(d, "GroupName"))); break;
+                        r.Add("Count", Accessor().CountViewSettingGroup(S(d, "FilePath"), I(d, "GroupId"), S(d, "GroupName"))); break;
                     case "SaveViewSettingFile": SaveViewSetting(d, r); break;
                     case "RenameViewSettingFile":
-                        Result(r, new HistFileAccessor().RenameViewSetting(S(d, "OldFilePath"), S(d, "NewFilePath"))); break;
+                        Result(r, Accessor().RenameViewSetting(S(d, "OldFilePath"), S(d, "NewFilePath"))); break;
                     case "GetGuardBandList": GetGuardBandList(d, r); break;
-                    case "CheckGuardBandFile": Result(r, new HistFileAccessor().CheckGuardBandFile(S(d, "FilePath"))); break;
+                    case "CheckGuardBandFile": Result(r, Accessor().CheckGuardBandFile(S(d, "FilePath"))); break;
                     case "ReadGuardBandFile":
                         {
                             string xml = null;
-                            if (new HistFileAccessor().ReadGuardBand(S(d, "FilePath"), ref xml))
+                            if (Accessor().ReadGuardBand(S(d, "FilePath"), ref xml))
                                 r.Add("Bytes", xml.Length).Add("Data", xml);
                             else
                                 r.Status = (int)Error.FILE_READ_ERR;
                         }
                         break;
                     case "SaveGuardBandFile":
-                        Result(r, new HistFileAccessor().SaveGuardBand(I(d, "ProjectId"), S(d, "FilePath"),
+                        Result(r, Accessor().SaveGuardBand(I(d, "ProjectId"), S(d, "FilePath"),
                             GuardBandDefine.DecompressString(S(d, "XmlData"), r.IsUnicode ? 1 : 0))); break;
-                    case "DeleteGuardBandFile": Result(r, new HistFileAccessor().DeleteGuardBand(S(d, "FilePath"))); break;
+                    case "DeleteGuardBandFile": Result(r, Accessor().DeleteGuardBand(S(d, "FilePath"))); break;
                     default:
                         r.Status = (int)Error.NOT_SUPPORT_COMMAND;
                         break;
@@ -160,10 +160,10 @@ namespace MgmtServer
         static DateTime D(Dictionary<string, string> d, string key) { return DateTime.Parse(d[key]); }
 
         /// <summary>Search condition of the history requests, on the data folder's histories.</summary>
-        static SearchCondition Condition(Dictionary<string, string> d)
+        static SearchCondition Condition(Dictionary<string, string> d, HistFileAccessor acc)
         {
             SearchCondition cond = new SearchCondition();
-            cond.searchTargetPath = Define.HISTORY_DATA_SAVE_PATH;
+            cond.searchTargetPath = HistRoot(acc);
             cond.projectId = I(d, "ProjectId");
             cond.serverId = I(d, "ServerId");
             cond.driverId = I(d, "DriverId");
@@ -179,6 +179,20 @@ namespace MgmtServer
                 cond.configId = I(d, "ConfigId");
             }
             return cond;
+        }
+
+        /// <summary>An accessor on the server's current project (null when the data folder has none).</summary>
+        static HistFileAccessor Accessor()
+        {
+            HistFileAccessor acc = new HistFileAccessor();
+            acc.projectConfig = CurrentProject();
+            return acc;
+        }
+
+        /// <summary>The histories' folder: the current project's HistoricalPath (by default TALSARO_DATA_HOME/Data).</summary>
+        static string HistRoot(HistFileAccessor acc)
+        {
+            return (acc.projectConfig != null) ? acc.projectConfig.HistoricalPath : Define.HISTORY_DATA_SAVE_PATH;
         }
 
         /// <summary>The group a request names, in a project/server/driver tree built from its ids.</summary>
@@ -288,7 +302,7 @@ namespace MgmtServer
         #region 実行中の命令
         static HistFileAccessor Start(string key)
         {
-            HistFileAccessor acc = new HistFileAccessor();
+            HistFileAccessor acc = Accessor();
             running[key] = acc;
             return acc;
         }
@@ -337,7 +351,7 @@ namespace MgmtServer
         static void GetProductInfo(Reply r)
         {
             int productId, editionId;
-            if (new HistFileAccessor().GetProductInfo(out productId, out editionId))
+            if (Accessor().GetProductInfo(out productId, out editionId))
                 r.Add("ProductId", productId).Add("EditionId", editionId);
             else
                 r.Status = (int)Error.INTERNAL_ERR;
@@ -351,7 +365,7 @@ namespace MgmtServer
             HistFileAccessor acc = Start(key);
             try
             {
-                ArrayList list = acc.SearchHistSummary(Condition(d));
+                ArrayList list = acc.SearchHistSummary(Condition(d, acc));
                 if (Finished(acc, r, Error.SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT, acc.HasBeenOverHistSummaryCountLimit))
                 {
                     r.Add("RecordNum", list.Count);
@@ -369,16 +383,15 @@ namespace MgmtServer
 
         static void AlarmSearch(Dictionary<string, string> d, Reply r, string owner)
         {
-            SearchCondition cond = Condition(d);
-            cond.alarmMessage = S(d, "AlarmMessage");
-            cond.alarmCount = I(d, "AlarmCount");
-            cond.raisesErrorWhenOverAlarmCount = B(d, "RaisesErrorWhenOverAlarmCount");
-            cond.searchKind = B(d, "SearchKind");
             string key = owner + "AlarmSearch";
             HistFileAccessor acc = Start(key);
             try
             {
-                acc.projectConfig = CurrentProject();
+                SearchCondition cond = Condition(d, acc);
+                cond.alarmMessage = S(d, "AlarmMessage");
+                cond.alarmCount = I(d, "AlarmCount");
+                cond.raisesErrorWhenOverAlarmCount = B(d, "RaisesErrorWhenOverAlarmCount");
+                cond.searchKind = B(d, "SearchKind");
                 acc.SearchAlarm(cond);
                 if (!Finished(acc, r, Error.SEARCH_ALARM_COUNT_OVER_LIMIT, acc.HasBeenOverAlarmCountLimit))
                 {
@@ -418,15 +431,15 @@ namespace MgmtServer
             current.historicalSubId = I(d, "HistoricalSubId");
             current.saveFilePath = S(d, "SaveFilePath");
             current.confFileId = I(d, "ConfFileId");
-            OneSummary(r, new HistFileAccessor().GetNextDataSummary(current, B(d, "IsNext")));
+            OneSummary(r, Accessor().GetNextDataSummary(current, B(d, "IsNext")));
         }
 
         static void GetSummaryDetectGMT(Dictionary<string, string> d, Reply r)
         {
-            HistFileAccessor acc = new HistFileAccessor();
+            HistFileAccessor acc = Accessor();
             GroupConfig group = Group(d);
             DateTime time = D(d, "DetectTimeGMT");
-            string root = Define.HISTORY_DATA_SAVE_PATH;
+            string root = HistRoot(acc);
             switch (I(d, "Pos"))
             {
                 case -1: OneSummary(r, acc.FindHistoricalPrevSummary(group, time, root)); break;
@@ -437,19 +450,19 @@ namespace MgmtServer
 
         static void GetSummaryAssign(Dictionary<string, string> d, Reply r)
         {
-            OneSummary(r, new HistFileAccessor().FindHistoricalSummary(Group(d), Define.HISTORY_DATA_SAVE_PATH,
-                I(d, "HistoricalId"), I(d, "HistoricalSubId")));
+            HistFileAccessor acc = Accessor();
+            OneSummary(r, acc.FindHistoricalSummary(Group(d), HistRoot(acc), I(d, "HistoricalId"), I(d, "HistoricalSubId")));
         }
 
         static void GetLongTermHistData(Dictionary<string, string> d, Reply r, string owner)
         {
-            SearchCondition cond = Condition(d);
-            cond.displayTermType = I(d, "DisplayTermType");
-            cond.showSignalList = SignalList(d);
             string key = owner + "GetLongTermHistData";
             HistFileAccessor acc = Start(key);
             try
             {
+                SearchCondition cond = Condition(d, acc);
+                cond.displayTermType = I(d, "DisplayTermType");
+                cond.showSignalList = SignalList(d);
                 ArrayList plots = acc.GetLongTermHist(cond);
                 if (!Finished(acc, r, Error.SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT, acc.HasBeenOverHistSummaryCountLimit))
                 {
@@ -472,21 +485,21 @@ namespace MgmtServer
 
         static void CreateBatchCsvHistData(Dictionary<string, string> d, Reply r, string owner)
         {
-            SearchCondition cond = Condition(d);
-            cond.targetAllSignals = B(d, "TargetAllSignals");
-            cond.outputInterval = I(d, "OutputInterval");
-            cond.byEachDay = B(d, "ByEachDay");
-            cond.numberOfRows = I(d, "NumberOfRows");
-            cond.dispForm = (Define.DISP_FORM_OF_SIGNAL_VALUE)I(d, "DispForm");
-            cond.CsvEncoding = I(d, "CsvEncoding");
-            if (!cond.targetAllSignals)
-            {
-                cond.showSignalList = SignalList(d);
-            }
             string key = owner + "CreateBatchCsvHistData";
             HistFileAccessor acc = Start(key);
             try
             {
+                SearchCondition cond = Condition(d, acc);
+                cond.targetAllSignals = B(d, "TargetAllSignals");
+                cond.outputInterval = I(d, "OutputInterval");
+                cond.byEachDay = B(d, "ByEachDay");
+                cond.numberOfRows = I(d, "NumberOfRows");
+                cond.dispForm = (Define.DISP_FORM_OF_SIGNAL_VALUE)I(d, "DispForm");
+                cond.CsvEncoding = I(d, "CsvEncoding");
+                if (!cond.targetAllSignals)
+                {
+                    cond.showSignalList = SignalList(d);
+                }
                 Encoding encoding = (cond.CsvEncoding == 1) ? Encoding.UTF8 : AsciiCharsUtil.GetSjisEncoding();
                 acc.CreateBatchCsvHist(cond, encoding);
                 if (Finished(acc, r, Error.SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT, acc.HasBeenOverHistSummaryCountLimit))
@@ -507,26 +520,26 @@ namespace MgmtServer
 
         static void HistValueSearch(Dictionary<string, string> d, Reply r, string owner)
         {
-            SearchCondition cond = Condition(d);
-            cond.changePointSearch = I(d, "ChangePointSearch");
-            cond.compareType = I(d, "CompareType");
-            cond.valueSearchList = new List<VALUE_SEARCH_CONDITION>();
-            for (int i = 1; i <= I(d, "ConditionNum"); i++)
-            {
-                VALUE_SEARCH_CONDITION c = new VALUE_SEARCH_CONDITION();
-                c.SignalID = I(d, "SearchSignalID" + i);
-                c.DevAddress = S(d, "DevAddress" + i);
-                c.DataType = (Define.DATA_TYPE)I(d, "DataType" + i);
-                c.TermID = (ValueSearchInfo.CONDITION_OPERATOR)I(d, "TermID" + i);
-                c.ConditionType = I(d, "ConditionType" + i);
-                c.ConditionValue = ConditionValue(c.DataType, d.ContainsKey("ConditionValue" + i) ? S(d, "ConditionValue" + i) : null);
-                c.ConditionSignalID = I(d, "ConditionSignalID" + i);
-                cond.valueSearchList.Add(c);
-            }
             string key = owner + "HistValueSearch";
             HistFileAccessor acc = Start(key);
             try
             {
+                SearchCondition cond = Condition(d, acc);
+                cond.changePointSearch = I(d, "ChangePointSearch");
+                cond.compareType = I(d, "CompareType");
+                cond.valueSearchList = new List<VALUE_SEARCH_CONDITION>();
+                for (int i = 1; i <= I(d, "ConditionNum"); i++)
+                {
+                    VALUE_SEARCH_CONDITION c = new VALUE_SEARCH_CONDITION();
+                    c.SignalID = I(d, "SearchSignalID" + i);
+                    c.DevAddress = S(d, "DevAddress" + i);
+                    c.DataType = (Define.DATA_TYPE)I(d, "DataType" + i);
+                    c.TermID = (ValueSearchInfo.CONDITION_OPERATOR)I(d, "TermID" + i);
+                    c.ConditionType = I(d, "ConditionType" + i);
+                    c.ConditionValue = ConditionValue(c.DataType, d.ContainsKey("ConditionValue" + i) ? S(d, "ConditionValue" + i) : null);
+                    c.ConditionSignalID = I(d, "ConditionSignalID" + i);
+                    cond.valueSearchList.Add(c);
+                }
                 ArrayList list = acc.SearchHistValueSummary(cond);
                 if (Finished(acc, r, Error.SEARCH_HIST_SUMMARY_COUNT_OVER_LIMIT, acc.HasBeenOverHistSummaryCountLimit))
                 {
@@ -569,7 +582,7 @@ namespace MgmtServer
         #region ビュー設定・ガイド帯
         static void GetViewSettingList(Dictionary<string, string> d, Reply r)
         {
-            ArrayList list = new HistFileAccessor().GetViewSettingList(B(d, "IsProjectAll"), I(d, "ProjectId"), B(d, "IsGroupAll"),
+            ArrayList list = Accessor().GetViewSettingList(B(d, "IsProjectAll"), I(d, "ProjectId"), B(d, "IsGroupAll"),
                 I(d, "GroupId"), S(d, "GroupName"), null, null, null);
             r.Add("RecordNum", list.Count);
             for (int i = 0; i < list.Count; i++)
@@ -584,7 +597,7 @@ namespace MgmtServer
         static void ReadViewSetting(Dictionary<string, string> d, Reply r)
         {
             XmlDocument doc = null;
-            if (!new HistFileAccessor().ReadViewSetting(S(d, "FilePath"), ref doc))
+            if (!Accessor().ReadViewSetting(S(d, "FilePath"), ref doc))
             {
                 r.Status = (int)Error.FILE_READ_ERR;
                 return;
@@ -597,12 +610,12 @@ namespace MgmtServer
         {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(Encoding.UTF8.GetString(Convert.FromBase64String(S(d, "XmlData"))).TrimStart('\uFEFF'));
-            Result(r, new HistFileAccessor().SaveViewSetting(I(d, "ProjectId"), S(d, "FilePath"), doc));
+            Result(r, Accessor().SaveViewSetting(I(d, "ProjectId"), S(d, "FilePath"), doc));
         }
 
         static void GetGuardBandList(Dictionary<string, string> d, Reply r)
         {
-            ArrayList list = new HistFileAccessor().GetGuardBandList(B(d, "IsProjectAll"), I(d, "ProjectId"), B(d, "IsGroupAll"),
+            ArrayList list = Accessor().GetGuardBandList(B(d, "IsProjectAll"), I(d, "ProjectId"), B(d, "IsGroupAll"),
                 I(d, "GroupId"), B(d, "IsBit"), B(d, "IsAll"), null);
             r.Add("RecordNum", list.Count);
             for (int i = 0; i < list.Count; i++)

@@ -14,7 +14,7 @@ namespace Talsaro.Tests
     /// TalsaroCommand's request framing and reply parsing against a peer in the test that records the
     /// request and answers with the given bytes.
     /// </summary>
-    [Collection("EvreRel")]
+    [Collection("Hist")]
     public class EvreRelTests
     {
         const string Header = "Magic: TALSARO\r\nId: 7\r\nType: Reply\r\nReqId: 0\r\nStatus: {0}\r\n";

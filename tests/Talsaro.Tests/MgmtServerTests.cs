@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Text;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -15,10 +17,11 @@ namespace Talsaro.Tests
     /// <summary>The management-server stand-in (stubs/mgmtserver) as a process on a free port of 127.0.0.1.</summary>
     public class MgmtServer : IDisposable
     {
-        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "mgmtserver-" + Guid.NewGuid().ToString("N"));
+        public readonly string DataDir;
         public readonly int Port;
         readonly Process process;
 
+        /// <summary>On the test process's data home (TALSARO_DATA_HOME), where HistFolder puts the project files.</summary>
         public MgmtServer() : this(null, false)
         {
         }
@@ -26,6 +29,7 @@ namespace Talsaro.Tests
         /// <param name="netns">network namespace to run it in (ip netns exec), or null</param>
         internal MgmtServer(string netns, bool discovery)
         {
+            DataDir = (netns == null) ? DataRegistConfigTests.UseDataHome() : Path.Combine(Path.GetTempPath(), "mgmtserver-" + netns);
             Directory.CreateDirectory(DataDir);
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mgmtserver.exe");
             string args = string.Format("\"{0}\" --port 0 --data \"{1}\"{2}", exe, DataDir, discovery ? " --discovery" : string.Empty);
@@ -50,17 +54,13 @@ namespace Talsaro.Tests
         {
             process.StandardInput.Close();
             if (!process.WaitForExit(5000)) process.Kill();
-            Directory.Delete(DataDir, true);
+            if (DataDir.Contains("mgmtserver-")) Directory.Delete(DataDir, true);
         }
     }
 
-    [CollectionDefinition("EvreRel")]
-    public class EvreRelCollection : ICollectionFixture<MgmtServer>
-    {
-    }
-
-    [Collection("EvreRel")]
-    public class MgmtServerTests
+    /// <summary>In the history collection: HistFolder's project list and EvreRel's port setting are shared.</summary>
+    [Collection("Hist")]
+    public class MgmtServerTests : IClassFixture<MgmtServer>
     {
         readonly MgmtServer server;
 
@@ -100,6 +100,86 @@ namespace Talsaro.Tests
             Assert.Equal(0, product.Status);
             Assert.Equal(productId, product.ProductID);
             Assert.Equal(editionId, product.EditionID);
+        }
+
+        static readonly DateTime T0 = new DateTime(2024, 3, 1, 8, 0, 0);
+
+        /// <summary>A history folder whose project is the data home's current project (the server's).</summary>
+        static HistFolder Folder()
+        {
+            var f = new HistFolder();
+            string ini = Path.Combine(Environment.GetEnvironmentVariable("TALSARO_DATA_HOME"), "Conf", "ConfMng", "CurrentProject.ini");
+            Win32.WritePrivateProfileString("CURRNET_PROJECT", "id", f.ConfId.ToString(), ini);
+            Win32.WritePrivateProfileString("CURRNET_PROJECT", "filename", new Talsaro.App.PrjManager.ProjectManager().GetProjectFile(f.ConfId), ini);
+            return f;
+        }
+
+        HistRemoteAccessor Remote()
+        {
+            server.Command();
+            return new HistRemoteAccessor { HostName = "127.0.0.1" };
+        }
+
+        static string Core(object o)
+        {
+            var s = (HistoricalSummary)o;
+            return s == null ? "null" : string.Join("|", s.projectId, s.serverId, s.driverId, s.groupId, s.histIndex, s.historicalId, s.historicalSubId,
+                s.primaryLotNumber.Trim(), s.primaryLotType.Trim(), s.saveBeginTimeGMT.ToString("yyyy-MM-dd HH:mm:ss.fff"),
+                s.saveEndTimeGMT.ToString("yyyy-MM-dd HH:mm:ss.fff"), s.confFileId, s.saveFilePath);
+        }
+
+        static string Text(ArrayList list)
+        {
+            var sb = new StringBuilder();
+            foreach (HistoricalSummary s in list) sb.AppendLine(Core(s) + "|" + string.Join("/", s.projectName, s.serverName, s.driverName, s.groupName) + "|" + s.dataNum);
+            return sb.ToString();
+        }
+
+        static string Plots(ArrayList plots)
+        {
+            var sb = new StringBuilder();
+            foreach (GraphPlotInfo p in plots) sb.AppendLine(p.convertGraphPlotInfoToCSVString(p));
+            return sb.ToString();
+        }
+
+        [Fact]
+        public void SearchesSummariesAndReadsHistoryData()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 5, "LOT1");
+            f.Add(1, 2, 0, T0.AddHours(1), 5, "LOT2", "B");
+            HistFileAccessor local = HistFolder.Accessor(f.Project);
+            ArrayList expected = local.SearchHistSummary(f.Cond());
+            ArrayList remote = Remote().SearchHistSummary(f.Cond());
+            Assert.Equal(2, remote.Count);
+            Assert.Equal(Text(expected), Text(remote));
+
+            var summary = (HistoricalSummary)remote[1];
+            summary.groupConfig = f.Group;
+            ((HistoricalSummary)expected[1]).groupConfig = f.Group;
+            ArrayList plots = Remote().GetHistDataList(summary);
+            Assert.Equal(5, plots.Count);
+            Assert.Equal(Plots(local.GetHistDataList((HistoricalSummary)expected[1])), Plots(plots));
+        }
+
+        [Fact]
+        public void MovesBetweenSummaries()
+        {
+            var f = Folder();
+            HistoricalSummary a = f.Add(0, 1, 0, T0, 5), b = f.Add(1, 1, 1, T0.AddSeconds(10), 5);
+            f.Add(2, 2, 0, T0.AddHours(1), 5);
+            HistFileAccessor local = HistFolder.Accessor(f.Project);
+            HistRemoteAccessor remote = Remote();
+            Assert.Equal(Core(local.GetNextDataSummary(a, true)), Core(remote.GetNextDataSummary(a, true)));
+            Assert.Equal(Core(local.GetNextDataSummary(b, false)), Core(remote.GetNextDataSummary(b, false)));
+            Assert.True(remote.IsExistNextData(a, true));
+            Assert.False(remote.IsExistNextData(a, false));
+            DateTime t = T0.AddSeconds(12);
+            Assert.Equal(Core(local.FindHistoricalSummary(f.Group, t, f.DataRoot, true)), Core(remote.FindHistoricalSummary(f.Group, t, f.DataRoot, true)));
+            Assert.Equal(Core(local.FindHistoricalPrevSummary(f.Group, t, f.DataRoot)), Core(remote.FindHistoricalPrevSummary(f.Group, t, f.DataRoot)));
+            Assert.Equal(Core(local.FindHistoricalNextSummary(f.Group, t, f.DataRoot)), Core(remote.FindHistoricalNextSummary(f.Group, t, f.DataRoot)));
+            Assert.Equal(Core(local.FindHistoricalSummary(f.Group, f.DataRoot, 2, 0)), Core(remote.FindHistoricalSummary(f.Group, f.DataRoot, 2, 0)));
+            Assert.Null(remote.FindHistoricalSummary(f.Group, f.DataRoot, 9, 0));
         }
 
         [DllImport("libc", SetLastError = true)] static extern int setns(int fd, int nstype);
