@@ -155,6 +155,10 @@ namespace Talsaro.Tests
             Assert.Equal(3, d.GetAlarmById(12).BaseGraphInfo.MultiGraph.MaxGraph.PlotNum);
             Assert.True(d.GetGroupById(21).IsEdgeTriggerCond);
             Assert.Equal(0x1A2B, d.GetGroupById(20).GetCameraIdList()[0]);
+
+            // a driver of no known type fails the write
+            server.AddDriverConfig(new PcDriverConfig { DriverId = 9, DriverType = (Define.PLC_DRIVER_TYPE)99 });
+            Assert.False(new TalsaroXmlWriter(TempFile("c.mpj")).Write(pc));
         }
             [Fact]
         public void TmpdsFileWrittenLoadsBackUnchanged()
