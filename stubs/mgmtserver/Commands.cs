@@ -393,7 +393,8 @@ namespace MgmtServer
                 cond.raisesErrorWhenOverAlarmCount = B(d, "RaisesErrorWhenOverAlarmCount");
                 cond.searchKind = B(d, "SearchKind");
                 acc.SearchAlarm(cond);
-                if (!Finished(acc, r, Error.SEARCH_ALARM_COUNT_OVER_LIMIT, acc.HasBeenOverAlarmCountLimit))
+                // 件数超過は要求が求めたときだけエラー（求めなければ上限までの件数を返す）
+                if (!Finished(acc, r, Error.SEARCH_ALARM_COUNT_OVER_LIMIT, acc.HasBeenOverAlarmCountLimit && cond.raisesErrorWhenOverAlarmCount))
                 {
                     return;
                 }

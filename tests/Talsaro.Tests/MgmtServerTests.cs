@@ -84,6 +84,11 @@ namespace Talsaro.Tests
                 GetServerVersionResponse version = (GetServerVersionResponse)command.GetServerVersion(new GetServerVersionRequest());
                 Assert.Equal("5.2.1", version.Version);
                 Assert.Equal(5, version.Product);
+                Assert.Equal(1, Remote().GetServerVersion());   // 5.2 of product 5: strings in UTF-8
+                string local = null;
+                int localProduct;
+                Assert.True(Remote().GetServerVersion(ref local, out localProduct));   // this PC's own version
+                Assert.Equal("5.2.1", local);
             }
             finally
             {
@@ -100,6 +105,9 @@ namespace Talsaro.Tests
             Assert.Equal(0, product.Status);
             Assert.Equal(productId, product.ProductID);
             Assert.Equal(editionId, product.EditionID);
+            int remoteProduct, remoteEdition;
+            Assert.True(Remote().GetProductInfo(out remoteProduct, out remoteEdition));
+            Assert.Equal(new[] { productId, editionId }, new[] { remoteProduct, remoteEdition });
         }
 
         static readonly DateTime T0 = new DateTime(2024, 3, 1, 8, 0, 0);
@@ -180,6 +188,50 @@ namespace Talsaro.Tests
             Assert.Equal(Core(local.FindHistoricalNextSummary(f.Group, t, f.DataRoot)), Core(remote.FindHistoricalNextSummary(f.Group, t, f.DataRoot)));
             Assert.Equal(Core(local.FindHistoricalSummary(f.Group, f.DataRoot, 2, 0)), Core(remote.FindHistoricalSummary(f.Group, f.DataRoot, 2, 0)));
             Assert.Null(remote.FindHistoricalSummary(f.Group, f.DataRoot, 9, 0));
+        }
+
+        static string Alarms(ArrayList list)
+        {
+            var sb = new StringBuilder();
+            foreach (AlarmInfo a in list)
+                sb.AppendLine(string.Join("|", a.OperationType, a.ProjectId, a.ServerId, a.DriverId, a.GroupId, a.AlarmDetectId, a.AlarmConfigId,
+                    a.Message.TrimEnd('\0', ' '), a.DetectTimeGMT.ToString("yyyy-MM-dd HH:mm:ss.fff"), a.DetectTimeLocalStr, a.RecoverTimeGMT.ToString("yyyy-MM-dd HH:mm:ss.fff"),
+                    a.RecoverTimeLocalStr ?? "", a.CheckTimeLocalStr ?? "", a.AlarmKind, a.RepairTimeSpan, a.HistoricalId, a.HistoricalSubId));
+            return sb.ToString();
+        }
+
+        [Fact]
+        public void SearchesAlarmsAndReportsAnErrorStatus()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 3);
+            f.AddAlarms(1, (1, T0, "over temp"), (2, T0.AddMinutes(1), "low press"), (1, T0.AddMinutes(2), "over press"));
+            SearchCondition c = f.Cond();
+            c.groupId = -1;
+            c.alarmCount = 100;
+            HistFileAccessor local = HistFolder.Accessor(f.Project);
+            local.SearchAlarm(c);
+
+            HistRemoteAccessor remote = Remote();
+            var done = new ManualResetEventSlim();
+            remote.finishSearchCallback = form => done.Set();
+            remote.SearchAlarm(c);
+            Assert.True(done.Wait(10000));
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, remote.SearchResult);
+            Assert.Equal(3, remote.GetAlarmList().Count);
+            Assert.Equal(Alarms(local.GetAlarmList()), Alarms(remote.GetAlarmList()));
+
+            // over the count when the request asks for an error: status 32 reaches the caller as CommandStatusErrorException
+            Exception error = null;
+            var failed = new ManualResetEventSlim();
+            remote.onExceptionCallback = e => { error = e; failed.Set(); };
+            c.alarmCount = 2;
+            c.raisesErrorWhenOverAlarmCount = true;
+            remote.SearchAlarm(c);
+            Assert.True(failed.Wait(10000));
+            var status = Assert.IsType<CommandStatusErrorException>(error);
+            Assert.Equal(32, status.Status);
+            Assert.Equal("命令 AlarmSearch がエラーを返しました (ステータス 32)。", status.Message);
         }
 
         [DllImport("libc", SetLastError = true)] static extern int setns(int fd, int nstype);
