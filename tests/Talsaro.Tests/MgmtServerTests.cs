@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Text;
+using System.Collections.Generic;
+using System.Xml;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
@@ -232,6 +234,59 @@ namespace Talsaro.Tests
             var status = Assert.IsType<CommandStatusErrorException>(error);
             Assert.Equal(32, status.Status);
             Assert.Equal("命令 AlarmSearch がエラーを返しました (ステータス 32)。", status.Message);
+        }
+
+        [Fact]
+        public void ViewSettingFiles()
+        {
+            HistRemoteAccessor remote = Remote();
+            HistFileAccessor local = new HistFileAccessor();
+            string dir = ViewSettingDefine.GetProjectFolderPath(7, null, null, null), file = Path.Combine(dir, "view1.xml");
+            var doc = new XmlDocument();
+            doc.LoadXml("<view_setting><engineering_info><project_name>ライン</project_name><project_id>7</project_id>"
+                + "<group_name>乾燥</group_name><group_id>3</group_id></engineering_info></view_setting>");
+            Assert.True(remote.CanSaveViewSetting(7, file));
+            Assert.True(remote.SaveViewSetting(7, file, doc));
+            Assert.True(remote.CheckViewSettingFile(file));
+            Assert.True(remote.CheckViewSetting(7, null, null, null));
+            ViewSettingList item = (ViewSettingList)Assert.Single(remote.GetViewSettingList(false, 7, false, 3, "乾燥", null, null, null));
+            var expected = (ViewSettingList)local.GetViewSettingList(false, 7, false, 3, "乾燥", null, null, null)[0];
+            Assert.Equal(new object[] { "ライン", "乾燥", file, expected.fileTimeGMT.ToString("HH:mm:ss.fff") },
+                new object[] { item.projectName, item.groupName, item.filePath, item.fileTimeGMT.ToString("HH:mm:ss.fff") });
+            XmlDocument read = null;
+            Assert.True(remote.ReadViewSetting(file, ref read));
+            Assert.Equal(doc.OuterXml, read.OuterXml);
+            Assert.Equal(1, remote.CountViewSettingGroup(dir, 3, "乾燥"));
+            string renamed = Path.Combine(dir, "view2.xml");
+            Assert.True(remote.RenameViewSetting(file, renamed));
+            Assert.False(remote.CheckViewSettingFile(file));
+            Assert.True(remote.DeleteViewSetting(renamed));
+            Assert.False(remote.CheckViewSetting(7, null, null, null));
+            Assert.False(remote.ReadViewSetting(renamed, ref read));
+        }
+
+        [Fact]
+        public void GuardBandFiles()
+        {
+            HistRemoteAccessor remote = Remote();
+            HistFileAccessor local = new HistFileAccessor();
+            string file = Path.Combine(GuardBandDefine.GetProjectFolderPath(8, null), "band.xml");
+            var band = new BaseGraphInfo { Cycle = 100, SignalName = "温度", ProjectName = "ライン", GroupName = "乾燥", GroupId = 3, Comment = "上限" };
+            band.GraphData.PlotStr = GuardBandDefine.CompressString("1,2\n2,4\n3,6", 0);
+            Assert.True(remote.SaveGuardBand(8, file, band.ToXMLString(false)));
+            Assert.True(remote.CheckGuardBandFile(file));
+            GuardBandList item = (GuardBandList)Assert.Single(remote.GetGuardBandList(false, 8, true, -1, false, true, null));
+            var expected = (GuardBandList)local.GetGuardBandList(false, 8, true, -1, false, true, null)[0];
+            Assert.Equal(new[] { "band", "ライン", "乾燥", "100", "上限", file },
+                new[] { item.GraphName, item.ProjectName, item.GroupName, item.Cycle, item.Comment, item.FilePath });
+            Assert.Equal(expected.DriverComment ?? "", item.DriverComment);
+            string xml = null, localXml = null;
+            Assert.True(remote.ReadGuardBand(file, ref xml));
+            Assert.True(local.ReadGuardBand(file, ref localXml));
+            Assert.Equal(localXml, xml);
+            Assert.Equal(new List<double> { 2, 4, 6 }, BaseGraphInfo.LoadFromXMLString(GuardBandDefine.DecompressString(xml)).GraphData.PlotData);
+            Assert.True(remote.DeleteGuardBand(file));
+            Assert.False(remote.CheckGuardBandFile(file));
         }
 
         [DllImport("libc", SetLastError = true)] static extern int setns(int fd, int nstype);
