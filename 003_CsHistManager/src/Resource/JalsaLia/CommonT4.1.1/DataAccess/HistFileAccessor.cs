@@ -1859,11 +1859,11 @@ namespace Talsaro.App.HistManager {
 				return false;
 			}
 
-			index = savePath.LastIndexOf("\\");
+			index = savePath.IndexOf(GetHistDataDirPath(currentSummary)) + GetHistDataDirPath(currentSummary).Length;
 			string groupPath = savePath.Substring(0, index);
 			StringBuilder listLine = new StringBuilder(256);
 			int histIndex = isNext ? currentSummary.histIndex + 1 : currentSummary.histIndex - 1;
-			string histListPath = groupPath + string.Format("\\TalsaroHistory{0:0000}.lst", histIndex / 10000);
+			string histListPath = GetHistListFilePath(groupPath, histIndex);
 			string mutexName = GetGroupMutexName(currentSummary);
 			Mutex histMutex = new Mutex(false, mutexName);
 			histMutex.WaitOne();
@@ -1996,6 +1996,10 @@ namespace Talsaro.App.HistManager {
 		) {
 			SearchCondition searchCond = new SearchCondition();
 			searchCond.isSearchBackupHist = false;
+			searchCond.projectId = targetGroupConfig.GetProjectId();
+			searchCond.serverId = targetGroupConfig.GetServerId();
+			searchCond.driverId = targetGroupConfig.GetDriverId();
+			searchCond.groupId = targetGroupConfig.GroupID;
 			searchCond.isAllPeriod = false;
 			searchCond.lotNumber = null;
 			searchCond.lotType = null;
@@ -2007,9 +2011,9 @@ namespace Talsaro.App.HistManager {
 			if (Talsaro.App.PrjManager.ProjectManager.IsRemoteHostTarget)
 			{
 				int pos = this.projectConfig.HistoricalPath.LastIndexOf('\\');
-				string dispHistoricalPath = this.projectConfig.HistoricalPath.Substring(pos);
 				if (pos >= 0)
 				{
+					string dispHistoricalPath = this.projectConfig.HistoricalPath.Substring(pos);
 					searchCond.searchTargetPath = string.Format(@"\\{0}{1}", Talsaro.App.PrjManager.ProjectManager.TargetServerHost, dispHistoricalPath);
 				}
 			}
@@ -4053,7 +4057,7 @@ namespace Talsaro.App.HistManager {
 
 		protected virtual string GetHistListFilePath(string groupPath, int histIndex)
 		{
-			return groupPath + string.Format("\\TalsaroHistory{0:0000}.lst", histIndex / 10000);
+			return Path.Combine(groupPath, string.Format("TalsaroHistory{0:0000}.lst", histIndex / 10000));
 		}
 
 		protected virtual string GetHistoryListText(string listFile, HistoricalSummary summary, int subId)
