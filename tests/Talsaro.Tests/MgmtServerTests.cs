@@ -237,6 +237,64 @@ namespace Talsaro.Tests
         }
 
         [Fact]
+        public void SearchesValues()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 5);
+            f.Add(1, 2, 0, T0.AddHours(1), 8);
+            SearchCondition c = f.Cond();
+            c.valueSearchList = new List<VALUE_SEARCH_CONDITION> { new VALUE_SEARCH_CONDITION
+            {
+                SignalID = 1, DevAddress = "D100", DataType = Define.DATA_TYPE.WORD, TermID = ValueSearchInfo.CONDITION_OPERATOR.GE, ConditionValue = 40L,
+            } };
+            ArrayList expected = HistFolder.Accessor(f.Project).SearchHistValueSummary(c);
+            ArrayList remote = Remote().SearchHistValueSummary(c);
+            Assert.NotEmpty(remote);
+            Assert.Equal(Text(expected), Text(remote));
+            Assert.Equal(((HistoricalValueSummary)expected[0]).plotTimeGMT, ((HistoricalValueSummary)remote[0]).plotTimeGMT);
+        }
+
+        [Fact]
+        public void ReadsTheLongTermTrend()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 5);
+            f.Add(1, 2, 0, T0.AddMinutes(1), 5);
+            SearchCondition c = f.Cond();
+            c.isAllPeriod = false;
+            c.searchBeginTimeLocal = T0.ToLocalTime();
+            c.searchEndTimeLocal = T0.AddMinutes(2).ToLocalTime();
+            c.displayTermType = 0;
+            c.showSignalList = new[] { 1, 2, 5 };
+            ArrayList expected = HistFolder.Accessor(f.Project).GetLongTermHist(c);
+            ArrayList remote = Remote().GetLongTermHist(c);
+            Assert.NotEmpty(remote);
+            // the local plots as the protocol carries them: one CSV line each (an empty value reads back as 0)
+            var carried = new ArrayList();
+            foreach (GraphPlotInfo p in expected)
+            {
+                var q = new GraphPlotInfo();
+                q.convertCSVStringToGraphPlotInfo(p.convertGraphPlotInfoToCSVString(p), ref q);
+                carried.Add(q);
+            }
+            Assert.Equal(Signals(carried), Signals(remote));
+            Assert.Contains("08:00:03.000|WORD:30|FLOAT:1.5|BIT:ON|", Signals(remote));
+        }
+
+        /// <summary>Time and signals (type, value, missing) of each plot: what the trend draws.</summary>
+        static string Signals(ArrayList plots)
+        {
+            var sb = new StringBuilder();
+            foreach (GraphPlotInfo p in plots)
+            {
+                sb.Append(p.DateTimeGMT.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                for (int i = 0; i < p.GetTypeLength(); i++) sb.Append("|").Append(p.GetType(i)).Append(":").Append(p.GetValueString(i, Define.DISP_FORM_OF_SIGNAL_VALUE.DEC)).Append(p.IsMissingData(i) ? "-" : "");
+                sb.AppendLine();
+            }
+            return sb.ToString();
+        }
+
+        [Fact]
         public void ViewSettingFiles()
         {
             HistRemoteAccessor remote = Remote();
