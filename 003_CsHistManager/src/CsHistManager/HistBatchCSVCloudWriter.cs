@@ -1,12 +1,7 @@
-using Talsaro.App.Client;
 using Talsaro.App.Common;
-using Talsaro.App.ConfigManagerClient;
 using Talsaro.App.DataManagerTypes;
 using Talsaro.App.DataManagerUtility;
 using Talsaro.App.HistManager;
-using Talsaro.App.HistManagerUtility.TrendDataFile.TrendDataDefinition;
-using Talsaro.App.EvreRelClient;
-using Talsaro.App.ProjectManager;
 using Talsaro.Utility.Log;
 using System;
 

@@ -91,7 +91,12 @@ namespace Talsaro.App.DaldaVik
             PROJECT,
             SERVER,
             DRIVER,
-            GROUP
+            GROUP,
+            // 003 の呼び出し側の名前
+            Project = PROJECT,
+            Server = SERVER,
+            Driver = DRIVER,
+            Group = GROUP
         };
 
         public static string GetHistLstFilePath(EnumTargetLevel level, string basePath, int projctId = -1, int serverId = -1, int driverId = -1)
