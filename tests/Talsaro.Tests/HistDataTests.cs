@@ -27,7 +27,7 @@ namespace Talsaro.Tests
             Assert.Equal(T0.AddSeconds(3), p.DateTimeGMT);
             Assert.Equal(4u, p.SeqNo);
             Assert.Equal(new object[] { (short)30, 1.5f, (short)1 }, new[] { p.GetValue(0), p.GetValue(1), p.GetValue(2) });
-            Assert.Equal("L-0042", ((string)p.GetValue(GraphPlotInfo.PRODUCT_INDEX.LOT_NO)).Trim());
+            Assert.Equal("L-0042", ((string)p.GetValue(GraphPlotInfo.PRODUCT_INDEX.LOT_NO)).TrimEnd('\0'));
             Assert.Equal(new uint[] { 3, 4, 5 }, Seqs(acc.GetHistDataList(s, 2, 18)));
             Assert.Equal(new uint[] { 4, 5 }, Seqs(acc.GetHistDataList(s, T0.AddSeconds(3))));
 

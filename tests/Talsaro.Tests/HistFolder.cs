@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using Talsaro.App.Common;
 using Talsaro.App.HistManager;
@@ -91,7 +93,7 @@ namespace Talsaro.Tests
                     w.Write((uint)(i + 1)); w.Write(0);
                     foreach (int v in new[] { t.Year, t.Month, (int)t.DayOfWeek, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond, 0, 0 }) w.Write((short)v);
                     w.Write((short)(10 * i));
-                    w.Write(Encoding.ASCII.GetBytes(Pad(lot))); w.Write(Encoding.ASCII.GetBytes(Pad(kind)));
+                    w.Write(Encoding.ASCII.GetBytes(lot.PadRight(12, '\0'))); w.Write(Encoding.ASCII.GetBytes(kind.PadRight(12, '\0')));
                     w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2)); w.Write((short)0);
                 }
             }
@@ -142,6 +144,29 @@ namespace Talsaro.Tests
         public SearchCondition Cond()
         {
             return new SearchCondition { projectId = 1, serverId = 1, driverId = 1, groupId = 1, isAllPeriod = true, searchTargetPath = DataRoot, isHitSavingData = true };
+        }
+
+        static readonly object hostLock = new object();
+
+        /// <summary>
+        /// The library reads ItemNameList_*.xml beside the host program (the entry assembly), which the test runner's domain lacks:
+        /// an empty host program is started once in this domain, beside the assemblies where the build ships those files.
+        /// </summary>
+        public static void StartHost()
+        {
+            lock (hostLock)
+            {
+                if (Assembly.GetEntryAssembly() != null) return;
+                var name = new AssemblyName("TalsaroTestHost");
+                AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, AppDomain.CurrentDomain.BaseDirectory);
+                TypeBuilder tb = ab.DefineDynamicModule(name.Name, name.Name + ".exe").DefineType("Host", TypeAttributes.Public);
+                MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), new[] { typeof(string[]) });
+                main.GetILGenerator().Emit(OpCodes.Ret);
+                tb.CreateType();
+                ab.SetEntryPoint(main);
+                ab.Save(name.Name + ".exe");
+                AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name.Name + ".exe"));
+            }
         }
 
         public static HistFileAccessor Accessor(ProjectConfig pc)

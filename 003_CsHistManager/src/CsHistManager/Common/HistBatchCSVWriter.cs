@@ -195,11 +195,11 @@ namespace Talsaro.App.HistManager
             // 他の案としてCurrentUICultureを使用する方法もありました。
             if (Thread.CurrentThread.CurrentUICulture.LCID == 1041)
             {
-                xmlFilePath = appDir + @"\ItemNameList_ja.xml";
+                xmlFilePath = Path.Combine(appDir, "ItemNameList_ja.xml");
             }
             else
             {
-                xmlFilePath = appDir + @"\ItemNameList_en.xml";
+                xmlFilePath = Path.Combine(appDir, "ItemNameList_en.xml");
             }
             DataSet xmlDs = new DataSet();
             StreamReader sr = new System.IO.StreamReader(xmlFilePath, System.Text.Encoding.Default);

@@ -146,12 +146,12 @@ namespace Talsaro.App.HistManager
             string fPath;
             if ((Thread.CurrentThread.CurrentUICulture.LCID == CultureInfo.GetCultureInfo("ja-JP").LCID))
             {
-                fPath = curFolder + "\\ItemNameList_ja.xml";
+                fPath = Path.Combine(curFolder, "ItemNameList_ja.xml");
             }
             else
             // English
             {
-                fPath = curFolder + "\\ItemNameList_en.xml";
+                fPath = Path.Combine(curFolder, "ItemNameList_en.xml");
             }
 
             // Open the file. When you fail, it is made exceptionally.

@@ -2562,6 +2562,10 @@ namespace Talsaro.App.HistManager {
 			this.rowCnt = 0;
 			this.fileNo = 1;
 			bool isWriteHeaderRequire = true;
+			if (this.summaryList.Count == 0)
+			{
+				return;
+			}
 
 			if (this.CreateTempFolder() == false)
 			{
@@ -2666,7 +2670,7 @@ namespace Talsaro.App.HistManager {
 						TimeSpan span = currentDateTime.Subtract(this.intervalBaseDate);
 						if (this.intervalTime < 60)
 						{
-							if (span.Seconds < intervalTime)
+							if (span.TotalSeconds < intervalTime)
 							{
 								// 出力計算間隔より経過が短ければ出力しない
 								continue;
@@ -2675,7 +2679,7 @@ namespace Talsaro.App.HistManager {
 						}
 						else
 						{
-							if (span.Minutes < intervalTime / 60)
+							if (span.TotalMinutes < intervalTime / 60)
 							{
 								// 出力計算間隔より経過が短ければ出力しない
 								continue;
@@ -2738,7 +2742,7 @@ namespace Talsaro.App.HistManager {
 								TimeSpan span = currentDateTime.Subtract(this.intervalBaseDate);
 								if (this.intervalTime < 60)
 								{
-									if (span.Seconds < intervalTime)
+									if (span.TotalSeconds < intervalTime)
 									{
 										// 出力計算間隔より経過が短ければ出力しない
 										continue;
@@ -2747,7 +2751,7 @@ namespace Talsaro.App.HistManager {
 								}
 								else
 								{
-									if (span.Minutes < intervalTime / 60)
+									if (span.TotalMinutes < intervalTime / 60)
 									{
 										// 出力計算間隔より経過が短ければ出力しない
 										continue;
@@ -2903,7 +2907,7 @@ namespace Talsaro.App.HistManager {
 
 						string readPath = this.readCsvFilePathList[i].ToString();
 						string readFileName = Path.GetFileName(readPath);
-						string savePath = this.saveCsvFilePath + "\\" + readFileName;
+						string savePath = Path.Combine(this.saveCsvFilePath, readFileName);
 						if (File.Exists(readPath))
 						{
 							File.Copy(readPath, savePath, true);
@@ -2970,7 +2974,7 @@ namespace Talsaro.App.HistManager {
 			{
 				DateTime nowDate = DateTime.Now;
 
-				string tempCSVPath = this.projectConfig.HistoricalPath + @"\" + TEMP_FOLDER + @"\" + CSV_FOLDER + @"\";
+				string tempCSVPath = Path.Combine(this.projectConfig.HistoricalPath, TEMP_FOLDER, CSV_FOLDER) + Path.DirectorySeparatorChar;
 				if (Address != null)
 				{
 					tempCSVPath += Address;
@@ -2985,7 +2989,7 @@ namespace Talsaro.App.HistManager {
 
 				string dirName = string.Format("{0:yyyyMMddHHmmssfff}", nowDate);
 
-				this.saveTempPath = tempCSVPath + @"\" + dirName;
+				this.saveTempPath = Path.Combine(tempCSVPath, dirName);
 				if (!Directory.Exists(this.saveTempPath))
 				{
 					Directory.CreateDirectory(this.saveTempPath);
@@ -3046,7 +3050,7 @@ namespace Talsaro.App.HistManager {
 				this.csv = new HistBatchCSVWriter(gc, this.searchCond);
 
 				string path = this.saveTempPath;
-				path += @"\";
+				path += Path.DirectorySeparatorChar;
 				path += this.connectFileName;
 				this.CSVWriter = new StreamWriter(path, false, this.csvEncoding);
 			}
@@ -3075,7 +3079,7 @@ namespace Talsaro.App.HistManager {
 				this.csv.setSummaryInfo(this.csvSummaryInfo);
 				this.fileName = BatchCSVUtil.getBatchCSVFileName(gc.GroupName, "HistoricalTrend-", this.fileNo++ , DateUtil.ConvertToLocalDateTime(topPlotInfo.DateTimeGMT));
 				this.filePath = this.saveTempPath;
-				this.filePath += @"\";
+				this.filePath += Path.DirectorySeparatorChar;
 				this.filePath += this.fileName;
 
 				this.CSVWriter = new StreamWriter(this.filePath, false, this.csvEncoding);
@@ -3085,7 +3089,7 @@ namespace Talsaro.App.HistManager {
 				this.closeStreamWriter();
 
 				string connectFile = this.saveTempPath;
-				connectFile += @"\";
+				connectFile += Path.DirectorySeparatorChar;
 				connectFile += this.connectFileName;
 				connectCSVFile(this.filePath, connectFile);
 				this.csvFilePathList.Add(this.filePath);
