@@ -35,11 +35,11 @@ namespace Talsaro.Tests
             Assert.Contains("GroupName       :grp", lines);
             Assert.Contains("End time        :2024/03/01 08:00:14.000", lines);
             Assert.Contains("PrimaryLotNumber:LOT1", lines);
-            int head = Array.IndexOf(lines, "DATETIME,UWORD,ULONG,LONG,STRING,STRING,WORD,FLOAT,BIT");
-            Assert.Equal("100,101,102,103,104,105,106,106,106", lines[head + 1]);
-            Assert.Equal("Date Time,Millisecond,Sequence No,Error Code,lot: D120[u],kind: D130[u],temp: D100[u],press: D110[u],run: D140[u]", lines[head + 2]);
-            Assert.Equal(new[] { "08:00:00,000,1,0,LOT1,A,0,0,0", "08:00:02,000,3,0,LOT1,A,20,1,0", "08:00:04,000,5,0,LOT1,A,40,2,0",
-                "08:00:10,000,1,0,LOT2,B,0,0,0", "08:00:12,000,3,0,LOT2,B,20,1,0", "08:00:14,000,5,0,LOT2,B,40,2,0" },
+            int head = Array.IndexOf(lines, "DATETIME,UWORD,ULONG,LONG,STRING,STRING,WORD,FLOAT,BIT,STRING");
+            Assert.Equal("100,101,102,103,104,105,106,106,106,106", lines[head + 1]);
+            Assert.Equal("Date Time,Millisecond,Sequence No,Error Code,lot: D120[u],kind: D130[u],temp: D100[u],press: D110[u],run: D140[u],code: D150[u]", lines[head + 2]);
+            Assert.Equal(new[] { "08:00:00,000,1,0,LOT1,A,0,0,0,AB0", "08:00:02,000,3,0,LOT1,A,20,1,0,AB2", "08:00:04,000,5,0,LOT1,A,40,2,0,AB4",
+                "08:00:10,000,1,0,LOT2,B,0,0,0,AB0", "08:00:12,000,3,0,LOT2,B,20,1,0,AB2", "08:00:14,000,5,0,LOT2,B,40,2,0,AB4" },
                 lines.Skip(head + 3).Select(l => l.Substring(11)));
         }
 

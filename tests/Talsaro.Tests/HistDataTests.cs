@@ -28,12 +28,12 @@ namespace Talsaro.Tests
             Assert.Equal(4u, p.SeqNo);
             Assert.Equal(new object[] { (short)30, 1.5f, (short)1 }, new[] { p.GetValue(0), p.GetValue(1), p.GetValue(2) });
             Assert.Equal("L-0042", ((string)p.GetValue(GraphPlotInfo.PRODUCT_INDEX.LOT_NO)).TrimEnd('\0'));
-            Assert.Equal(new uint[] { 3, 4, 5 }, Seqs(acc.GetHistDataList(s, 2, 18)));
+            Assert.Equal(new uint[] { 3, 4, 5 }, Seqs(acc.GetHistDataList(s, 2, 20)));
             Assert.Equal(new uint[] { 4, 5 }, Seqs(acc.GetHistDataList(s, T0.AddSeconds(3))));
 
             HistoricalDataHeader h = acc.GetHistDataHeader(s);
-            Assert.Equal(new[] { 7, 0, 18, 5 }, new[] { h.historicalId, h.historicalSubId, h.sizePerData, h.dataNum });
-            Assert.Equal(64 + 5 * (28 + 36), acc.GetHistDataSize(s));
+            Assert.Equal(new[] { 7, 0, 20, 5 }, new[] { h.historicalId, h.historicalSubId, h.sizePerData, h.dataNum });
+            Assert.Equal(64 + 5 * (28 + 40), acc.GetHistDataSize(s));
 
             ArrayList lot = acc.GetPrimaryLotInfo(s.saveFilePath, f.Group, out DateTime begin, out DateTime end);
             Assert.Equal(new[] { "L-0042", "K9" }, new[] { ((string)lot[0]).Trim(), ((string)lot[1]).Trim() });

@@ -19,8 +19,8 @@ namespace Talsaro.Tests
     /// <summary>
     /// A history data folder laid out as HistFileAccessor reads it: Project.lst .. Group.lst, TalsaroHistory0000.lst,
     /// Y/M/D/HistoryIdNNNNNNNNNN.SSSSSS.bin, Driver#/Alarm; the project file in TALSARO_DATA_HOME/Conf/ConfMng.
-    /// Group 1 of driver 1: level condition on "temp", lot number "lot" and lot type "kind" (STRING 12), signals temp (WORD), press (FLOAT), run (BIT);
-    /// a record holds the condition signal, lot, type and signals: 17 words, padded to 18.
+    /// Group 1 of driver 1: level condition on "temp", lot number "lot" and lot type "kind" (STRING 12), signals temp (WORD), press (FLOAT), run (BIT), code (STRING 6);
+    /// a record holds the condition signal, lot, type and signals: 20 words.
     /// </summary>
     internal sealed class HistFolder
     {
@@ -59,17 +59,17 @@ namespace Talsaro.Tests
             pc.AddServerConfig(server);
             var d = new EZPartsDriverConfig { DriverId = 1, DriverType = Define.PLC_DRIVER_TYPE.EZPARTS, CpuTypeStr = "Q06H", HostAddress = "127.0.0.1", Comment = "drv", ParentServerConfig = server };
             server.AddDriverConfig(d);
-            string[] names = { "temp", "press", "lot", "kind", "run" };
-            var types = new[] { Define.DATA_TYPE.WORD, Define.DATA_TYPE.FLOAT, Define.DATA_TYPE.STRING, Define.DATA_TYPE.STRING, Define.DATA_TYPE.BIT };
+            string[] names = { "temp", "press", "lot", "kind", "run", "code" };
+            var types = new[] { Define.DATA_TYPE.WORD, Define.DATA_TYPE.FLOAT, Define.DATA_TYPE.STRING, Define.DATA_TYPE.STRING, Define.DATA_TYPE.BIT, Define.DATA_TYPE.STRING };
             for (int i = 0; i < names.Length; i++)
             {
-                d.AddSignalList(new SignalConfig { SignalID = i + 1, SignalName = names[i], DeviceAddress = "D" + (100 + 10 * i), DataType = types[i], StringLength = 12, Unit = "u", ParentDriverConfig = d });
+                d.AddSignalList(new SignalConfig { SignalID = i + 1, SignalName = names[i], DeviceAddress = "D" + (100 + 10 * i), DataType = types[i], StringLength = i < 5 ? 12 : 6, Unit = "u", ParentDriverConfig = d });
             }
             var g = new GroupConfig { GroupID = 1, GroupName = "grp", IsEffectiveGroup = true, SamplingCycle = 1000, ParentDriverConfig = d };
             var cond = new LevelTriggerCond();
             cond.AddSaveCondition(Define.SAVE_COND_SIGNAL_TYPE.LEVEL, new LevelSignalCond { SignalId = 1, Operator = "GE", LVal = 0 });
             g.SaveCondition = cond;
-            foreach (int id in new[] { 1, 2, 5 }) { SignalConfig sc = d.GetSignalConfig(id); g.AddGroupSignal(ref sc, g.SignalCount); }
+            foreach (int id in new[] { 1, 2, 5, 6 }) { SignalConfig sc = d.GetSignalConfig(id); g.AddGroupSignal(ref sc, g.SignalCount); }
             g.LotNumberSignalId = 3;
             g.LotTypeSignalId = 4;
             d.AddGroupList(g);
@@ -78,7 +78,7 @@ namespace Talsaro.Tests
 
         static string Pad(string s) { return s.PadRight(12).Substring(0, 12); }
 
-        /// <summary>Writes a history .bin of n records one second apart (temp = 10*i, press = i/2, run = i%2) and its row in the .lst.</summary>
+        /// <summary>Writes a history .bin of n records one second apart (temp = 10*i, press = i/2, run = i%2, code = "AB"+i) and its row in the .lst.</summary>
         public HistoricalSummary Add(int histIndex, int histId, int subId, DateTime beginGmt, int n, string lot = "LOT1", string kind = "A", bool open = false, DateTime? endGmt = null)
         {
             string dir = Path.Combine(GroupDir, string.Format("Y{0:0000}", beginGmt.Year), string.Format("M{0:00}", beginGmt.Month), string.Format("D{0:00}", beginGmt.Day));
@@ -86,7 +86,7 @@ namespace Talsaro.Tests
             string bin = Path.Combine(dir, string.Format("HistoryId{0:0000000000}.{1:000000}.bin", histId, subId));
             using (var w = new BinaryWriter(File.Create(bin)))
             {
-                foreach (int v in new[] { histId, subId, 1, 1, 1, 1, 18, n, 1, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
+                foreach (int v in new[] { histId, subId, 1, 1, 1, 1, 20, n, 1, 0, 0, 0, 0, 0, 0, 0 }) w.Write(v);
                 for (int i = 0; i < n; i++)
                 {
                     DateTime t = beginGmt.AddSeconds(i);
@@ -94,7 +94,7 @@ namespace Talsaro.Tests
                     foreach (int v in new[] { t.Year, t.Month, (int)t.DayOfWeek, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond, 0, 0 }) w.Write((short)v);
                     w.Write((short)(10 * i));
                     w.Write(Encoding.ASCII.GetBytes(lot.PadRight(12, '\0'))); w.Write(Encoding.ASCII.GetBytes(kind.PadRight(12, '\0')));
-                    w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2)); w.Write((short)0);
+                    w.Write((short)(10 * i)); w.Write(i / 2f); w.Write((short)(i % 2)); w.Write(Encoding.ASCII.GetBytes(("AB" + i).PadRight(6, '\0')));
                 }
             }
             string end = open ? "----/--/-- --:--:--.---" : DateUtil.MakeTimeString(endGmt ?? beginGmt.AddSeconds(n - 1));

@@ -60,7 +60,7 @@ namespace Talsaro.App.HistManager
             GraphPlotInfo gpInfoBefore = null;
             int hitIdx = -1;
 
-            if (termID == CONDITION_OPERATOR.MIN)
+            if (termID == CONDITION_OPERATOR.MAX)
                 hitVal = Convert.ToDouble("-1.797E308");
             else
                 hitVal = Convert.ToDouble("1.797E308");
@@ -85,7 +85,7 @@ namespace Talsaro.App.HistManager
                         case DATA_TYPE.BCD16:
                         case DATA_TYPE.BCD32:
                             long tmpInt = Convert.ToInt64(tmpObj);
-                            if (termID == CONDITION_OPERATOR.MIN)
+                            if (termID == CONDITION_OPERATOR.MAX)
                             {
                                 if (tmpInt > hitVal)
                                     isSelected = true;
@@ -107,7 +107,7 @@ namespace Talsaro.App.HistManager
                         case DATA_TYPE.FLOAT:
                         case DATA_TYPE.DOUBLE:
                             double tmpDouble = Convert.ToDouble(tmpObj.ToString());
-                            if (termID == CONDITION_OPERATOR.MIN)
+                            if (termID == CONDITION_OPERATOR.MAX)
                             {
                                 if (tmpDouble > hitVal)
                                     isSelected = true;
