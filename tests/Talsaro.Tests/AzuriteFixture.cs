@@ -12,31 +12,50 @@ namespace Talsaro.Tests
 {
     // Starts Azurite (node_modules/azurite at the repository root: `npm ci` there) on free 127.0.0.1 ports with a
     // temp --location, the Data Lake stand-in (stubs/datalake) in front of its blob port, and points the IoT Hub
-    // stand-in at a temp twin folder (TALSARO_IOTHUB_DIR). Shared by the tests of the "Azurite" collection.
+    // stand-in at a temp twin folder (TALSARO_IOTHUB_DIR). One set of servers for the process, kept while any
+    // fixture (the "Azurite" collection's, or a class fixture of a test in another collection) is alive.
     public sealed class AzuriteFixture : IDisposable
     {
         public const string Key = "Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==";
-        private readonly List<Process> processes = new List<Process>();
-        private readonly string temp = Path.Combine(Path.GetTempPath(), "talsaro-azurite-" + Guid.NewGuid().ToString("N"));
-        private int containers;
+        private static readonly object gate = new object();
+        private static readonly List<Process> processes = new List<Process>();
+        private static int users;
+        private static int containers;
+        private static string temp;
 
-        public string ConnectionString { get; }
-        public string IotHubDir { get; }
+        public string ConnectionString { get; private set; }
+        public string IotHubDir { get; private set; }
 
         public AzuriteFixture()
         {
+            lock (gate)
+            {
+                if (users++ == 0)
+                {
+                    StartAll();
+                }
+                ConnectionString = shared.ConnectionString;
+                IotHubDir = shared.IotHubDir;
+            }
+        }
+
+        private static (string ConnectionString, string IotHubDir) shared;
+
+        private static void StartAll()
+        {
             string root = RepoRoot();
+            temp = Path.Combine(Path.GetTempPath(), "talsaro-azurite-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(temp, "azurite"));
-            IotHubDir = Directory.CreateDirectory(Path.Combine(temp, "iothub")).FullName;
-            Environment.SetEnvironmentVariable("TALSARO_IOTHUB_DIR", IotHubDir);
+            string iotHubDir = Directory.CreateDirectory(Path.Combine(temp, "iothub")).FullName;
+            Environment.SetEnvironmentVariable("TALSARO_IOTHUB_DIR", iotHubDir);
 
             Dictionary<string, string> az = Start(root, Path.Combine(root, "node_modules", "azurite", "dist", "src", "azurite.js"),
                 $"--location \"{Path.Combine(temp, "azurite")}\" --blobPort 0 --queuePort 0 --tablePort 0 --disableTelemetry --skipApiVersionCheck",
                 @"Azurite (Blob|Table) service is successfully listening at http://127\.0\.0\.1:(\d+)", 2);
             Dictionary<string, string> dl = Start(root, Path.Combine(root, "stubs", "datalake", "server.js"),
                 $"--port 0 --blob http://127.0.0.1:{az["Blob"]}", @"(datalake) stand-in ready on http://127\.0\.0\.1:(\d+)", 1);
-            ConnectionString = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=" + Key
-                + $";BlobEndpoint=http://127.0.0.1:{dl["datalake"]}/devstoreaccount1;TableEndpoint=http://127.0.0.1:{az["Table"]}/devstoreaccount1;";
+            shared = ("DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=" + Key
+                + $";BlobEndpoint=http://127.0.0.1:{dl["datalake"]}/devstoreaccount1;TableEndpoint=http://127.0.0.1:{az["Table"]}/devstoreaccount1;", iotHubDir);
         }
 
         // A new empty container.
@@ -71,7 +90,7 @@ namespace Talsaro.Tests
             return $"HostName=hub.local;DeviceId={deviceId};SharedAccessKey=a2V5";
         }
 
-        private Dictionary<string, string> Start(string root, string script, string args, string readyPattern, int count)
+        private static Dictionary<string, string> Start(string root, string script, string args, string readyPattern, int count)
         {
             var found = new Dictionary<string, string>();
             var output = new System.Text.StringBuilder();
@@ -125,11 +144,19 @@ namespace Talsaro.Tests
 
         public void Dispose()
         {
-            foreach (Process p in processes)
+            lock (gate)
             {
-                try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception) { }
+                if (--users > 0)
+                {
+                    return;
+                }
+                foreach (Process p in processes)
+                {
+                    try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception) { }
+                }
+                processes.Clear();
+                try { Directory.Delete(temp, true); } catch (Exception) { }
             }
-            try { Directory.Delete(temp, true); } catch (Exception) { }
         }
     }
 

@@ -361,7 +361,7 @@ namespace Talsaro.App.HistManager
                     refConfig,
                     findPlotReadPos,
                     defaultPlotList,
-                    vacantList);
+                    this.plotList);
                 summaryList = null;
             }
             catch (Exception e)

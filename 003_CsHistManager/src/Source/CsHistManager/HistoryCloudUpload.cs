@@ -366,7 +366,7 @@ namespace Talsaro.App.HistManager
 
             if (!File.Exists(srcConfMngFilePath))
             {
-                srcConfMngFilePath = System.Environment.GetEnvironmentVariable("TALSARO_DATA_HOME") + "\\Conf\\ConfMng\\" + confMngFileName;
+                srcConfMngFilePath = Path.Combine(System.Environment.GetEnvironmentVariable("TALSARO_DATA_HOME"), "Conf", "ConfMng", confMngFileName);
                 srcConfMngFilePath = srcConfMngFilePath.Replace("\\\\", "\\");
             }
 
@@ -688,10 +688,11 @@ namespace Talsaro.App.HistManager
             Stream stream;
             stream = new MemoryStream();
             StringBuilder str = new StringBuilder();
-            str.AppendLine("[HISTORY_INFO]");
+            // 行は固定長 (改行 CRLF 込み 104 バイト): WriteHistoryList が位置を計算して書き込む
+            str.Append("[HISTORY_INFO]").Append("\r\n");
             for (int i = 0; i < 10000; i++)
             {
-                str.AppendLine(string.Format("{0}={1},{1},{2},{2},{3}", "#----------.------", "------------", "----/--/-- --:--:--.---", "------   "));
+                str.Append(string.Format("{0}={1},{1},{2},{2},{3}", "#----------.------", "------------", "----/--/-- --:--:--.---", "------   ")).Append("\r\n");
             }
 
             Byte[] data = Encoding.GetEncoding("Shift-JIS").GetBytes(str.ToString());
@@ -728,9 +729,9 @@ namespace Talsaro.App.HistManager
         {
             // アップロード前のプロジェクトファイルから、アップロードに必要なデータをPROJECT_HISTORYを読むためだけに使う。...
             orgProjectProfile = new Dictionary<string, Dictionary<string, string>>();
-            string orgProjectFilePath = System.Environment.GetEnvironmentVariable("TALSARO_DATA_HOME") + "Conf\\ConfMng\\" + "CurrentProject.ini";
+            string orgProjectFilePath = Path.Combine(System.Environment.GetEnvironmentVariable("TALSARO_DATA_HOME"), "Conf", "ConfMng", "CurrentProject.ini");
             
-            StringBuilder returnedString = new StringBuilder();
+            StringBuilder returnedString = new StringBuilder(256);
 
             // Id
             orgProjectProfile["CURRNET_PROJECT"] = new Dictionary<string, string>();
@@ -928,7 +929,7 @@ namespace Talsaro.App.HistManager
             string summaryPath = TargetHistoricalFilePath(summary);
 
             int vendorIndex = summaryPath.IndexOf("Driver#");
-            int pos = summaryPath.IndexOf(@"\", vendorIndex);
+            int pos = summaryPath.IndexOf(Path.DirectorySeparatorChar, vendorIndex);
             string groupPath = summaryPath.Substring(0, pos);
             string alarmPath = Path.Combine(groupPath, "Alarm");
             if (!Directory.Exists(alarmPath))
@@ -957,8 +958,8 @@ namespace Talsaro.App.HistManager
             string targetPath = string.Empty;
             try
             {
-                files.Add(Path.GetDirectoryName(files[0]) + @"\MirandaAlarm.lst");
-                files.Add(Path.GetDirectoryName(files[0]) + @"\AlarmId.ini");
+                files.Add(Path.Combine(Path.GetDirectoryName(files[0]), "TalsaroAlarm.lst"));
+                files.Add(Path.Combine(Path.GetDirectoryName(files[0]), "AlarmId.ini"));
 
                 foreach (string file in files)
                 {
