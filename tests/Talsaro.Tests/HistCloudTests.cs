@@ -143,5 +143,28 @@ namespace Talsaro.Tests
             Assert.Equal(new[] { "圧力低", "温度高" }, cloud.GetAlarmList().Cast<AlarmInfo>().Select(x => x.Message.TrimEnd('\0', ' ')));
             Assert.Equal(files.GetAlarmList().Cast<AlarmInfo>().Select(x => x.DetectTimeGMT), cloud.GetAlarmList().Cast<AlarmInfo>().Select(x => x.DetectTimeGMT));
         }
+
+        [Fact]
+        public void DeletesHistoriesAndFindsTheOldest()
+        {
+            var (f, adapter, local) = Uploaded();
+            var cloud = new HistFileCloudAccessor(adapter, Home) { projectConfig = f.Project };
+            string list = CloudDefine.GetHistDataPath(Home + CloudDefine.TalsaroDataPath, 1, 1, 1, 1) + "/TalsaroHistory0000.lst";
+            Func<(int, int, DateTime)> oldest = () =>
+            {
+                int index = 0;
+                return new HistoryListCloudAccessor(adapter).GetOldHistData(new List<(string, Stream)> { (list, adapter.GetBlobStream(list)) }, ref index);
+            };
+            Assert.Equal((1, 0, T0.AddSeconds(4)), oldest());
+
+            ArrayList summaries = cloud.SearchHistSummary(CloudCond(f));
+            new HistoryCloudUpload(adapter, Home, new ArrayList { summaries[0] }).DeleteExecute();
+            Assert.False(adapter.ExistsPath(((HistoricalSummary)summaries[0]).saveFilePath));
+            Assert.Equal(new[] { 2 }, cloud.SearchHistSummary(CloudCond(f)).Cast<HistoricalSummary>().Select(s => s.historicalId));
+            Assert.Equal((2, 0, T0.AddSeconds(17)), oldest());
+
+            new HistoryCloudUpload(adapter, Home, new ArrayList { summaries[1] }).DeleteExecute();
+            Assert.False(adapter.ExistsPath(list));                  // no history left: the list goes too
+        }
     }
 }
