@@ -165,7 +165,6 @@ namespace Talsaro.App.HistManager
 		}
         public static HistoryAccessor GetInstance(ProjectConfig pc, bool isBackup, bool isCloud = false)
         {
-#if TALSARO_HISTAZURE
             if (isCloud)
             {
                 if (cloudAccessorInstance == null)
@@ -182,7 +181,6 @@ namespace Talsaro.App.HistManager
                 }
                 return cloudAccessorInstance;
             }
-#endif
             // ローカルの場合は共通加工ツール等も含める
             if (isBackup && (Define.SYSTEM_TYPE_RD || Define.SYSTEM_TERMINAL_TYPE == Define.TerminalType.REMOTE_TERMINAL || Define.SYSTEM_TERMINAL_TYPE == Define.TerminalType.COMMON_EDITOR))
             {
