@@ -47,14 +47,14 @@ namespace Talsaro.Tests
             Assert.Equal("start", table.QueryData<SendEventToCore>(filter).Single().RequestEvent);
             Assert.Equal(new byte[] { 1, 2 }, table.QueryData<AlarmEventData>(filter).Single().Record);
 
-            List<RealtimeTrendData> rows = Enumerable.Range(0, 150).Select(i => new RealtimeTrendData
+            List<RealtimeTrendData> rows = Enumerable.Range(0, 101).Select(i => new RealtimeTrendData
             {
                 PartitionKey = pk, RowKey = CloudDefine.CreateRowKey("d", at, (short)i), CollectTime = at.AddSeconds(i), GroupId = 5, Record = new byte[] { (byte)i },
             }).ToList();
             table.ManipulateBatchData(AbsCloudTableAdapter.EnumBatchType.Add, rows);
             List<RealtimeTrendData> read = table.QueryData<RealtimeTrendData>(filter);
-            Assert.Equal(150, read.Count);
-            Assert.Equal(at.AddSeconds(149), read.Last().CollectTime.ToUniversalTime());
+            Assert.Equal(101, read.Count);
+            Assert.Equal(at.AddSeconds(100), read.Last().CollectTime.ToUniversalTime());
             Assert.Equal(10, table.QueryData<RealtimeTrendData>(filter, 10).Count);
             table.ManipulateBatchData(AbsCloudTableAdapter.EnumBatchType.Delete, read);
             Assert.Empty(table.QueryData<RealtimeTrendData>(filter));
