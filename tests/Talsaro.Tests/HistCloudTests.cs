@@ -142,6 +142,15 @@ namespace Talsaro.Tests
             Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, cloud.SearchResult);
             Assert.Equal(new[] { "圧力低", "温度高" }, cloud.GetAlarmList().Cast<AlarmInfo>().Select(x => x.Message.TrimEnd('\0', ' ')));
             Assert.Equal(files.GetAlarmList().Cast<AlarmInfo>().Select(x => x.DetectTimeGMT), cloud.GetAlarmList().Cast<AlarmInfo>().Select(x => x.DetectTimeGMT));
+
+            HistFolder.StartHost();                                   // the CSV writer reads ItemNameList beside the host program
+            SearchCondition b = f.Cond(), cb = CloudCond(f);
+            b.targetAllSignals = cb.targetAllSignals = true;
+            ArrayList csvFiles = files.CreateBatchCsvHist(b, Encoding.UTF8);
+            ArrayList csvBlobs = cloud.CreateBatchCsvHist(cb, Encoding.UTF8);
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, cloud.SearchResult);
+            Assert.StartsWith(Home + "/TalsaroData/Temp/Csv/dev-1/", (string)csvBlobs[0]);
+            Assert.Equal(csvFiles.Cast<string>().Select(File.ReadAllText), csvBlobs.Cast<string>().Select(p => AzuriteFixture.ReadText(adapter, p)));
         }
 
         [Fact]
