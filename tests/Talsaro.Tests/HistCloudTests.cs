@@ -29,6 +29,11 @@ namespace Talsaro.Tests
         // (Conf/ConfMng/<name>-<stamp>.mpj, TalsaroProject.lst, CurrentProject.ini), uploaded to a new container.
         (HistFolder f, AbsCloudStorageAdapter adapter, ArrayList local) Uploaded()
         {
+            return Uploaded(az, Home);
+        }
+
+        internal static (HistFolder f, AbsCloudStorageAdapter adapter, ArrayList local) Uploaded(AzuriteFixture az, string home)
+        {
             var f = new HistFolder();
             string confMng = Path.Combine(Environment.GetEnvironmentVariable("TALSARO_DATA_HOME"), "Conf", "ConfMng");
             string mpj = "line" + f.ConfId + "-20240101-000000.mpj";
@@ -46,7 +51,7 @@ namespace Talsaro.Tests
             ArrayList local = HistFolder.Accessor(f.Project).SearchHistSummary(f.Cond());
 
             AbsCloudStorageAdapter adapter = az.Open(az.NewContainer());
-            var upload = new HistoryCloudUpload(adapter, Home, local);
+            var upload = new HistoryCloudUpload(adapter, home, local);
             Assert.Equal(new[] { HistoryAccessor.RESULT_ENUM.OK, HistoryAccessor.RESULT_ENUM.OK }, upload.Execute());
             return (f, adapter, local);
         }

@@ -130,7 +130,7 @@ namespace Talsaro.App.CalleRel
                     // GetProfileString は読んだストリームを閉じるので、開き直して読む
                     projectFileName = CloudProfileUtil.GetProfileString("PROJECT_HISTORY", settingId, string.Empty, storageAdapter.GetBlobStream(iniFileName));
                     string fileDir = storageAdapter.GetDirectoryName(iniFileName);
-                    projectFileName = fileDir + '/' + Path.GetFileName(projectFileName);
+                    projectFileName = fileDir + '/' + Path.GetFileName(projectFileName.Replace('\\', Path.DirectorySeparatorChar));   // ini の値は Windows のパス(..\ConfMng\名前)
                 }
             }
             else
