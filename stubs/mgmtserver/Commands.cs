@@ -72,7 +72,7 @@ namespace MgmtServer
             return (n == 0) ? countKey : itemKey + n;
         }
 
-        static readonly ConcurrentDictionary<string, HistFileAccessor> running = new ConcurrentDictionary<string, HistFileAccessor>();
+        static readonly ConcurrentDictionary<string, Running> running = new ConcurrentDictionary<string, Running>();
 
         /// <summary>Answers one request.</summary>
         public static Reply Handle(Dictionary<string, string> d, string address)
@@ -300,21 +300,38 @@ namespace MgmtServer
         #endregion
 
         #region 実行中の命令
+        /// <summary>
+        /// A HistFileAccessor whose stop request holds even when it arrives before the search began
+        /// (HistFileAccessor clears its cancel flag when a search starts).
+        /// </summary>
+        class Running : HistFileAccessor
+        {
+            public volatile bool Stopped;
+
+            public override bool IsCancel
+            {
+                get { return Stopped || base.IsCancel; }
+                set { base.IsCancel = value; }
+            }
+        }
+
         static HistFileAccessor Start(string key)
         {
-            HistFileAccessor acc = Accessor();
+            // 進捗要求が来る前に登録してから設定を読む
+            Running acc = new Running();
             running[key] = acc;
+            acc.projectConfig = CurrentProject();
             return acc;
         }
 
         static void End(string key, HistFileAccessor acc)
         {
-            ((ICollection<KeyValuePair<string, HistFileAccessor>>)running).Remove(new KeyValuePair<string, HistFileAccessor>(key, acc));
+            ((ICollection<KeyValuePair<string, Running>>)running).Remove(new KeyValuePair<string, Running>(key, (Running)acc));
         }
 
         static void Progress(string key, Reply r, string posKey, string countKey)
         {
-            HistFileAccessor acc;
+            Running acc;
             if (!running.TryGetValue(key, out acc))
             {
                 r.Status = (int)Error.TARGET_DATA_NOT_FOUND_ERR;
@@ -325,13 +342,13 @@ namespace MgmtServer
 
         static void Stop(string key, Reply r, bool withRecordNum)
         {
-            HistFileAccessor acc;
+            Running acc;
             if (!running.TryGetValue(key, out acc))
             {
                 r.Status = (int)Error.TARGET_DATA_NOT_FOUND_ERR;
                 return;
             }
-            acc.IsCancel = true;
+            acc.Stopped = true;
             if (withRecordNum)
             {
                 r.Add("RecordNum", 0);

@@ -180,6 +180,8 @@ namespace Talsaro.Tests
             f.Add(2, 2, 0, T0.AddHours(1), 5);
             HistFileAccessor local = HistFolder.Accessor(f.Project);
             HistRemoteAccessor remote = Remote();
+            // GetSummaryNextData carries no lot, and the next file's lot is taken from the current summary
+            a.primaryLotNumber = a.primaryLotType = b.primaryLotNumber = b.primaryLotType = string.Empty;
             Assert.Equal(Core(local.GetNextDataSummary(a, true)), Core(remote.GetNextDataSummary(a, true)));
             Assert.Equal(Core(local.GetNextDataSummary(b, false)), Core(remote.GetNextDataSummary(b, false)));
             Assert.True(remote.IsExistNextData(a, true));
@@ -292,6 +294,64 @@ namespace Talsaro.Tests
                 sb.AppendLine();
             }
             return sb.ToString();
+        }
+
+        [Fact]
+        public void CreatesBatchCsvOnTheServerAndDownloadsIt()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 5);
+            f.Add(1, 2, 0, T0.AddHours(1), 3);
+            SearchCondition c = f.Cond();
+            c.targetAllSignals = true;
+            c.numberOfRows = 3;     // files of 3 rows
+            HistRemoteAccessor remote = Remote();
+            ArrayList paths = remote.CreateBatchCsvHist(c);    // files the server's HistFileAccessor wrote
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, remote.SearchResult);
+            Assert.True(paths.Count > 1);
+            string outDir = Path.Combine(f.DataRoot, "download"), path = (string)paths[paths.Count - 1];
+            remote.GetBatchCsvHistData(new ArrayList { path }, outDir);    // the files asked for, not the list created last
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, remote.SearchResult);
+            string csv = Path.Combine(outDir, Path.GetFileName(path));
+            Assert.Equal(new[] { csv }, Directory.GetFiles(outDir));
+            Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(csv));
+            Assert.Contains("LOT1", File.ReadAllText(csv));
+        }
+
+        [DllImport("libc", EntryPoint = "close")] static extern int close(int fd);
+
+        [Fact]
+        public void SearchesAsynchronouslyWithProgressAndStop()
+        {
+            var f = Folder();
+            f.Add(0, 1, 0, T0, 5);
+            // the next list file is a pipe: the server's search waits in it until the test closes its other end
+            string pipe = Path.Combine(f.GroupDir, "TalsaroHistory0001.lst");
+            Process.Start("mkfifo", "\"" + pipe + "\"").WaitForExit();
+            HistRemoteAccessor remote = Remote();
+            var ends = new List<HistoryAccessor.RESULT_ENUM>();
+            var ended = new SemaphoreSlim(0);
+            remote.finishSearchCallback = form => { ends.Add(remote.SearchResult); ended.Release(); };
+            Assert.Null(remote.SearchHistSummary(f.Cond()));
+            int writer = -1;
+            for (int i = 0; i < 200 && writer < 0; i++, Thread.Sleep(50)) writer = open(pipe, 1 | 0x800);   // O_WRONLY|O_NONBLOCK: once the server reads
+            Assert.True(writer >= 0);
+            try
+            {
+                // the running search's progress, as the watch thread asks for it
+                var progress = (HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest());
+                Assert.Equal(new[] { 0, 0, 0 }, new[] { progress.Status, progress.SummaryPos, progress.SummaryCount });
+                remote.IsCancel = true;     // the watch thread sends HistSearchStop: the caller hears CANCEL
+                Assert.True(ended.Wait(5000));
+            }
+            finally
+            {
+                close(writer);
+            }
+            Assert.True(ended.Wait(5000));  // then the server's answer to the cancelled search
+            Assert.Equal(new[] { HistoryAccessor.RESULT_ENUM.CANCEL, HistoryAccessor.RESULT_ENUM.NG }, ends.ToArray());
+            Assert.Empty(remote.GetHistSummaryList());
+            Assert.Equal(34, ((HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest())).Status);
         }
 
         [Fact]

@@ -1571,7 +1571,7 @@ namespace Talsaro.App.HistManager
                             using (MemoryStream ms = GetStreamFrom(getBatchCsvHistDataResponse.CsvDataString))
                             {
                                 // 圧縮ファイルのデータを文字列にしてCSVファイルを作成する
-                                convCSVString = csvEncoding.GetString(ms.ToArray());
+                                convCSVString = csvEncoding.GetString(ms.ToArray()).TrimStart('\uFEFF');   // 書き込みで BOM が付くので読んだ BOM は除く
 
                                 // 作成するCSVファイル名を作成し、CSVファイルを作成する
                                 string csvFileName = Path.Combine(this.saveCsvFilePath, Path.GetFileName(getBatchCsvHistDataRequest.CsvFilePath));
