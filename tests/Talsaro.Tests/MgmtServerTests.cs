@@ -318,6 +318,21 @@ namespace Talsaro.Tests
             Assert.Contains("LOT1", File.ReadAllText(csv));
         }
 
+        [Fact]
+        public void SearchOverTheServersLimitIsReported()
+        {
+            var f = Folder();
+            var lst = new StringBuilder("[HISTORY_INFO]\r\n");
+            for (int i = 0; i <= Define.SEARCH_HIST_SUMMARY_COUNT_LIMIT; i++)
+                lst.AppendFormat(" {0:0000000000}.000000={1},{2},{3},{4},{5:000000}   \r\n", i + 1, "LOT1".PadRight(12), "A".PadRight(12),
+                    DateUtil.MakeTimeString(T0.AddMinutes(i)), DateUtil.MakeTimeString(T0.AddMinutes(i).AddSeconds(5)), f.ConfId);
+            File.WriteAllText(Path.Combine(f.GroupDir, "TalsaroHistory0000.lst"), lst.ToString());
+            HistRemoteAccessor remote = Remote();
+            Assert.Empty(remote.SearchHistSummary(f.Cond()));     // status 35
+            Assert.True(remote.HasBeenOverHistSummaryCountLimit);
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.NG, remote.SearchResult);
+        }
+
         [DllImport("libc", EntryPoint = "close")] static extern int close(int fd);
 
         [Fact]
