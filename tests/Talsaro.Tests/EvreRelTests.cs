@@ -153,6 +153,12 @@ namespace Talsaro.Tests
         }
 
         [Fact]
+        public void DatagramShorterThanAHeaderIsNoHeader()
+        {
+            Assert.Null(Talsaro.App.UDPConnectionUtility.TalsaroUdpHeader.Parse(new byte[] { 1, 0, 0, 0 }));
+        }
+
+        [Fact]
         public void CanConnectIsNgWithoutAServer()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
