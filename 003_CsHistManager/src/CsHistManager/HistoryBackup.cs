@@ -112,10 +112,10 @@ namespace Talsaro.App.HistManager
                     // 出力先ルートディレクトリ構造を構築
                     if (serverCode != srcSummary.serverId || driverCode != srcSummary.driverId || groupCode != srcSummary.groupId)
                     {
-                        dstGroupDir = MakeBackupDirectoryFromProjectToGroup(dstRootDir + "\\TalsaroData", srcSummary);
+                        dstGroupDir = MakeBackupDirectoryFromProjectToGroup(Path.Combine(dstRootDir, "TalsaroData"), srcSummary);
 
                         // alarmフォルダの作成
-                        alarmDir = $"{Path.GetDirectoryName(dstGroupDir)}\\Alarm";
+                        alarmDir = Path.Combine(Path.GetDirectoryName(dstGroupDir), "Alarm");
                         Directory.CreateDirectory(alarmDir);
                     }
 
@@ -124,7 +124,7 @@ namespace Talsaro.App.HistManager
 
                     // バックアップ出力先ルートディレクトリ構造を構築
                     backupDateDir = MakeDateDirectory(srcSummary);
-                    dstHistoricalFilePath = backupDateDir + "\\" + Path.GetFileName(srcHistoricalFilePath);
+                    dstHistoricalFilePath = Path.Combine(backupDateDir, Path.GetFileName(srcHistoricalFilePath));
 
                     // 出力先で有効となるパスに、コピー元パスを加工。
                     // DGViewer用コンフィグファイルと、そのリンクmpjを保存対象にするために、
@@ -260,16 +260,16 @@ namespace Talsaro.App.HistManager
         /// </summary>
         private void MakeDestinationDirectory()
         {
-            dstConfMngDir = string.Format("{0}\\Talsaro\\Conf\\ConfMng", dstRootDir);
+            dstConfMngDir = Path.Combine(dstRootDir, "Talsaro", "Conf", "ConfMng");
             Directory.CreateDirectory(dstConfMngDir);
 
             HistoricalSummary summary = (HistoricalSummary)backupHistSummaries[0];
 
             // TalsaroData ディレクトリを作成
-            Directory.CreateDirectory(dstRootDir + $"\\TalsaroData");
+            Directory.CreateDirectory(Path.Combine(dstRootDir, "TalsaroData"));
 
             // ViewSetting 生成
-            dstViewSettingDir = $"{dstRootDir}\\Talsaro\\Conf\\TalsaroViewer\\ViewSetting\\Project#{summary.projectId:000000}";
+            dstViewSettingDir = Path.Combine(dstRootDir, "Talsaro", "Conf", "TalsaroViewer", "ViewSetting", $"Project#{summary.projectId:000000}");
             Directory.CreateDirectory(dstViewSettingDir);
         }
 
@@ -287,27 +287,27 @@ namespace Talsaro.App.HistManager
 
 
             // TalsaroData直下からProject#xxx
-            string projectLstPath = $"{backupDir}\\Project.lst";
+            string projectLstPath = Path.Combine(backupDir, "Project.lst");
             Win32.WritePrivateProfileString("PROJECT_INFO", $"{pj}", primarySummary.projectName, projectLstPath);
-            string prjBkDir = $"{backupDir}\\Project#{pj}";
+            string prjBkDir = Path.Combine(backupDir, $"Project#{pj}");
             Directory.CreateDirectory(prjBkDir);
 
 
-            string serverLstPath = $"{prjBkDir}\\Server.lst";
+            string serverLstPath = Path.Combine(prjBkDir, "Server.lst");
             Win32.WritePrivateProfileString("SERVER_INFO", $"{sv}", primarySummary.serverName, serverLstPath);
-            string serverBkDir = $"{prjBkDir}\\Server#{sv}";
+            string serverBkDir = Path.Combine(prjBkDir, $"Server#{sv}");
             Directory.CreateDirectory(serverBkDir);
 
 
-            string driverLstPath = $"{serverBkDir}\\Driver.lst";
+            string driverLstPath = Path.Combine(serverBkDir, "Driver.lst");
             Win32.WritePrivateProfileString("DRIVER_INFO", $"{dv}", primarySummary.driverName, driverLstPath);
-            string driverBkDir = $"{serverBkDir}\\Driver#{dv}";
+            string driverBkDir = Path.Combine(serverBkDir, $"Driver#{dv}");
             Directory.CreateDirectory(driverBkDir);
 
 
-            string groupLstPath = $"{driverBkDir}\\Group.lst";
+            string groupLstPath = Path.Combine(driverBkDir, "Group.lst");
             Win32.WritePrivateProfileString("GROUP_INFO", $"{gr}", primarySummary.groupName, groupLstPath);
-            string groupBkDir = $"{driverBkDir}\\Group#{gr}";
+            string groupBkDir = Path.Combine(driverBkDir, $"Group#{gr}");
             Directory.CreateDirectory(groupBkDir);
 
             return groupBkDir;
@@ -342,8 +342,8 @@ namespace Talsaro.App.HistManager
             string backupDateDir;
 
             DateTime gmtBeginTime = summary.saveBeginTimeGMT;
-            string addedDir = $"\\Y{gmtBeginTime.Year:0000}\\M{gmtBeginTime.Month:00}\\D{gmtBeginTime.Day:00}";
-            backupDateDir = dstGroupDir + addedDir;
+            string addedDir = Path.Combine($"Y{gmtBeginTime.Year:0000}", $"M{gmtBeginTime.Month:00}", $"D{gmtBeginTime.Day:00}");
+            backupDateDir = Path.Combine(dstGroupDir, addedDir);
             Directory.CreateDirectory(backupDateDir);
 
             return backupDateDir;
@@ -423,7 +423,7 @@ namespace Talsaro.App.HistManager
         {
             try
             {
-                string oldStructurePath = dstGroupDir + @"\" + Path.GetFileName(srcHistoricalFilePath);
+                string oldStructurePath = Path.Combine(dstGroupDir, Path.GetFileName(srcHistoricalFilePath));
                 if (File.Exists(oldStructurePath))
                 {
                     File.Delete(oldStructurePath);
@@ -487,7 +487,7 @@ namespace Talsaro.App.HistManager
             int pos = mpjSrcPath.LastIndexOf(@"\");
             confMngFileName = mpjSrcPath.Substring(pos + 1); // ファイル名だけを保存する
 
-            dstConfMngFilePath = $"{dstConfMngDir}\\{confMngFileName}";
+            dstConfMngFilePath = Path.Combine(dstConfMngDir, confMngFileName);
             // =======================================================================
             // BEGIN: 共有フォルダ上のプロジェクト設定ファイルが見つからない時に、
             //        ローカルのデータフォルダにあるプロジェクト設定ファイルを取得する
@@ -499,7 +499,7 @@ namespace Talsaro.App.HistManager
             mpjSrcPath = $@"\\{sharedHostname}\{Define.PRODUCT_NAME}\Conf\ConfMng\" + mpjSrcPath;
             if (!File.Exists(mpjSrcPath))
             {
-                mpjSrcPath = Environment.GetEnvironmentVariable("TALSARO_DATA_HOME") + @"\Conf\ConfMng\" + confMngFileName;
+                mpjSrcPath = Path.Combine(Environment.GetEnvironmentVariable("TALSARO_DATA_HOME"), "Conf", "ConfMng", confMngFileName);
                 mpjSrcPath = mpjSrcPath.Replace(@"\\", @"\");
             }
             // END  : 共有フォルダ上のプロジェクト設定ファイルが見つからない時に、
@@ -509,19 +509,19 @@ namespace Talsaro.App.HistManager
             File.Copy(mpjSrcPath, dstConfMngFilePath, true);
 
             // プロジェクト設定ファイルの一覧を更新
-            string confMngTalsaroProjectLst = $"{dstConfMngDir}\\TalsaroProject.lst";
+            string confMngTalsaroProjectLst = Path.Combine(dstConfMngDir, "TalsaroProject.lst");
             Win32.WritePrivateProfileString("PROJECTFILE_INFO", summary.confFileId.ToString(), confMngFileName, confMngTalsaroProjectLst);
         }
 
         private void CopyProjectFileToConf(HistoricalSummary summary, string confMngFileName, string dstConfMngFilePath)
         {
-            string confMngCurrentProjectIni = $"{dstConfMngDir}\\CurrentProject.ini";
+            string confMngCurrentProjectIni = Path.Combine(dstConfMngDir, "CurrentProject.ini");
             Win32.WritePrivateProfileString("PROJECT_HISTORY", summary.confFileId.ToString(), "..\\ConfMng\\" + confMngFileName, confMngCurrentProjectIni);
 
             // Talsaro/Conf/TalsaroProject.mpj
             string mpjFileName = confMngFileName.Substring(0, confMngFileName.Length - 20) + ".mpj";
-            string confPath = $@"{dstRootDir}\Miranda\Conf";
-            File.Copy(dstConfMngFilePath, confPath + "\\" + mpjFileName, true);
+            string confPath = Path.Combine(dstRootDir, "Talsaro", "Conf");
+            File.Copy(dstConfMngFilePath, Path.Combine(confPath, mpjFileName), true);
         }
 
         private bool CopyVideoFile(HistoricalSummary srcSummary, string dstHistDataFile)
@@ -586,7 +586,7 @@ namespace Talsaro.App.HistManager
                 }
                 return true;
             }
-            string historyListFile = $"{groupDir}\\TalsaroHistory{summary.histIndex / 10000:0000}.lst";
+            string historyListFile = Path.Combine(groupDir, $"TalsaroHistory{summary.histIndex / 10000:0000}.lst");
             if (!backupCurrentHistoryListFile.Equals(historyListFile) && backupCurrentHistoryListStream != null)
             {
                 backupCurrentHistoryListStream.Close();
@@ -618,12 +618,12 @@ namespace Talsaro.App.HistManager
                 // 保存されている履歴ID数を更新
                 if (backupTotalHistoryId == -1)
                 {
-                    backupTotalHistoryId = (int)Win32.GetPrivateProfileInt("HISTORY_TOTAL_ID", "ID", -1, $"{groupDir}\\HistoryId.ini");
+                    backupTotalHistoryId = (int)Win32.GetPrivateProfileInt("HISTORY_TOTAL_ID", "ID", -1, Path.Combine(groupDir, "HistoryId.ini"));
                 }
                 if (backupTotalHistoryId <= summary.histIndex)
                 {
                     var num = summary.histIndex + 1;
-                    Win32.WritePrivateProfileString("HISTORY_TOTAL_ID", "ID", num.ToString(), $"{groupDir}\\HistoryId.ini");
+                    Win32.WritePrivateProfileString("HISTORY_TOTAL_ID", "ID", num.ToString(), Path.Combine(groupDir, "HistoryId.ini"));
                 }
             }
             catch (Exception e)
@@ -639,8 +639,9 @@ namespace Talsaro.App.HistManager
         /// <param name="historyListFile"></param>
         private void MakeDefaultHistoryListFile(string historyListFile)
         {
-            using (StreamWriter sw = new StreamWriter(historyListFile, false, Encoding.Default))
+            using (StreamWriter sw = new StreamWriter(historyListFile, false, Encoding.GetEncoding("shift_jis")))
             {
+                sw.NewLine = "\r\n";
                 sw.WriteLine("[HISTORY_INFO]");
                 for (int i = 0; i < 10000; i++)
                 {
@@ -688,7 +689,7 @@ namespace Talsaro.App.HistManager
             var historicalFilePath = TargetHistoricalFilePath(summary);
 
             int start = historicalFilePath.IndexOf("Driver#");
-            int end = historicalFilePath.IndexOf("\\", start);
+            int end = historicalFilePath.IndexOf(Path.DirectorySeparatorChar, start);
             var driverDir = historicalFilePath.Substring(0, end);
             var alarmSrcDir = Path.Combine(driverDir, "Alarm");
             if (!Directory.Exists(alarmSrcDir))

@@ -82,7 +82,7 @@ namespace Talsaro.App.HistManager
         {
             string retPath = string.Empty;
 
-            int index = this.saveFilePath.IndexOf(@"\MirandaData\");
+            int index = this.saveFilePath.IndexOf(System.IO.Path.DirectorySeparatorChar + "TalsaroData" + System.IO.Path.DirectorySeparatorChar);
             if (0 <= index)
             {
                 // 通常履歴
@@ -92,7 +92,7 @@ namespace Talsaro.App.HistManager
             else
             {
                 // 長期履歴
-                index = this.saveFilePath.IndexOf(@"\Project#");
+                index = this.saveFilePath.IndexOf(System.IO.Path.DirectorySeparatorChar + "Project#");
                 retPath = this.saveFilePath.Substring(0, index);
             }
 

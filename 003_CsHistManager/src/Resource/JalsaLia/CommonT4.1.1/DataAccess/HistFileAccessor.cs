@@ -1614,6 +1614,9 @@ namespace Talsaro.App.HistManager {
 					string mutexName = GetGroupMutexName(summary);
 					histMutex = new Mutex(false, mutexName);
 					histMutex.WaitOne();
+					preServerId = summary.serverId;
+					preDriverId = summary.driverId;
+					preGroupId = summary.groupId;
 				}
 
 				this.OnSearchProgressed(0, deleteHistSummaries.Count, i);
@@ -1641,7 +1644,7 @@ namespace Talsaro.App.HistManager {
 					int groupIndex = dataPath.LastIndexOf(groupKeyStr);
 					string histListPath = dataPath.Substring(0, groupIndex + groupKeyStr.Length);
 					string histListName = string.Format("TalsaroHistory{0:0000}.lst", summary.histIndex / 10000);
-					string histList = histListPath + "\\" + histListName;
+					string histList = Path.Combine(histListPath, histListName);
 					int lineNum = summary.histIndex % 10000;
 					TImpFs = new FileStream(histList, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
 					TImpFs.Seek(104 * lineNum + 16, SeekOrigin.Begin);
@@ -1666,7 +1669,7 @@ namespace Talsaro.App.HistManager {
 					histMutex.WaitOne();
 				}
 			}
-			histMutex.ReleaseMutex();
+			histMutex?.ReleaseMutex();
 
 			return result;
 		}

@@ -921,12 +921,12 @@ namespace Talsaro.App.HistManager
 
 		public virtual string GetProjectFileById(string backupDir, int confId)
 		{
-			string progileListPath = string.Format(@"{0}\Conf\ConfMng\TalsaroProject.lst", backupDir);
+			string progileListPath = Path.Combine(backupDir, "Conf", "ConfMng", "TalsaroProject.lst");
 
 			StringBuilder sb = new StringBuilder(256);
 			Win32.GetPrivateProfileString("PROJECTFILE_INFO", confId.ToString(), "", sb, 256, progileListPath);
 			string progilePath = sb.ToString();
-			string projectFile = string.Format(@"{0}\Conf\ConfMng\{1}", backupDir, progilePath);
+			string projectFile = Path.Combine(backupDir, "Conf", "ConfMng", progilePath);
 			return projectFile;
 		}
 		#endregion
