@@ -3593,7 +3593,7 @@ namespace Talsaro.App.HistManager {
 							retList.projectName = engInfo.ProjectName;
 							retList.groupName = engInfo.GroupName;
 							retList.filePath = (string)fileList[j];
-							retList.fileTimeGMT = System.IO.File.GetLastWriteTime(retList.filePath);
+							retList.fileTimeGMT = System.IO.File.GetLastWriteTimeUtc(retList.filePath);
 							retFileList.Add(retList);
 						}
 					}
