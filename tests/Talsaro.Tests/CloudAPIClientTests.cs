@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -54,26 +52,15 @@ namespace Talsaro.Tests
             Assert.True(api.CanConnect(host.Url));
             Assert.False(api.CanConnect("http://127.0.0.1:" + FuncHost.FreePort() + "/"));
 
-            // storage that accepts and never answers keeps the orchestration running until the client terminates it
-            var silent = new TcpListener(IPAddress.Loopback, 0);
-            silent.Start();
-            var held = new List<Socket>();
-            Task.Run(() => { try { while (true) lock (held) held.Add(silent.AcceptSocket()); } catch (Exception) { } });
-            try
+            // storage that never answers keeps the orchestration running until the client terminates it
+            using (var silent = new SilentStorage())
             {
-                string blackHole = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=" + AzuriteFixture.Key
-                    + ";BlobEndpoint=http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/devstoreaccount1;";
-                Task<HistSearchResponse> run = Task.Run(() => api.CallCloudDurableFunc<HistSearchResponse>(config.HistSearchUrl, Request(new HistSearchRequest(), container, blackHole)));
+                Task<HistSearchResponse> run = Task.Run(() => api.CallCloudDurableFunc<HistSearchResponse>(config.HistSearchUrl, Request(new HistSearchRequest(), container, silent.ConnectionString)));
                 Thread.Sleep(2500);
                 Assert.False(run.IsCompleted);
                 api.CancelCloudDurableFunc();
                 Assert.True(run.Wait(10000));
                 Assert.Null(run.Result);                        // the status URL answered Terminated
-            }
-            finally
-            {
-                silent.Stop();
-                lock (held) held.ForEach(s => s.Close());
             }
         }
 

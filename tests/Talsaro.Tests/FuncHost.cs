@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading.Tasks;
 using Talsaro.App.Common;
 using Xunit;
 
@@ -102,6 +104,29 @@ namespace Talsaro.Tests
         {
             try { if (process != null && !process.HasExited) process.Kill(); process?.WaitForExit(5000); } catch (Exception) { }
             try { if (HubDir != null) Directory.Delete(HubDir, true); } catch (Exception) { }
+        }
+    }
+
+    /// <summary>A storage endpoint that accepts connections and never answers: a function using it stays running.</summary>
+    public sealed class SilentStorage : IDisposable
+    {
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly List<Socket> held = new List<Socket>();
+
+        public string ConnectionString { get; }
+
+        public SilentStorage()
+        {
+            listener.Start();
+            Task.Run(() => { try { while (true) lock (held) held.Add(listener.AcceptSocket()); } catch (Exception) { } });
+            ConnectionString = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=" + AzuriteFixture.Key
+                + ";BlobEndpoint=http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/devstoreaccount1;";
+        }
+
+        public void Dispose()
+        {
+            listener.Stop();
+            lock (held) held.ForEach(s => s.Close());
         }
     }
 }

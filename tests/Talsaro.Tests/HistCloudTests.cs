@@ -56,13 +56,13 @@ namespace Talsaro.Tests
             return (f, adapter, local);
         }
 
-        static string Text(ArrayList summaries)
+        internal static string Text(ArrayList summaries)
         {
             return string.Join("\n", summaries.Cast<HistoricalSummary>().Select(s => string.Join("|", s.historicalId, s.historicalSubId, s.histIndex, s.primaryLotNumber, s.primaryLotType,
                 s.saveBeginTimeGMT.ToString("o"), s.saveEndTimeGMT.ToString("o"), s.confFileId, s.dataNum, s.projectName, s.serverName, s.driverName, s.groupName)));
         }
 
-        static string Plots(ArrayList plots)
+        internal static string Plots(ArrayList plots)
         {
             return plots == null ? null : string.Join("\n", plots.Cast<GraphPlotInfo>().Select(p => p.convertGraphPlotInfoToCSVString(p)));
         }
