@@ -113,7 +113,7 @@ namespace Talsaro.App.HistManager
             var rootFolder = summary.saveFilePath;
             var pbbinSetting = new HistoricalPBbinSetting();
 
-            var idx = rootFolder.IndexOf(@"\MirandaData\");
+            var idx = rootFolder.IndexOf(Path.DirectorySeparatorChar + "TalsaroData" + Path.DirectorySeparatorChar);
 
             if (0 <= idx) {
                 // インストール済みのTALSAROフォルダが選ばれた
@@ -121,7 +121,7 @@ namespace Talsaro.App.HistManager
             }
             else {
                 // 出力用に新規作成したフォルダが選ばれた
-                idx = rootFolder.IndexOf(@"\Project#"); // 新規作成した出力フォルダはこれで終わっているはず
+                idx = rootFolder.IndexOf(Path.DirectorySeparatorChar + "Project#"); // 新規作成した出力フォルダはこれで終わっているはず
                 rootFolder = rootFolder.Substring(0, idx);
             }
             pbbinSetting.RootFolder = rootFolder;
