@@ -2309,7 +2309,10 @@ namespace Talsaro.App.HistManager {
 				if (cancelForm.InvokeRequired)
 				{
 					SetIsCancelCallback set = new SetIsCancelCallback(this.SetIsCancel);
-					cancelForm.Invoke(set, isCancel);
+					if (!cancelForm.IsDisposed)
+					{
+						cancelForm.Invoke(set, isCancel);
+					}
 				}
 				else
 				{
