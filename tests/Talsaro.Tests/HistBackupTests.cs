@@ -65,6 +65,40 @@ namespace Talsaro.Tests
         }
 
         [Fact]
+        public void CameraGroupsVideoIsCopiedOrLeftOnTheRecorder()
+        {
+            var f = new HistFolder(camera: true);
+            HistoricalSummary s = f.Add(0, 1, 0, T0, 3);
+            Directory.CreateDirectory(VideoFileOperator.GetMovieDirAbsolutePath(s));
+            File.WriteAllText(Path.Combine(VideoFileOperator.GetMovieDirAbsolutePath(s), "cam.mp4"), "movie");
+            string viewer = Path.Combine(Define.GetHomePath(), "bin", "DGVideoViewer.exe");   // the collabo DIGUARD viewer is installed
+            bool placed = !File.Exists(viewer);
+            Directory.CreateDirectory(Path.GetDirectoryName(viewer));
+            File.AppendAllText(viewer, "");
+            try
+            {
+                HistFileAccessor acc = HistFolder.Accessor(f.Project);
+                ArrayList summaries = acc.SearchHistSummary(f.Cond());
+                string dst = TalsaroXmlTests.TempFile("video");
+                Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, acc.BackupHistData(dst, summaries, true)[0]);   // recorded video goes with the history
+                string day = Path.Combine(dst, "TalsaroData", "Project#000001", "Server#000001", "Driver#000001", "Group#000001", "Y2024", "M03", "D01");
+                Assert.Equal("movie", File.ReadAllText(Path.Combine(day, VideoFileOperator.GetMovieLinkPath(s), "cam.mp4")));
+
+                // without video the backup's project file, edited through the XML reader and writer, leaves the video to the recorder
+                dst = TalsaroXmlTests.TempFile("novideo");
+                Assert.Equal(HistoryAccessor.RESULT_ENUM.OK, acc.BackupHistData(dst, summaries, false)[0]);
+                var reader = new Talsaro.App.Parser.TalsaroXmlReader(Path.Combine(dst, "Talsaro", "Conf", "ConfMng", "line" + f.ConfId + "_20240101_000000.mpj"));
+                Assert.True(reader.Read());
+                Assert.False(reader.ProjectConfigObj.GetServerById(1).GetDriverById(1).GetGroupById(1).IsVideoSave);
+                Assert.True(f.Group.IsVideoSave);
+            }
+            finally
+            {
+                if (placed) File.Delete(viewer);
+            }
+        }
+
+        [Fact]
         public void DeletesHistoriesAndBacksUpBySearchConditions()
         {
             var f = new HistFolder();

@@ -31,13 +31,14 @@ namespace Talsaro.Tests
         public GroupConfig Group;
         public string GroupDir;
 
-        public HistFolder()
+        /// <param name="camera">group 1 records video of camera 0x1A2B (IsVideoSave)</param>
+        public HistFolder(bool camera = false)
         {
             Directory.CreateDirectory(DataRoot);
             string confMng = Path.Combine(DataRegistConfigTests.UseDataHome(), "Conf", "ConfMng");
             Directory.CreateDirectory(confMng);
             string mpj = "line" + ConfId + "_20240101_000000.mpj";
-            Assert.True(new TalsaroXmlWriter(Path.Combine(confMng, mpj)).Write(Build()));
+            Assert.True(new TalsaroXmlWriter(Path.Combine(confMng, mpj)).Write(Build(camera)));
             Win32.WritePrivateProfileString("PROJECTFILE_INFO", ConfId.ToString(), mpj, Path.Combine(confMng, "TalsaroProject.lst"));
             var pm = new ProjectManager();
             Assert.True(pm.LoadProject(ConfId));
@@ -52,7 +53,7 @@ namespace Talsaro.Tests
             Win32.WritePrivateProfileString("GROUP_INFO", "000001", "grp", Path.Combine(GroupDir, "..", "Group.lst"));
         }
 
-        ProjectConfig Build()
+        ProjectConfig Build(bool camera)
         {
             var pc = new ProjectConfig { ProjectId = 1, ProjectName = "line", HistoricalPath = DataRoot };
             var server = new ServerConfig { ServerId = 1, Host = "127.0.0.1", Comment = "srv", ParentProjectConfig = pc };
@@ -70,6 +71,12 @@ namespace Talsaro.Tests
             cond.AddSaveCondition(Define.SAVE_COND_SIGNAL_TYPE.LEVEL, new LevelSignalCond { SignalId = 1, Operator = "GE", LVal = 0 });
             g.SaveCondition = cond;
             foreach (int id in new[] { 1, 2, 5, 6 }) { SignalConfig sc = d.GetSignalConfig(id); g.AddGroupSignal(ref sc, g.SignalCount); }
+            if (camera)
+            {
+                pc.AddCamera(new Camera { Id = 0x1A2B, Name = "cam" });
+                g.AddCameraId(0x1A2B);
+                g.IsVideoSave = true;
+            }
             g.LotNumberSignalId = 3;
             g.LotTypeSignalId = 4;
             d.AddGroupList(g);
