@@ -33,6 +33,10 @@ namespace Talsaro.Tests
                 HistoryAccessor.SetNewInstance(pc, true);
                 Assert.NotSame(server, HistoryAccessor.GetInstance(pc));
                 Assert.Same(pc, HistoryAccessor.GetInstance(pc).projectConfig);
+
+                Define.SYSTEM_TERMINAL_TYPE = Define.TerminalType.MONITOR;   // a monitor client asks the server, except for backups
+                Assert.IsType<HistRemoteAccessor>(AccessorFactory.CreateInstance());
+                Assert.IsType<HistFileAccessor>(AccessorFactory.CreateInstance(true));
             }
             finally
             {

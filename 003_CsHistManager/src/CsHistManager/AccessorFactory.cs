@@ -32,10 +32,8 @@ namespace Talsaro.App.HistManager
                         || Define.SYSTEM_TYPE_RD == true)
                     {
                         // for MonitorClient
-#if TALSARO_HISTREMOTE
                         instance = new HistRemoteAccessor();
                         LogWriter.Log("new HistRemoteAccessor");
-#endif
                     }
                     else
                     {
