@@ -80,6 +80,31 @@ namespace Talsaro.Tests
             }
         }
 
+        [Fact]
+        public void LargeFilesComeBackWhole()
+        {
+            // larger than the one buffer that a single Read of the storage's stream gives (4 MiB)
+            string container = host.Az.NewContainer();
+            AbsCloudStorageAdapter adapter = host.Az.Open(container);
+            var data = new byte[5 << 20];
+            new Random(1).NextBytes(data);
+            string bin = "home/TalsaroData/HistoryId0000000001.000000.bin", csv = "home" + CloudDefine.CsvTempPathBase + "/1/a.csv";
+            adapter.UploadStream(new MemoryStream(data), bin);
+            adapter.UploadStream(new MemoryStream(data), csv);
+            CloudConfig config = host.Config(container, "home");
+            var api = new CloudAPIClient();
+            Func<string, byte[]> decompress = b64 => DeflateComp.Decompress(Convert.FromBase64String(b64)).ToArray();
+
+            var hist = api.CallCloudFunc<GetHistDataResponse>(config.GetHistDataUrl, new GetHistDataRequest
+                { AzureStrageConnectString = host.Az.ConnectionString, AzureStrageContainerName = container, AzureTalsaroHome = "home", SaveFilePath = bin });
+            Assert.Equal(data, decompress(hist.SaveDataString));
+            var batch = api.CallCloudFunc<GetBatchCsvHistDataResponse>(config.GetBatchCsvHistDataUrl, new GetBatchCsvHistDataRequest
+                { AzureStrageConnectString = host.Az.ConnectionString, AzureStrageContainerName = container, AzureTalsaroHome = "home", CsvFilePath = csv });
+            Assert.Equal(data, decompress(batch.CsvDataString));
+            Assert.False(adapter.ExistsPath(csv));
+            Assert.False(adapter.ExistsPath(adapter.GetDirectoryName(csv)));   // handed out: the file and its emptied folder go
+        }
+
         static XmlDocument ProjectConfig(HttpClient http, CloudConfig config, GetProjectConfigRequest request, int status)
         {
             var r = Call<GetProjectConfigResponse>(http, config.GetProjectConfigUrl, request, false);
