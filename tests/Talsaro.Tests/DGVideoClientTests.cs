@@ -93,7 +93,11 @@ namespace Talsaro.Tests
             Assert.False(recorder.Save(new DGVideoSavingParameter { CameraIds = new List<string>() }));   // no camera: nothing started
             recorder.HasCanceled = () =>
             {
-                if (File.Exists(Path.Combine(dir, "args.txt"))) throw new OperationCanceledException();   // the stand-in has no window to answer
+                try
+                {
+                    if (File.ReadAllLines(Path.Combine(dir, "args.txt")).Length == 7) throw new OperationCanceledException();   // the stand-in has no window to answer
+                }
+                catch (IOException) { }
                 return false;
             };
             Assert.Throws<OperationCanceledException>(() => recorder.Save(Param()));

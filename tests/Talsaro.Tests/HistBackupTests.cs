@@ -31,12 +31,14 @@ namespace Talsaro.Tests
             f.AddAlarms(1, (1, T0, "over"));
             string viewDir = Path.Combine(DataRegistConfigTests.UseDataHome(), "Conf", "TalsaroViewer", "ViewSetting", "Project#000001");
             Directory.CreateDirectory(viewDir);
-            File.WriteAllText(Path.Combine(viewDir, "view" + f.ConfId + ".xml"), "<view><engineering_info><project_id>1</project_id><group_id>1</group_id><group_name>grp</group_name></engineering_info></view>");
+            string view = Path.Combine(viewDir, "view" + f.ConfId + ".xml");
+            File.WriteAllText(view, "<view><engineering_info><project_id>1</project_id><group_id>1</group_id><group_name>grp</group_name></engineering_info></view>");
             HistFileAccessor acc = HistFolder.Accessor(f.Project);
             ArrayList summaries = acc.SearchHistSummary(f.Cond());
 
             string dst = TalsaroXmlTests.TempFile("backup");
             Assert.Equal(new[] { HistoryAccessor.RESULT_ENUM.OK, HistoryAccessor.RESULT_ENUM.OK }, acc.BackupHistData(dst, summaries, false));
+            File.Delete(view);   // the data home is shared by the run
 
             string data = Path.Combine(dst, "TalsaroData"), conf = Path.Combine(dst, "Talsaro", "Conf");
             Assert.Equal("line", Ini("PROJECT_INFO", "000001", Path.Combine(data, "Project.lst")));

@@ -50,6 +50,7 @@ namespace Talsaro.Tests
             new FileInfo(renamed).IsReadOnly = false;
             Assert.True(acc.DeleteViewSetting(renamed));
             Assert.False(acc.CheckViewSettingFile(renamed));
+            Assert.True(acc.DeleteViewSetting(Path.Combine(Path.GetDirectoryName(renamed), "b.xml")));   // the data home is shared by the run
         }
 
         [Fact]
