@@ -30,7 +30,7 @@ namespace Talsaro.Tests
             acc.GetBatchCsvHistData(temp, outDir);
             Assert.False(Directory.Exists(Path.GetDirectoryName((string)temp[0])));   // the temporary folder is gone
 
-            string[] lines = File.ReadAllLines(Path.Combine(outDir, "HistoricalTrend-grp-0001-2024.03.01 080000.csv")).Select(l => l.Trim('\uFEFF')).ToArray();
+            string[] lines = File.ReadAllLines(Path.Combine(outDir, "HistoricalTrend-grp-0001-2024.03.01 080000.csv"));   // one byte-order mark, at the start
             Assert.Equal("[TALSARO_TREND],2", lines[0]);
             Assert.Contains("GroupName       :grp", lines);
             Assert.Contains("End time        :2024/03/01 08:00:14.000", lines);
@@ -54,7 +54,7 @@ namespace Talsaro.Tests
             c.outputInterval = 60000;   // a row a minute: one from each history, an hour apart
             HistFileAccessor acc = HistFolder.Accessor(f.Project);
             string csv = (string)acc.CreateBatchCsvHist(c)[0];
-            Assert.Equal(2, File.ReadAllLines(csv).Count(l => l.Trim('\uFEFF').StartsWith("2024/")));
+            Assert.Equal(2, File.ReadAllLines(csv).Count(l => l.StartsWith("2024/")));
 
             c.lotNumber = "none";
             Assert.Empty(acc.CreateBatchCsvHist(c));

@@ -3114,6 +3114,7 @@ namespace Talsaro.App.HistManager {
 
 			try
 			{
+				from.Seek(this.csvEncoding.GetPreamble().Length, SeekOrigin.Begin);
 				int b;
 				while ((b = from.ReadByte()) != -1)
 				{
