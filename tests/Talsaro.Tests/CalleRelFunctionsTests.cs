@@ -105,6 +105,21 @@ namespace Talsaro.Tests
             Assert.False(adapter.ExistsPath(adapter.GetDirectoryName(csv)));   // handed out: the file and its emptied folder go
         }
 
+        [Fact]
+        public void CloudLogTerminateWithoutInitialize()
+        {
+            // Program.Main's finally, when LogCloudWriter.Initialize failed: in a fresh AppDomain the log was never initialised
+            AppDomain domain = AppDomain.CreateDomain("log", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(Talsaro.Utility.Log.LogCloudWriter.Terminate);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
         static XmlDocument ProjectConfig(HttpClient http, CloudConfig config, GetProjectConfigRequest request, int status)
         {
             var r = Call<GetProjectConfigResponse>(http, config.GetProjectConfigUrl, request, false);
