@@ -53,12 +53,19 @@ namespace Talsaro.Tests
             foreach (HistoricalSummary s in summaries.Cast<HistoricalSummary>().Concat(local.Cast<HistoricalSummary>())) s.groupConfig = f.Group;
             Assert.Equal(HistCloudTests.Plots(files.GetHistDataList((HistoricalSummary)local[1])), HistCloudTests.Plots(cloud.GetHistDataList((HistoricalSummary)summaries[1])));
 
-            SearchCondition v = f.Cond();
-            v.valueSearchList = new List<VALUE_SEARCH_CONDITION> { new VALUE_SEARCH_CONDITION
+            // value conditions of each kind the function turns from JSON back into values by their data type
+            foreach (var (signal, type, op, value) in new (int, Define.DATA_TYPE, ValueSearchInfo.CONDITION_OPERATOR, object)[] {
+                (1, Define.DATA_TYPE.WORD, ValueSearchInfo.CONDITION_OPERATOR.GE, 60L), (2, Define.DATA_TYPE.FLOAT, ValueSearchInfo.CONDITION_OPERATOR.GE, 1.0),
+                (5, Define.DATA_TYPE.BIT, ValueSearchInfo.CONDITION_OPERATOR.RISING, true), (6, Define.DATA_TYPE.STRING, ValueSearchInfo.CONDITION_OPERATOR.CONTAINS, "B3") })
             {
-                SignalID = 1, DevAddress = "D100", DataType = Define.DATA_TYPE.WORD, TermID = ValueSearchInfo.CONDITION_OPERATOR.GE, ConditionValue = 60L,
-            } };
-            Assert.Equal(HistCloudTests.Text(files.SearchHistValueSummary(v)), HistCloudTests.Text(cloud.SearchHistValueSummary(v)));
+                SearchCondition v = f.Cond();
+                v.valueSearchList = new List<VALUE_SEARCH_CONDITION> { new VALUE_SEARCH_CONDITION { SignalID = signal, DevAddress = "D" + (90 + 10 * signal), DataType = type, TermID = op, ConditionValue = value } };
+                ArrayList found = files.SearchHistValueSummary(v);
+                Assert.NotEmpty(found);
+                ArrayList cloudFound = cloud.SearchHistValueSummary(v);
+                Assert.Equal(HistCloudTests.Text(found), HistCloudTests.Text(cloudFound));
+                Assert.Equal(found.Cast<HistoricalValueSummary>().Select(x => x.plotTimeGMT), cloudFound.Cast<HistoricalValueSummary>().Select(x => x.plotTimeGMT));
+            }
 
             SearchCondition a = f.Cond();
             a.alarmCount = 100;
