@@ -127,8 +127,7 @@ namespace Talsaro.Tests
             Assert.Equal(names, Directory.GetFiles(cloudDir).Select(Path.GetFileName).ToArray());
             foreach (string name in names)
             {
-                // (the local export also leaves a UTF-8 BOM where its rows are joined to the header)
-                Assert.Equal(File.ReadAllText(Path.Combine(localDir, name)).Replace("\uFEFF", ""), File.ReadAllText(Path.Combine(cloudDir, name)).Replace("\uFEFF", ""));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(localDir, name)), File.ReadAllBytes(Path.Combine(cloudDir, name)));
             }
         }
     
