@@ -4,8 +4,9 @@
  * Mono resolves [DllImport("kernel32")] / ("advapi32") to libkernel32.so /
  * libadvapi32.so beside the assemblies; both are built from this file.
  *
- * Entry points carry the A (UTF-8 strings, Mono's ANSI) and W (UTF-16) suffixes
- * only, so that Mono picks the one that matches the declaration's CharSet.
+ * Entry points carry the A (UTF-8 strings, Mono's ANSI) and W (UTF-16) suffixes,
+ * so that Mono picks the one that matches the declaration's CharSet; the plain
+ * names (at the end) are the A functions, as Mono binds ANSI declarations to them.
  * INI files are read and written as bytes, as Windows does: lines that are not
  * touched keep their bytes. Registry values are read from Mono's own registry
  * store (values.xml per key folder), so that what Microsoft.Win32.Registry

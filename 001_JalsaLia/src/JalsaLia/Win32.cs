@@ -31,18 +31,8 @@ namespace Talsaro.App.Common
         [Flags]
         public enum REGSAM : int
         {
-            KEY_QUERY_VALUE = 0x0001,
-            KEY_SET_VALUE = 0x0002,
-            KEY_CREATE_SUB_KEY = 0x0004,
-            KEY_ENUMERATE_SUB_KEYS = 0x0008,
-            KEY_NOTIFY = 0x0010,
-            KEY_CREATE_LINK = 0x0020,
-            KEY_WOW64_64KEY = 0x0100,
             KEY_WOW64_32KEY = 0x0200,
-            KEY_WRITE = 0x20006,
-            KEY_READ = 0x20019,
             KEY_EXECUTE = 0x20019,
-            KEY_ALL_ACCESS = 0xF003F,
         }
 
         [DllImport("advapi32", CharSet = CharSet.Unicode, EntryPoint = "RegOpenKeyExW")]
