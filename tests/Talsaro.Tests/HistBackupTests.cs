@@ -64,6 +64,8 @@ namespace Talsaro.Tests
             Assert.Equal("grp", gc.GroupName);
             copy.groupConfig = gc;
             Assert.Equal(3, acc.GetHistDataList(copy).Count);
+            acc.BackupRootPath = data;   // the backup's view settings, as a viewer of the backup lists them
+            Assert.Equal("view" + f.ConfId + ".xml", Path.GetFileName(((ViewSettingList)Assert.Single(acc.GetViewSettingList(false, 1, true, 0, "", null, null, null))).filePath));
         }
 
         [Fact]

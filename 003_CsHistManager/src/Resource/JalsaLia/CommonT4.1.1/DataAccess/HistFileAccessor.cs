@@ -4029,9 +4029,9 @@ namespace Talsaro.App.HistManager {
 		private string GetViewSettingPath() {
 
 			string rootPath = string.Empty;
-			if (this.backupRootPath.EndsWith("\\TalsaroData"))
+			if (this.backupRootPath.EndsWith(Path.DirectorySeparatorChar + "TalsaroData"))
 			{
-				rootPath = this.backupRootPath.Substring(0, this.backupRootPath.IndexOf("\\TalsaroData"));
+				rootPath = this.backupRootPath.Substring(0, this.backupRootPath.IndexOf(Path.DirectorySeparatorChar + "TalsaroData"));
 				rootPath = Path.Combine(rootPath, "Talsaro");
 				if (!Directory.Exists(rootPath))
 				{
@@ -4044,7 +4044,7 @@ namespace Talsaro.App.HistManager {
 			}
 
 
-			return Path.Combine(rootPath, @"Conf\TalsaroViewer\ViewSetting");
+			return Path.Combine(rootPath, "Conf", "TalsaroViewer", "ViewSetting");
 		}
 
 		/// <summary>
