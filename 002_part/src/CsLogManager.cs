@@ -156,7 +156,8 @@ namespace Talsaro.Utility.Log
                 string message = String.Format("{0:yyyy-MM-dd HH:mm:ss}.{1:000} [{2}] <<{3}::({4})>> {5}",
                     dt, dt.Millisecond, type, fileName, lineNum, format);
 
-                stringBuilder.AppendFormat(message, arg).AppendLine();
+                // 引数が無ければ書式として扱わない (要求の ToString() など { } を含む文字列もそのまま出す)
+                stringBuilder.AppendLine((arg.Length == 0) ? message : string.Format(message, arg));
             }
             catch (Exception e)
             {

@@ -31,10 +31,12 @@ namespace Talsaro.Tests
             blobs.GetBlobClient("logs/app.log.0").Upload(new MemoryStream(new byte[] { 0x30 }));
 
             LogCloudWriter.Initialize(az.ConnectionString, container, "logs", "app.log");
+            LogCloudWriter.Log("request:{A:1}");     // no arguments: not a format
             LogCloudWriter.Log("hello {0}", 42);
             LogCloudWriter.Terminate();
 
             Assert.Contains("[LOG]", Text(blobs, "logs/app.log"));
+            Assert.Contains("request:{A:1}", Text(blobs, "logs/app.log"));
             Assert.EndsWith("hello 42" + System.Environment.NewLine, Text(blobs, "logs/app.log"));
             Assert.Equal(3145728, blobs.GetBlobClient("logs/app.log.0").GetProperties().Value.ContentLength);
             Assert.Equal("0", Text(blobs, "logs/app.log.1"));
