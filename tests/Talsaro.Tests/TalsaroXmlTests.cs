@@ -138,6 +138,7 @@ namespace Talsaro.Tests
         {
             string first = TempFile("a.mpj"), second = TempFile("b.mpj");
             Assert.True(new TalsaroXmlWriter(first).Write(BuildProject()));
+            Assert.DoesNotContain("live_check_tool_setting", File.ReadAllText(first));   // no serial number, no notification licence: its settings are left out
 
             var reader = new TalsaroXmlReader(first);
             Assert.True(reader.Read());
