@@ -253,9 +253,6 @@ namespace Talsaro.App.Common
             DX_DY,
             CPU_RE,
             REMOTE_CC,
-            CONTROLLER_UNIT,
-            CPU_SHARE_MEM_TYPE,
-            Q_CPU_UNIT,
         }
 
         public enum ALARM_LEVEL
