@@ -48,6 +48,11 @@ namespace Talsaro.Tests
             Directory.CreateDirectory(Path.Combine(temp, "azurite"));
             string iotHubDir = Directory.CreateDirectory(Path.Combine(temp, "iothub")).FullName;
             Environment.SetEnvironmentVariable("TALSARO_IOTHUB_DIR", iotHubDir);
+            // Azure.Core's HttpWebRequest transport writes a request body unbuffered; under Mono, when Azurite answers
+            // (an insert's 204) before that write returns, the write fails (IOException, "Operation aborted"), Azure.Core
+            // sends the request again and the insert ends in 409 EntityAlreadyExists. Its HttpClient transport (Mono's
+            // SocketsHttpHandler) does not. Set before the first Azure client of this process and of the hosts it starts.
+            Environment.SetEnvironmentVariable("AZURE_CORE_DISABLE_HTTPWEBREQUESTTRANSPORT", "true");
 
             Dictionary<string, string> az = Start(root, Path.Combine(root, "node_modules", "azurite", "dist", "src", "azurite.js"),
                 $"--location \"{Path.Combine(temp, "azurite")}\" --blobPort 0 --queuePort 0 --tablePort 0 --disableTelemetry --skipApiVersionCheck",
