@@ -1,8 +1,9 @@
 // Stand-in for DevExpress.XtraSplashScreen (DevExpress WinForms, not served): the wait-form manager that
-// SelectCloudFolderForm uses. As in DevExpress, the wait form (any Form type, made with its parameterless
-// constructor) runs on a thread of its own, so it stays painted while the caller's thread works; it is
-// centred on the parent form when that is shown, else on the screen, and closed ClosingDelay ms after
-// CloseWaitForm. Fade effects and the glow effect are not drawn.
+// SelectCloudFolderForm uses. The wait form (any Form type, made with its parameterless constructor) is
+// shown and painted on the caller's thread, not on a thread of its own as in DevExpress: under Mono a second
+// WinForms message loop crashes libX11 (one thread's XFilterEvent walks the input-method filters while the
+// other's XCreateIC registers one). It is centred on the parent form when that is shown, else on the screen,
+// and closed ClosingDelay ms after CloseWaitForm. Fade effects and the glow effect are not drawn.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -49,39 +50,13 @@ namespace DevExpress.XtraSplashScreen
             }
 
             Rectangle area = parentForm != null && parentForm.Visible ? parentForm.Bounds : Screen.PrimaryScreen.WorkingArea;
-            Form form = null;
-            Exception error = null;
-            ManualResetEvent shown = new ManualResetEvent(false);
-            Thread thread = new Thread(() =>
-            {
-                try
-                {
-                    form = (Form)Activator.CreateInstance(splashFormType);
-                    form.ShowInTaskbar = false;
-                    form.TopMost = true;
-                    form.StartPosition = FormStartPosition.Manual;
-                    form.Location = new Point(area.Left + (area.Width - form.Width) / 2, area.Top + (area.Height - form.Height) / 2);
-                    form.Shown += (s, e) => shown.Set();
-                    Application.Run(form);
-                }
-                catch (Exception ex)
-                {
-                    // Once shown, only the process ending (thread abort) gets here.
-                    if (!shown.WaitOne(0))
-                    {
-                        error = ex;
-                        shown.Set();
-                    }
-                }
-            });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            shown.WaitOne();
-            if (error != null)
-            {
-                throw new InvalidOperationException("The splash form could not be shown: " + error.Message, error);
-            }
+            Form form = (Form)Activator.CreateInstance(splashFormType);
+            form.ShowInTaskbar = false;
+            form.TopMost = true;
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new Point(area.Left + (area.Width - form.Width) / 2, area.Top + (area.Height - form.Height) / 2);
+            form.Show();
+            form.Update();
             waitForm = form;
         }
 
