@@ -64,8 +64,11 @@ namespace Talsaro.Tests
             acc.SearchAlarmFromOld(Cond(f, -1, -10, 1.5));   // every alarm detected before the end
             Assert.Equal(new[] { "low press", "over temp" }, Msgs(acc.GetAlarmList()));
 
-            Assert.True(acc.GetAllAlarmData(Cond(f, 2)));
-            Assert.Equal(new[] { "low press", "over temp", "low press" }, Msgs(acc.GetAlarmList()));
+            Assert.True(acc.GetAllAlarmData(Cond(f, 2)));   // the condition's alarms alone, on a new accessor too
+            Assert.Equal(new[] { "low press" }, Msgs(acc.GetAlarmList()));
+            HistFileAccessor fresh = HistFolder.Accessor(f.Project);
+            Assert.True(fresh.GetAllAlarmData(Cond(f, 2)));
+            Assert.Equal(new[] { "low press" }, Msgs(fresh.GetAlarmList()));
 
             // histories and alarms together, on the worker thread
             var done = new ManualResetEventSlim();

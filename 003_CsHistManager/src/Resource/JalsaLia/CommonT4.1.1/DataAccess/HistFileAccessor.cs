@@ -4010,6 +4010,7 @@ namespace Talsaro.App.HistManager {
 			bool result = false;
 
 			try {
+				this.alarmList = new ArrayList();
 				this.SearchProjectFolder(cond.searchTargetPath, cond, SEARCH_TYPE.ALARM);
 				result = true;
 			} catch(Exception e) {
