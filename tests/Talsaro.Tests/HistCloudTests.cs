@@ -138,6 +138,9 @@ namespace Talsaro.Tests
             ArrayList trend = cloud.GetLongTermHist(ct);
             Assert.Equal(33, trend.Count);                          // the grid's tail is kept
             Assert.Equal(Plots(files.GetLongTermHist(t)), Plots(trend));
+            ct.searchBeginTimeLocal = T0.AddDays(1).ToLocalTime();   // a period without histories: nothing of the last answer
+            ct.searchEndTimeLocal = T0.AddDays(2).ToLocalTime();
+            Assert.Empty(cloud.GetLongTermHist(ct));
 
             c.alarmCount = 100;
             SearchCondition a = f.Cond();

@@ -35,6 +35,10 @@ namespace Talsaro.Tests
                 bool data = (s >= 0 && s <= 3) || (s >= 10 && s <= 13);
                 Assert.Equal(data ? (object)(short)(10 * (s % 10)) : null, p.GetValue(0));
             }
+
+            c.searchBeginTimeLocal = T0.AddDays(1).ToLocalTime();   // a period without histories: nothing of the last answer
+            c.searchEndTimeLocal = T0.AddDays(2).ToLocalTime();
+            Assert.Empty(acc.GetLongTermHist(c));
         }
     }
 }

@@ -305,6 +305,8 @@ namespace Talsaro.App.HistManager
 
             try
             {
+                this.plotList = new ArrayList();
+                this.plotList.Clear();
                 summary = (HistoricalSummary)this.summaryList[0];
 
                 GroupConfig groupConfig = LongTermHistCloudUtil.GetGroupConfig(storageAdapter, this.TalsaroHome, summary);
@@ -321,8 +323,6 @@ namespace Talsaro.App.HistManager
                     groupConfig.SignalCount,
                     searchCond.displayTermType);
 
-                this.plotList = new ArrayList();
-                this.plotList.Clear();
                 int findPlotReadPos = 0;
                 int targetPattern = LongTermHistUtil.GetEndCondition(groupConfig, searchCond.displayTermType);
                 int confId = summary.confFileId;

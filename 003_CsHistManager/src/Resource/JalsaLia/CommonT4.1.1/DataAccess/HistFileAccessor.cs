@@ -2408,6 +2408,8 @@ namespace Talsaro.App.HistManager {
 			HistoricalSummary summary = null;
 
 			try {
+				this.plotList = new ArrayList();
+				plotList.Clear();
 				summary = (HistoricalSummary)summaryList[0];
 
 				GroupConfig groupConfig = LongTermHistUtil.GetGroupConfig(summary, searchCond.isSearchBackupHist);
@@ -2416,8 +2418,6 @@ namespace Talsaro.App.HistManager {
 					return;
 				}
 				GroupConfig currentGroupConfig = groupConfig;
-				this.plotList = new ArrayList();
-				plotList.Clear();
 
 				int plotCnt = 0;
 				ArrayList originalPlotInfo = LongTermHistUtil.MakeDefaultPlotInfo(searchCond.searchBeginTimeLocal, searchCond.searchEndTimeLocal,
