@@ -32,15 +32,17 @@ namespace Talsaro.Tests
                 Assert.Equal("UDP", Get<ComboBox>("comboBoxEtherProtocol").Text);
                 Assert.Equal(2, Get<ComboBox>("comboBoxTargetPlc").SelectedIndex);
 
-                // The radio buttons' Click handlers (Mono's RadioButton.OnClick would also toggle Checked, which
-                // Windows leaves to the handler when AutoCheck is off). On Windows focus entering a radio button
-                // clicks it, which arms the PC side for changes.
-                Action<string> click = name => form.GetType().GetMethod(name + "_Click", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(form, new object[] { null, EventArgs.Empty });
-                click("radioButtonEther");
-                // PC side serial: asked first; an iQ-R then goes through a C24
-                Assert.Single(Modal.Run(() => click("radioButtonSerial"), DialogResult.Yes));
-                Assert.True(Get<RadioButton>("radioButtonC24").Checked);
+                // Clicks as a user makes them: Mono's RadioButton.OnClick toggles Checked even when AutoCheck is off,
+                // and raises no click when focus enters a radio button, which the form makes up for.
+                // PLC side PLC module: asked first, the Ethernet module's numbers are closed
+                Assert.Single(Modal.Run(Get<RadioButton>("radioButtonPlcModule").PerformClick, DialogResult.Yes));
+                Assert.True(Get<RadioButton>("radioButtonPlcModule").Checked && !Get<RadioButton>("radioButtonEtherModule").Checked);
+                Assert.Equal("-", Get<TextBox>("textBoxEtherNetwork").Text);
+                // PC side serial: asked first; an iQ-R then goes through a C24, which stays chosen when clicked
+                Assert.Single(Modal.Run(Get<RadioButton>("radioButtonSerial").PerformClick, DialogResult.Yes));
+                Assert.False(Get<RadioButton>("radioButtonEther").Checked);
+                Get<RadioButton>("radioButtonC24").PerformClick();
+                Assert.True(Get<RadioButton>("radioButtonSerial").Checked && Get<RadioButton>("radioButtonC24").Checked);
                 Get<ComboBox>("comboBoxSerialComPort").SelectedItem = "COM3";
                 Get<ComboBox>("comboBoxSerialTransSpeed").SelectedIndex = 2;
                 Get<TextBox>("textBoxC24Station").Text = "5";

@@ -42,6 +42,8 @@ namespace Talsaro.App.Common
 		private bool isChangePc = true;
 		// PLC側の接続変更時に確認を行うかどうか
 		private bool isChangePlc = true;
+		// Mono の RadioButton は AutoCheck が False でもクリックで Checked を反転してから Click を発生させ、フォーカスが入ってもクリックを発生させない
+		private static readonly bool isMono = Type.GetType("Mono.Runtime") != null;
 
 		#endregion
 
@@ -119,6 +121,8 @@ namespace Talsaro.App.Common
 			_melsecCpuDefine = melsecCpuDefine;
 			_ezpartsDriverConfig = ezpartsDriverConfig;
 
+			// C24 はクリック時の処理がないため、Mono で反転した Checked を戻すだけ
+			radioButtonC24.Click += (sender, e) => RestoreCheckedOnMono(radioButtonC24);
 		}
 
 		#region "Ethernet設定"
@@ -213,6 +217,17 @@ namespace Talsaro.App.Common
 		#endregion
 
         #region "パネル接続可/不可の設定"
+		/// <summary>
+		/// Mono がクリックで反転した Checked をクリック前に戻す（.NET Framework と同じ状態でクリック処理を行うため）
+		/// </summary>
+		/// <param name="radioButton">クリックされた AutoCheck が False のラジオボタン</param>
+		private void RestoreCheckedOnMono(RadioButton radioButton)
+		{
+			if (isMono == true) {
+				radioButton.Checked = ! radioButton.Checked;
+			}
+		}
+
         /// <summary>
         /// PC側の接続にUSBを選択した時の右側の設定
         /// </summary>
@@ -220,6 +235,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
         private void radioButtonUsb_Click(System.Object sender, System.EventArgs e)
         {
+			RestoreCheckedOnMono(radioButtonUsb);
 			// 右側の設定を行うかどうか
 			if (radioButtonUsb.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -249,6 +265,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
         private void radioButtonEther_Click(System.Object sender, System.EventArgs e)
         {
+			RestoreCheckedOnMono(radioButtonEther);
 			// 右側の設定を行うかどうか
 			if (radioButtonEther.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -279,6 +296,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
         private void radioButtonSerial_Click(System.Object sender, System.EventArgs e)
         {
+			RestoreCheckedOnMono(radioButtonSerial);
 			// 右側の設定を行うかどうか
 			if (radioButtonSerial.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -408,6 +426,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
 		private void radioButtonPlcModule_Click(System.Object sender, System.EventArgs e)
 		{
+			RestoreCheckedOnMono(radioButtonPlcModule);
 			// 右側の設定を行うかどうか
 			if (radioButtonPlcModule.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -434,6 +453,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
 		private void radioButtonEtherModule_Click(System.Object sender, System.EventArgs e)
 		{
+			RestoreCheckedOnMono(radioButtonEtherModule);
 			// 右側の設定を行うかどうか
 			if (radioButtonEtherModule.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -541,6 +561,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
 		private void radioButtonNoSpec_Click(System.Object sender, System.EventArgs e)
 		{
+			RestoreCheckedOnMono(radioButtonNoSpec);
 			// 右側の設定を行うかどうか
 			if (radioButtonNoSpec.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -564,6 +585,7 @@ namespace Talsaro.App.Common
 		/// <param name="e"></param>
         private void radioButtonOtherStation_Click(System.Object sender, System.EventArgs e)
 		{
+			RestoreCheckedOnMono(radioButtonOtherStation);
 			// 右側の設定を行うかどうか
 			if (radioButtonOtherStation.Checked == true) {
 				// 右側の接続設定のラジオボタンをクリックした署に、右側の設定を行うかどうかのメッセージ表示を行わないようにするため
@@ -1411,7 +1433,7 @@ namespace Talsaro.App.Common
 
 			ResetTextBox();
 
-			isChangePc = false;
+			isChangePc = isMono; // Mono ではフォーカスでクリックが発生しないため、PC側の最初のクリックから確認する
 			isChangePlc = false;
 
 			// ドライブ情報の設定値から各パネルの設定を反映させる。
