@@ -21,8 +21,8 @@ namespace HistCsv
                 Console.Error.WriteLine("usage: HistCsv <project file (.mpj)> <data folder> <output folder>");
                 return 2;
             }
-            var reader = new TalsaroXmlReader(args[0]);
-            if (!reader.Read())
+            var reader = File.Exists(args[0]) ? new TalsaroXmlReader(args[0]) : null;   // the constructor opens the file
+            if (reader == null || !reader.Read())
             {
                 Console.Error.WriteLine("cannot read the project file " + args[0]);
                 return 1;
