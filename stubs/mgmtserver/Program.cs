@@ -63,7 +63,15 @@ namespace MgmtServer
             {
                 while (true)
                 {
-                    TcpClient client = listener.AcceptTcpClient();
+                    TcpClient client;
+                    try
+                    {
+                        client = listener.AcceptTcpClient();
+                    }
+                    catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
+                    {
+                        return;   // listener.Stop() when standard input closes, during or before the accept
+                    }
                     Thread t = new Thread(() => Serve(client));
                     t.IsBackground = true;
                     t.Start();
