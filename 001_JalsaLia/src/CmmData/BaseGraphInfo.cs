@@ -189,11 +189,11 @@ namespace Talsaro.App.Common
                     {
                         PlotData = new List<double>()
                     };
-                    foreach (var plot in hist.PlotData)
+                    foreach (var plot in hist.PlotData ?? new List<double>())
                     {
                         gd.PlotData.Add(plot);
                     }
-                    gd.PlotNum = hist.PlotData.Count;
+                    gd.PlotNum = gd.PlotData.Count;
                     gd.PlotStr = hist.PlotStr;
 
                     info.ReferenceInfo.HistGraph.Add(gd);
