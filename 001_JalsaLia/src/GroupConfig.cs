@@ -364,6 +364,7 @@ namespace Talsaro.App.Common
 						}
 					}
 				} else {
+					signalTotalSize -= GetSignalWordSize(lotNumberSignalConfig);
 					if (value.DataType == Define.DATA_TYPE.FLOAT || value.DataType == Define.DATA_TYPE.LONG ||
 						value.DataType == Define.DATA_TYPE.ULONG || value.DataType == Define.DATA_TYPE.BCD32) {
 						signalTotalSize += 2;
@@ -417,6 +418,7 @@ namespace Talsaro.App.Common
 						}
 					}
 				} else {
+					signalTotalSize -= GetSignalWordSize(lotTypeSignalConfig);
 					if (value.DataType == Define.DATA_TYPE.FLOAT || value.DataType == Define.DATA_TYPE.LONG ||
 						value.DataType == Define.DATA_TYPE.ULONG || value.DataType == Define.DATA_TYPE.BCD32) {
 						signalTotalSize += 2;
@@ -603,9 +605,12 @@ namespace Talsaro.App.Common
 				signals.RemoveAt(index);
 			}
 
-			SHOW_SIGNAL ss = GetShowSignal(index);
-			if (ss.signal != null) {
-				showSignals.RemoveAt(index);
+			for (int i = 0; i < showSignals.Count; i++) {
+				SHOW_SIGNAL ss = (SHOW_SIGNAL)showSignals[ i ];
+				if (sc != null && object.ReferenceEquals(ss.signal, sc)) {
+					showSignals.RemoveAt(i);
+					break;
+				}
 			}
 		}
 

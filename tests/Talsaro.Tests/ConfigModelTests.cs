@@ -44,6 +44,8 @@ namespace Talsaro.Tests
             Assert.Equal(3, gc.SignalTotalSize);          // WORD 1 + FLOAT 2
             gc.LotNumberSignalId = 12;                    // STRING 5 -> 3 words
             Assert.Equal(6, gc.SignalTotalSize);
+            gc.LotNumberSignalId = 12;                    // set again: the old lot signal's words are taken off first
+            Assert.Equal(6, gc.SignalTotalSize);
             Assert.Equal("S2_D3_G4", gc.ToStringForFile());
             Assert.Equal(2, gc.ShowSignalCount);
             gc.RemoveSignalConfigByIndex(0);
