@@ -183,7 +183,7 @@ namespace Talsaro.App.Common
 
 			if (dataType.Equals(typeof(float)) || dataType.Equals(typeof(double)))
 			{
-				isMinus = value.Contains("-");
+				isMinus = value.TrimStart().StartsWith("-");
 			}
 
 			object limitValue = null;
