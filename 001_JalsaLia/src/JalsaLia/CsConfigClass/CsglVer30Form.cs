@@ -890,9 +890,9 @@ namespace Talsaro.App.Common
 				return false;
 			}
 
-			value = Convert.ToInt32(input);
+			bool isNumber = int.TryParse(input, out value);
 
-			if (value < valueMin || value > valueMax)
+			if ( ! isNumber || value < valueMin || value > valueMax)
 			{
 				// 範囲外の場合は設定不可
 				errMsg = string.Format(errMsg, itemName);
