@@ -32,6 +32,9 @@ namespace Talsaro.Tests
             info.Cycle = 200;
             GuardBandDefine.SetPlotCycle(info, 100);      // linear interpolation
             Assert.Equal(new List<double> { 1, 1.75, 2.5 }, info.GraphData.PlotData);
+            info = BaseGraphInfo.LoadFromXMLString(xml);
+            GuardBandDefine.SetPlotCycle(info, 150);      // not a multiple: one average per sampling cycle
+            Assert.Equal(new List<double> { 1, 2.5, 4 }, info.GraphData.PlotData);
 
             // band file: moving average over the values read, blank lines not counted
             BaseGraphInfo band = Graph(100, "1,2\n\n2,4\n3,6");

@@ -308,15 +308,18 @@ namespace Talsaro.App.Common
 						number = temp / info.Cycle;
 					}
 
+					int averageNum = 0;
 					tempPlot.Add(info.GraphData.PlotData[0]);
 					for (int count = 1; count < info.GraphData.PlotNum; count++)
 					{
 						average += info.GraphData.PlotData[count];
-						if (0 == count % number)
+						averageNum++;
+						if (info.Cycle * count >= samplingCycle * tempPlot.Count)
 						{
-							double average2 = average / number;
+							double average2 = average / averageNum;
 							tempPlot.Add(average2);
 							average = 0;
+							averageNum = 0;
 						}
 					}
 				}
