@@ -22,6 +22,7 @@ namespace Talsaro.Tests
                 Assert.Equal(42, reg.GetDwordValue(new RegInfoProduct("MarginTop", root, sub)));
                 string version = reg.GetStringValue(new RegInfoProduct("BuildVersion", root, sub));
                 Assert.Equal("4.1", RegistryAccessor.GetVersionUntilSecondPeriod(version));
+                Assert.Equal("4.1", RegistryAccessor.GetVersionUntilSecondPeriod("4.1"));
                 Assert.Throws<ArgumentException>(() => reg.GetStringValue(new RegInfoProduct("X", root, sub + "\\none")));
             }
             finally

@@ -72,7 +72,7 @@ namespace Talsaro.App.Common
             int SecondPeriodInd = input.IndexOf('.', firstPeriodInd + 1);
             if (SecondPeriodInd == -1)
             {
-                return input.Substring(0, firstPeriodInd);
+                return input;
             }
             return input.Substring(0, SecondPeriodInd);
         }
