@@ -18,6 +18,7 @@ namespace Talsaro.Tests
             Assert.True(RangeChecker.KeyPressHostNameCheck(new KeyPressEventArgs('-')));
             Assert.True(RangeChecker.KeyPressRealNumCheckEX("1.5", 3, 0, new KeyPressEventArgs('e')));
             Assert.False(RangeChecker.KeyPressRealNumCheckEX("1.5", 1, 0, new KeyPressEventArgs('.')));
+            Assert.True(RangeChecker.KeyPressRealNumCheckEX("", 0, 0, new KeyPressEventArgs('-')));   // a negative number starts with its sign
             Assert.True(RangeChecker.ContainsAsciiControlChars("a\tb"));
             Assert.Equal("bあ", RangeChecker.MidB("abあい", 1, 3));
 

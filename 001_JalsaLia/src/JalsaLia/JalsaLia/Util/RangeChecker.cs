@@ -14,7 +14,7 @@ namespace Talsaro.App.Common
         /// <summary>
         /// 実数文字列判定用の正規表現を取得・設定します
         /// </summary>
-        private static Regex realValRegex = new Regex(@"^[-]?[0-9]+(\.|\.[0-9]+|\.[0-9]+[eE]|\.[0-9]+[eE][-]|\.[0-9]+[eE][-]?[0-9]+)?$");
+        private static Regex realValRegex = new Regex(@"^([-]|[-]?[0-9]+(\.|\.[0-9]+|\.[0-9]+[eE]|\.[0-9]+[eE][-]|\.[0-9]+[eE][-]?[0-9]+)?)$");
 
         /// <summary>
         /// Controlが持っている範囲内チェッククラスの提供を行います。
