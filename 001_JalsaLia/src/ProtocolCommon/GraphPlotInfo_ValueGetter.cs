@@ -682,7 +682,7 @@ namespace Talsaro.App.Common
             {
                 stringValue = (String.IsNullOrEmpty(decimalFormat)) ? val.ToString() : val.ToString(decimalFormat);
 
-                if (stringValue.Length > 11)
+                if (!isSavedCsv && stringValue.Length > 11)
                 {
                     stringValue = val.ToString("00.000E0");
                 }
@@ -732,7 +732,7 @@ namespace Talsaro.App.Common
             {
                 stringValue = (String.IsNullOrEmpty(decimalFormat)) ? val.ToString() : val.ToString(decimalFormat);
 
-                if (stringValue.Length > 11)
+                if (!isSavedCsv && stringValue.Length > 11)
                 {
                     stringValue = val.ToString("00.000E0");
                 }
