@@ -224,6 +224,7 @@ namespace Talsaro.App.Common
             catch (Exception e)
             {
                  LogWriter.Error("GraphPlotInfo::convertGraphPlotInfoToCSVString() catch Exception={0}, StackTrace=<{1}>", e.Message, e.StackTrace); 
+                csvString = string.Empty;
             }
             return csvString;
         }
