@@ -73,7 +73,7 @@ namespace Talsaro.Tests
         }
 
         [Theory]
-        [InlineData(Define.COLUMN_TYPE.DEVICE, "X9,X1A,D9,D10,XA0,Y0", "XA0,X9,X1A,Y0,D9,D10")]
+        [InlineData(Define.COLUMN_TYPE.DEVICE, "X9,X1A,D9,D10,XA0,Y0", "X9,X1A,XA0,Y0,D9,D10")]
         [InlineData(Define.COLUMN_TYPE.DEVICE_LABEL, "W1.F,W1.2,label,W0", "label,W0,W1.2,W1.F")]
         [InlineData(Define.COLUMN_TYPE.NUMBER_D, "2.5,-1,10", "-1,2.5,10")]
         [InlineData(Define.COLUMN_TYPE.STRING, "b,a,c", "a,b,c")]

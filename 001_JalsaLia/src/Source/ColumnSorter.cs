@@ -104,6 +104,9 @@ namespace Talsaro.App.Common {
                 if (int.TryParse(addrStr, out tmp) == true) {  // 数値なら抜ける
                     break;
                 }
+                if (Uri.IsHexDigit(xStr[i]) && IsHexDevice(x_devStr.Substring(1))) {  // 16進数デバイスの番号なら抜ける
+                    break;
+                }
                 x_devStr += addrStr;
             }
             x_devStr += "|";
@@ -112,6 +115,9 @@ namespace Talsaro.App.Common {
             for (int i = 0; i < yStr.Length; i++) {
                 string addrStr = yStr.Substring(i, 1);
                 if (int.TryParse(addrStr, out tmp) == true) {  // 数値なら抜ける
+                    break;
+                }
+                if (Uri.IsHexDigit(yStr[i]) && IsHexDevice(y_devStr.Substring(1))) {  // 16進数デバイスの番号なら抜ける
                     break;
                 }
                 y_devStr += addrStr;
@@ -142,6 +148,15 @@ namespace Talsaro.App.Common {
                     return (CompareDeviceAddress(xStr, yStr, x_devStr.Substring(1, x_devStr.Length - 2)));  // 先頭文字と最後の文字「|」を除外
                 }
             }
+        }
+
+        private bool IsHexDevice(string devStr) {
+            for (int i = 0; i < Define.MELSEC_DEVICE_TABLE.Length; i++) {
+                if (Define.MELSEC_DEVICE_TABLE[i].Type == devStr) {
+                    return Define.MELSEC_DEVICE_TABLE[i].isHex;
+                }
+            }
+            return false;
         }
 
         public int CompareDeviceAddress(string xStr, string yStr, string addrStr) {
