@@ -518,7 +518,7 @@ namespace Talsaro.App.Common
             else
             {
                 //プロセス処理
-                string args = string.Format("{0} {1} {2}", cpuStr, strCnctFilePath, strCsglVer);
+                string args = string.Format("{0} \"{1}\" {2}", cpuStr, strCnctFilePath, strCsglVer);
                 melsecCnctProcess.StartInfo.FileName = melsecInfMakerAppName;
                 melsecCnctProcess.StartInfo.Arguments = args;
 
