@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace Talsaro.App.Common
 {
@@ -518,12 +519,12 @@ namespace Talsaro.App.Common
 
             if (line.StartsWith(PREFIX_LIST_RESULT_FILE))
             {
-                info.Name = line.Substring(line.LastIndexOf(" ") + 1);
+                info.Name = GetItemName(line);
                 info.Attr = FtpHelper.ItemAttribute.FILE;
             }
             else if (line.StartsWith(PREFIX_LIST_RESULT_DIRECTORY))
             {
-                info.Name = line.Substring(line.LastIndexOf(" ") + 1);
+                info.Name = GetItemName(line);
                 info.Attr = FtpHelper.ItemAttribute.DIRECTORY;
             }
             else
@@ -533,6 +534,13 @@ namespace Talsaro.App.Common
             }
 
             return info;
+        }
+
+        // LIST結果の1行から名称部分(9番目以降のフィールド)を取り出します
+        private static string GetItemName(string line)
+        {
+            Match m = Regex.Match(line, @"^(?:\S+\s+){8}(.+)$");
+            return m.Success ? m.Groups[1].Value : line.Substring(line.LastIndexOf(" ") + 1);
         }
 
         // 接続設定
@@ -559,7 +567,7 @@ namespace Talsaro.App.Common
             Uri baseUri;
 
             // 内部でうまく相対パスを解釈してくれなかったので、強制的にベースURLに連結しています
-            if (!Uri.TryCreate(Path.Combine(PREFIX_FTP, _basePath), UriKind.Absolute, out baseUri))
+            if (!Uri.TryCreate(Path.Combine(PREFIX_FTP, _basePath.EndsWith("/") ? _basePath : _basePath + "/"), UriKind.Absolute, out baseUri))
             {
                 return false;
             }
