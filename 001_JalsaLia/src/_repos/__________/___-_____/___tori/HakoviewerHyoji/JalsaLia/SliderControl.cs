@@ -473,7 +473,12 @@ namespace Talsaro.App.Common
             lgb.Dispose();
             dwBrush.Dispose();
 
+            Image oldImage = this.sliderArea.Image;
             this.sliderArea.Image = canvas;
+            if (oldImage != null)
+            {
+                oldImage.Dispose();
+            }
         }
 
         /// <summary>補助線の描画</summary>
