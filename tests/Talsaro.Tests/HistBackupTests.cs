@@ -69,6 +69,19 @@ namespace Talsaro.Tests
         }
 
         [Fact]
+        public void HistoryCountKeepsTheHighestIndexBackedUp()
+        {
+            var f = new HistFolder();
+            for (int i = 0; i < 3; i++) f.Add(i, i + 1, 0, T0.AddHours(i), 1);
+            HistFileAccessor acc = HistFolder.Accessor(f.Project);
+            ArrayList s = acc.SearchHistSummary(f.Cond());
+            string dst = TalsaroXmlTests.TempFile("backup");
+            acc.BackupHistData(dst, new ArrayList { s[0] }, false);
+            acc.BackupHistData(dst, new ArrayList { s[2], s[1] }, false);   // the later history first
+            Assert.Equal("3", Ini("HISTORY_TOTAL_ID", "ID", Path.Combine(dst, "TalsaroData", "Project#000001", "Server#000001", "Driver#000001", "Group#000001", "HistoryId.ini")));
+        }
+
+        [Fact]
         public void CameraGroupsVideoIsCopiedOrLeftOnTheRecorder()
         {
             var f = new HistFolder(camera: true);

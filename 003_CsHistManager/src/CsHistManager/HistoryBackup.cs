@@ -591,6 +591,7 @@ namespace Talsaro.App.HistManager
             {
                 backupCurrentHistoryListStream.Close();
                 backupCurrentHistoryListStream = null;
+                backupTotalHistoryId = -1;
             }
 
             // 歴史リスト保存ファイル取得
@@ -624,6 +625,7 @@ namespace Talsaro.App.HistManager
                 {
                     var num = summary.histIndex + 1;
                     Win32.WritePrivateProfileString("HISTORY_TOTAL_ID", "ID", num.ToString(), Path.Combine(groupDir, "HistoryId.ini"));
+                    backupTotalHistoryId = num;
                 }
             }
             catch (Exception e)
