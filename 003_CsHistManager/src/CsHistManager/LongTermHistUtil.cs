@@ -325,7 +325,7 @@ namespace Talsaro.App.HistManager
 
                         GraphPlotInfo workPlotInfo = (GraphPlotInfo)mappingList[j];
                         GraphPlotInfo workPlotInfo2 = (GraphPlotInfo)mappingList[j + 1];
-                        GraphPlotInfo workPlotInfo3 = (GraphPlotInfo)mappingList[j + 2];
+                        GraphPlotInfo workPlotInfo3 = (j + 2 < mappingList.Count) ? (GraphPlotInfo)mappingList[j + 2] : workPlotInfo2;
                         GraphPlotInfo interpolatedPitch = null;
 
                         // 比較用データを作成
