@@ -198,11 +198,11 @@ namespace Talsaro.App.HistManager
                         this.rowCnt = 0;
                         groupConfig = LongTermHistCloudUtil.GetGroupConfig(storageAdapter, this.TalsaroHome, summary);
                         this.valueSearch.SignalIndex = this.valueSearch.GetSignalIndex(groupConfig);
-                        if (this.valueSearch.SignalIndex == -1)
-                        {
-                            //Don't found matched signal name.
-                            continue;
-                        }
+                    }
+                    if (this.valueSearch.SignalIndex == -1)
+                    {
+                        //Don't found matched signal name.
+                        continue;
                     }
                     summary.groupConfig = groupConfig;
                     histDataList = GetHistDataList(summary);
@@ -400,6 +400,7 @@ namespace Talsaro.App.HistManager
         {
             HasBeenOverAlarmCountLimit = false;
             this.alarmList = new ArrayList();
+            this.result = (int)HistoryAccessor.RESULT_ENUM.OK;
 
             SearchProjectFolder(cond.searchTargetPath, cond, HistoryAccessor.SEARCH_TYPE.ALARM);
 
@@ -475,6 +476,10 @@ namespace Talsaro.App.HistManager
             }
 
             GroupConfig groupConfig = null;
+            if (this.summaryList.Count == 0)
+            {
+                return;
+            }
             summary = (HistoricalSummary)this.summaryList[0];
             int prevConfId = summary.confFileId;
             groupConfig = LongTermHistCloudUtil.GetGroupConfig(storageAdapter, this.TalsaroHome, summary);
@@ -539,6 +544,10 @@ namespace Talsaro.App.HistManager
 
         protected override void openHeaderStreamWriter(GroupConfig gc, HistoricalSummary summary, GraphPlotInfo topPlotInfo, GraphPlotInfo endPlotInfo)
         {
+            if (topPlotInfo == null)
+            {
+                return;
+            }
             DateTime topPlotTime = topPlotInfo.DateTimeGMT.Add(UtcOffset);
             if (topPlotTime > this.outputEndDate)
             {

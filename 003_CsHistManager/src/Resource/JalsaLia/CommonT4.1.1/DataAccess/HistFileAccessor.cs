@@ -3069,6 +3069,10 @@ namespace Talsaro.App.HistManager {
 
 		protected virtual void openHeaderStreamWriter(GroupConfig gc, HistoricalSummary summary, GraphPlotInfo topPlotInfo, GraphPlotInfo endPlotInfo)
 		{
+			if (topPlotInfo == null)
+			{
+				return;
+			}
 			DateTime topDateTime = DateUtil.ConvertToLocalDateTime(topPlotInfo.DateTimeGMT);
 			if(topDateTime > this.outputEndDate)
 			{ 
@@ -3322,12 +3326,12 @@ namespace Talsaro.App.HistManager {
 						rowCnt = 0;
 						groupConfig = LongTermHistUtil.GetGroupConfig(summary, this.searchCond.isSearchBackupHist);
 						valueSearch.SignalIndex = valueSearch.GetSignalIndex(groupConfig);
+					}
 
-						// 検索指定の信号が履歴設定に無い場合は継続
-						if (valueSearch.SignalIndex == -1)
-						{
-							continue;
-						}
+					// 検索指定の信号が履歴設定に無い場合は継続
+					if (valueSearch.SignalIndex == -1)
+					{
+						continue;
 					}
 					summary.groupConfig = groupConfig;
 
