@@ -1502,6 +1502,7 @@ namespace Talsaro.App.HistManager
             catch (Exception ex)
             {
                 LogWriter.Error("HistRemoteAccessor::GetBatchCsvHistData() exception=<{0}>", ex.Message);
+                OnSearchEnd(RESULT_ENUM.NG);
             }
         }
 
@@ -1622,6 +1623,7 @@ namespace Talsaro.App.HistManager
             catch (Exception ex)
             {
                 LogWriter.Error("HistRemorteAccessor::GetBatchCsvHistData() exception=<{0}>", ex.Message);
+                OnSearchEnd(RESULT_ENUM.NG);
             }
         }
 
