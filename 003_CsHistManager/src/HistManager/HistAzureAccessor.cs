@@ -1208,7 +1208,14 @@ namespace Talsaro.App.HistManager
 
                 if (response != null && response.Status == 0)
                 {
-                    using (MemoryStream mstr = this.GetStreamFromBase64Str(response.SaveDataString))
+                    MemoryStream dataStream = this.GetStreamFromBase64Str(response.SaveDataString);
+                    if (dataStream == null)
+                    {
+                        LogWriter.Error("HistCloudAccessor::DoGetLongTermHistData() error reason=SAVE_DATA_STREAM_NULL");
+                        this.OnSearchEnd(RESULT_ENUM.NG);
+                        return;
+                    }
+                    using (MemoryStream mstr = dataStream)
                     using (StreamReader sreader = new StreamReader(mstr, AsciiCharsUtil.GetSjisEncoding()))
                     {
                         GraphPlotInfo plotInfo = null;
