@@ -319,7 +319,8 @@ namespace Talsaro.App.HistManager
 
                         case DATA_TYPE.FLOAT:
                         case DATA_TYPE.DOUBLE:
-                            tmpObj = engValueConvert.ConvertValue(double.Parse(tmpObj.ToString()));
+                            if (engValueConvert != null)
+                                tmpObj = engValueConvert.ConvertValue(double.Parse(tmpObj.ToString()));
                             val = ResultDoubleValCompare(termID, tmpObj);
                             if (val == false)
                                 continue;
@@ -335,7 +336,7 @@ namespace Talsaro.App.HistManager
                             gpInfo = (GraphPlotInfo)histData[i - 1];
                             EngValueConvert engValConfBef = gpInfo.GetEngValConf(this.SignalIndex);
 
-                            if (engValConfBef.ConvertFlag == EngValueConvert.ConvetFlagType.NONE)
+                            if (engValConfBef == null || engValConfBef.ConvertFlag == EngValueConvert.ConvetFlagType.NONE)
                             {
                                 type = gpInfo.GetType(this.SignalIndex);
                             }
@@ -355,7 +356,7 @@ namespace Talsaro.App.HistManager
                                 case DATA_TYPE.DOUBLE:
                                     Object tmpBefObjVal = gpInfo.GetValue(this.SignalIndex);
                                     double tmpBeforeDouble = Convert.ToDouble(tmpBefObjVal.ToString());
-                                    if (engValConfBef.ConvertFlag != EngValueConvert.ConvetFlagType.NONE)
+                                    if (engValConfBef != null && engValConfBef.ConvertFlag != EngValueConvert.ConvetFlagType.NONE)
                                     {
                                         tmpBeforeDouble = engValConfBef.ConvertValue(tmpBeforeDouble);
                                     }
