@@ -73,7 +73,7 @@ namespace Talsaro.App.HistManager
                                 line = line.Replace('\0', ' ');
                             }
                             line = line.Trim();
-                            if (line[0] == '#' || line.Length > 104)
+                            if (line.Length == 0 || line[0] == '#' || line.Length > 104)
                             {
                                 continue;
                             }
@@ -507,14 +507,16 @@ namespace Talsaro.App.HistManager
 
             string mutexName = HistFileAccessor.GetGroupMutexName(summary);
             int cuttingBegin = summary.saveFilePath.LastIndexOf(@"\"); // 年月日以前の文字列を切り出すための index
-            Mutex multiMutex = new Mutex(false, mutexName);
-            multiMutex.WaitOne();
-            using (FileStream fs = new FileStream(listFile, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+            using (Mutex multiMutex = new Mutex(false, mutexName))
             {
+                multiMutex.WaitOne();
                 try
                 {
-                    fs.Seek(offset, SeekOrigin.Begin);
-                    fs.Write(Encoding.Default.GetBytes(strLine), 0, Encoding.Default.GetByteCount(strLine));
+                    using (FileStream fs = new FileStream(listFile, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                    {
+                        fs.Seek(offset, SeekOrigin.Begin);
+                        fs.Write(Encoding.Default.GetBytes(strLine), 0, Encoding.Default.GetByteCount(strLine));
+                    }
                 }
                 finally
                 {
