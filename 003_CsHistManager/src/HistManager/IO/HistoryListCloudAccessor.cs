@@ -94,6 +94,8 @@ namespace Talsaro.App.HistManager
 						result.Item3 = DateTime.Parse(arrayHist[4]);
 						break;
 					}
+					if (result.Item1 != -1) break;
+					pointer = "[HISTORY_INFO]".Length + 2;
 				}
 				index -= 1;
 			}
