@@ -36,6 +36,16 @@ namespace Talsaro.Tests
             // the time is local, milliseconds come from it; an error code marks the record's values missing
             Assert.Equal(new[] { string.Format("{0:yyyy/MM/dd HH:mm:ss},010,0,50", t0.AddSeconds(1).ToLocalTime()), string.Format("{0:yyyy/MM/dd HH:mm:ss},020,7,欠測", t0.AddSeconds(2).ToLocalTime()) },
                 lines.Skip(10));
+
+            // definitions not in data-use order: each value is still written under its own header
+            data = new StdDataFormat();
+            data.Load(new MemoryStream(StdDataFormatTests.WriteStdFile(1, BaseFileType.TrendData, new[] { entries[0], entries[1], entries[3], entries[2] }, 12, bw =>
+            {
+                bw.Write((uint)(t0.AddSeconds(1) - new DateTime(1970, 1, 1)).TotalSeconds); bw.Write((short)10); bw.Write((short)100); bw.Write(0);
+            })));
+            new StdCsvWriter(data, FileTypeDefineFactory.CreateFileTypeDefine(data.FileType), "trend.dat").WriteData(csv);
+            lines = File.ReadAllLines(csv, Encoding.GetEncoding(932));
+            Assert.Equal(new[] { "time,msec,press: D100[kPa],err", string.Format("{0:yyyy/MM/dd HH:mm:ss},010,50,0", t0.AddSeconds(1).ToLocalTime()) }, lines.Skip(9));
         }
     }
 }

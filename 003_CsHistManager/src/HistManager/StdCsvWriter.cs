@@ -86,7 +86,7 @@ namespace Talsaro.App.HistManager
             if (stdData.FileType == BaseFileType.AlarmData)
             {
                 // 接続部とのデータを合わせる（順番を先頭に）
-                DataTable recData = stdData.DtRecordData;
+                DataTable recData = stdData.DtRecordData.Copy();
                 recData.Columns[9].SetOrdinal(1);
                 recData.Columns[10].SetOrdinal(2);
                 this.WriteData(csvName, recData);
@@ -109,7 +109,15 @@ namespace Talsaro.App.HistManager
         /// <param name="csvName">出力先CSVファイルパス</param>
         public IAsyncResult BeginWriteData(string csvName, AsyncCallback callback, Object state)
         {
-            return this.BeginWriteData(csvName, stdData.DtRecordData, callback);
+            DataTable recData = stdData.DtRecordData;
+            if (stdData.FileType == BaseFileType.AlarmData && recData != null)
+            {
+                // 接続部とのデータを合わせる（順番を先頭に）
+                recData = recData.Copy();
+                recData.Columns[9].SetOrdinal(1);
+                recData.Columns[10].SetOrdinal(2);
+            }
+            return this.BeginWriteData(csvName, recData, callback);
         }
         /// <summary>
         /// データ出力を実行開始する
@@ -329,7 +337,7 @@ namespace Talsaro.App.HistManager
             string signalLabel = HistMessageUtil.GetResString("VIEWER_KESSOKU_LABEL");
             string lineData;
             EngValueConvert engConvert = null;
-            DataView dataView_temp = stdData.DtEntryDefine.DefaultView;
+            DataView dataView_temp = new DataView(stdData.DtEntryDefine);
 
             //初回始端の出力順番を直さないといけないので対応
             dataView_temp.Sort = ("dataUse");
@@ -384,6 +392,15 @@ namespace Talsaro.App.HistManager
                     }
 
                     DataUseEnum dataUse = (DataUseEnum)viewData[col].Row["dataUse"];
+                    if (!this.stdData.IsExistPlotDateFile &&
+                        ((dataUse == DataUseEnum.HsdlDataLoggingIndex) ||
+                         (dataUse == DataUseEnum.SpuLoggingDataIndex) ||
+                         (dataUse == DataUseEnum.HsdlDataLoggingDateTimeNanosecond) ||
+                         (dataUse == DataUseEnum.SpuLoggingDataSampleIndex) ||
+                         (dataUse == DataUseEnum.HsdlEventLoggingDateTimeNanosecond)))
+                    {
+                        continue;
+                    }
                     string colName = viewData[col].Row["colName"].ToString();
                     ushort dataType = (ushort)viewData[col].Row["dataType"];
                     engConvert = EngValueConvertHolder.GetInstance(
