@@ -661,6 +661,8 @@ namespace Talsaro.App.HistManager
             catch (Exception ex)
             {
                 LogWriter.Error("HistoryFilePBAccessor::CreateBatchIbinFile() Exception:{3}{0}{3}StackTrace:{3}{1}{3}File:{2}", ex.Message, ex.StackTrace, summary.saveFilePath, Environment.NewLine);
+                errorMsg = HistMessageUtil.GetResString("HSTMNG_CREATION_FAILED_PBBIN");
+                isException = true;
 
                 return;
             }
