@@ -206,14 +206,23 @@ namespace Talsaro.App.HistManager
                 }
 
                 // すべてのファイルをアップロードしたら、プロジェクト情報をアップロードする。
-                CloseUploadProjectProfile();
-
-
-                // 履歴一覧ファイルを更新が無くても（削除ファイルをアップロードを切り上げてきた場合）アップロード
-                CloseUploadHistoryListFile();
-
-                // ID一覧ファイルを更新が無くても（削除ファイルをアップロードを切り上げてきた場合）アップロード
-                CloseUploadHistIdProfile();
+                try
+                {
+                    CloseUploadProjectProfile();
+                }
+                finally
+                {
+                    try
+                    {
+                        // 履歴一覧ファイルを更新が無くても（削除ファイルをアップロードを切り上げてきた場合）アップロード
+                        CloseUploadHistoryListFile();
+                    }
+                    finally
+                    {
+                        // ID一覧ファイルを更新が無くても（削除ファイルをアップロードを切り上げてきた場合）アップロード
+                        CloseUploadHistIdProfile();
+                    }
+                }
 
             }
             catch (Exception ex)
@@ -481,7 +490,7 @@ namespace Talsaro.App.HistManager
                 }
 
                 // 履歴情報が記述された行が無かった場合はファイル自体削除しても良い
-                if(reader.EndOfStream)
+                if(strLine == null)
                 {
                     ret=true;
                 }
@@ -542,7 +551,12 @@ namespace Talsaro.App.HistManager
             using (Stream input = this.storageAdapter.GetBlobStream(lstPath))
             {
                 histLstFileData = new byte[input.Length];
-                input.Read(histLstFileData, 0, histLstFileData.Length);
+                int offset = 0;
+                int readLen;
+                while (offset < histLstFileData.Length && (readLen = input.Read(histLstFileData, offset, histLstFileData.Length - offset)) > 0)
+                {
+                    offset += readLen;
+                }
                 historyListStream = new MemoryStream(histLstFileData);
             }
         }
@@ -958,6 +972,10 @@ namespace Talsaro.App.HistManager
             string targetPath = string.Empty;
             try
             {
+                if (files.Count == 0)
+                {
+                    return true;
+                }
                 files.Add(Path.Combine(Path.GetDirectoryName(files[0]), "TalsaroAlarm.lst"));
                 files.Add(Path.Combine(Path.GetDirectoryName(files[0]), "AlarmId.ini"));
 
