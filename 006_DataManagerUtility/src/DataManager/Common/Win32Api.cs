@@ -42,6 +42,6 @@ namespace Talsaro.App.DataManagerUtility
         [DllImport("Kernel32.dll", CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern int GetPrivateProfileSection
-                (string lpAppName, string lpReturnedString, int nSize, string lpFileName);
+                (string lpAppName, [Out] char[] lpReturnedString, int nSize, string lpFileName);
     }
 }
