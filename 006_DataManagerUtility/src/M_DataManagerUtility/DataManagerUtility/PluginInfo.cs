@@ -642,6 +642,10 @@ namespace Talsaro.App.DataManagerUtility {
                             {
                                 for (XmlNode node2 = child.FirstChild; node2 != null; node2 = node2.NextSibling)
                                 {
+                                    if (node2.NodeType != XmlNodeType.Element)
+                                    {
+                                        continue;
+                                    }
                                     ItemData data = new ItemData();
                                     for (int j = 0; j < node2.Attributes.Count; j++)
                                     {
