@@ -371,7 +371,7 @@ namespace Talsaro.App.DataManagerUtility
                 {
                     if (fieldNode.Name != "field")
                     {
-                        break;
+                        continue;
                     }
                     var field = new DbPluginField();
                     foreach (XmlAttribute attributeValue in fieldNode.Attributes)
