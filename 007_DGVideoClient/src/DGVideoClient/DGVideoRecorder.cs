@@ -99,9 +99,9 @@ namespace Talsaro.App.DGVideoClient
             {
                 // Closes camera.
                 this.command.SendCamClose();
+                // Exit process.
+                this.EndProcess();
             }
-            // Exit process.
-            this.EndProcess();
         }
 
         ~DGVideoRecorder()
@@ -279,6 +279,11 @@ namespace Talsaro.App.DGVideoClient
 
         private void process_Exited(object sender, EventArgs e)
         {
+            StateBase current = this.behavior;
+            if ((sender == this.process) && (current != null) && (current.Result == SaveResult.NotFinished))
+            {
+                current.Result = SaveResult.Failed;
+            }
         }
     }
 
