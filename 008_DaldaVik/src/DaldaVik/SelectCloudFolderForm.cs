@@ -178,6 +178,7 @@ namespace Talsaro.App.DaldaVik
             TreeListHitInfo hi = folderTreeList.CalcHitInfo(new System.Drawing.Point(e.X, e.Y));
             if (e.Button == MouseButtons.Right && HitInfoType.Cell == hi.HitInfoType)
             {
+                folderTreeList.FocusedNode = hi.Node;
                 SetPopupMenuEnable((FolderTreeNode)folderTreeList.GetDataRecordByNode(hi.Node));
                 this.popupMenu1.ShowPopup(Cursor.Position);
             }
