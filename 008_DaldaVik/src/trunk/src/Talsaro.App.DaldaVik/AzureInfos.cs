@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
 using static System.FormattableString;
 
@@ -57,7 +58,7 @@ public class AzureInfo
         try
         {
             using var fs = System.IO.File.OpenRead(this.xmlFilePath);
-            SoapFormatter info_deserializer = new();
+            SoapFormatter info_deserializer = new() { Binder = new SettingsBinder() };
             info = (AzureInfo)info_deserializer.Deserialize(fs)!;
             this.ConnectStringHistory = info.ConnectStringHistory;
         }
@@ -86,6 +87,24 @@ public class AzureInfo
         AzureInfo info = new();
         info.RestoreSetting();
         return info;
+    }
+
+    protected sealed class SettingsBinder : SerializationBinder
+    {
+        private static readonly Type[] AllowedTypes = { typeof(AzureInfo), typeof(AzureInputHistory), typeof(AzureInput), typeof(AzureInput[]), typeof(string), typeof(string[]) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            foreach (var t in AllowedTypes)
+            {
+                if (t.FullName == typeName)
+                {
+                    return t;
+                }
+            }
+
+            throw new SerializationException(Invariant($"Unexpected type: {typeName}"));
+        }
     }
 }
 
@@ -174,7 +193,7 @@ public class AzureInputHistory : AzureInfo
         try
         {
             using var fs = System.IO.File.OpenRead(this.xmlFilePath);
-            SoapFormatter info_deserializer = new();
+            SoapFormatter info_deserializer = new() { Binder = new SettingsBinder() };
             info = (AzureInputHistory)info_deserializer.Deserialize(fs)!;
             this.ConnectStringHistory = info.ConnectStringHistory;
             this.TalsaroHomeHistory = info.TalsaroHomeHistory;
