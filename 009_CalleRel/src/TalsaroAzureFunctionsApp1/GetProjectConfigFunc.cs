@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using System.Linq;
 
 using Microsoft.Azure.Functions.Worker;
 using Microsoft.Azure.Functions.Worker.Http;
@@ -252,7 +253,7 @@ namespace Talsaro.App.CalleRel
                 }
                 if( string.IsNullOrEmpty(serverId) == false && string.IsNullOrEmpty(driverId) == false && string.IsNullOrEmpty(groupId) == false )
                 {
-                    foreach(XmlNode node in driverNode.SelectNodes("signals/signal"))
+                    foreach(XmlNode node in driverNode.SelectNodes("signals/signal").Cast<XmlNode>().ToList())
                     {
                         if( collectList.Contains(node.Attributes["id"].Value) == false )
                         {
@@ -290,7 +291,7 @@ namespace Talsaro.App.CalleRel
 
         private static void RemoveNoMatchId(System.Xml.XmlNode targetNode, string xpath, string serverId)
         {
-            foreach(XmlNode node in targetNode.SelectNodes(xpath))
+            foreach(XmlNode node in targetNode.SelectNodes(xpath).Cast<XmlNode>().ToList())
             {
                 if( node.Attributes["id"].Value != serverId)
                 {
