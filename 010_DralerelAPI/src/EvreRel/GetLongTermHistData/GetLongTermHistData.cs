@@ -96,7 +96,7 @@ namespace Talsaro.App.EvreRel
 			get { return this.displayTermType; }
 		}
 
-		private	int[] showSignalList;
+		private	int[] showSignalList = new int[0];
 		public int[] ShowSignalList
 		{
 			set { showSignalList = value; }
