@@ -391,23 +391,26 @@ namespace Talsaro.App.UDPConnectionUtility
             commentLenBytes.CopyTo(returnArray, index);
             index += commentLenBytes.Length;
 
-            if (respons.existsRespons.addressLength != respons.existsRespons.idAddress.Length)
+            if (respons.existsRespons.addressLength != (respons.existsRespons.idAddress == null ? 0 : respons.existsRespons.idAddress.Length))
             {
                 throw new ApplicationException("illegal address bytes length.");
             }
-            respons.existsRespons.idAddress.CopyTo(returnArray, index);
+            if (respons.existsRespons.idAddress != null)
+                respons.existsRespons.idAddress.CopyTo(returnArray, index);
             index += (int) respons.existsRespons.addressLength;
-            if (respons.existsRespons.hostNameLength != respons.existsRespons.hostName.Length)
+            if (respons.existsRespons.hostNameLength != (respons.existsRespons.hostName == null ? 0 : respons.existsRespons.hostName.Length))
             {
                 throw new ApplicationException("illegal host bytes length.");
             }
-            respons.existsRespons.hostName.CopyTo(returnArray, index);
+            if (respons.existsRespons.hostName != null)
+                respons.existsRespons.hostName.CopyTo(returnArray, index);
             index += (int) respons.existsRespons.hostNameLength;
-            if (respons.existsRespons.commentLength != respons.existsRespons.comment.Length)
+            if (respons.existsRespons.commentLength != (respons.existsRespons.comment == null ? 0 : respons.existsRespons.comment.Length))
             {
                 throw new ApplicationException("illegal host bytes length.");
             }
-            respons.existsRespons.comment.CopyTo(returnArray, index);
+            if (respons.existsRespons.comment != null)
+                respons.existsRespons.comment.CopyTo(returnArray, index);
 
             return returnArray;
         }
@@ -463,6 +466,7 @@ namespace Talsaro.App.UDPConnectionUtility
                 return false;
             }
             udpClient = new UdpClient(0);
+            udpClient.EnableBroadcast = true;
             if (!SendExitRequest())
             {
                 Stop();
