@@ -355,6 +355,19 @@ namespace Talsaro.App.UDPConnectionUtility
             catch (SocketException se)
             {
                 logWriter.Error("{0}  udp receive error ret=<{1}>", LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), se.ErrorCode);
+                // 次の受け取りの準備
+                AsyncReceiveCallBackStat retryStat = result.AsyncState as AsyncReceiveCallBackStat;
+                if (retryStat != null && retryStat.Client != null && !doStop)
+                {
+                    try
+                    {
+                        retryStat.Client.BeginReceive(new AsyncCallback(AsyncReceiveCallBackAction), retryStat);
+                    }
+                    catch (Exception re)
+                    {
+                        logWriter.Error("{0}  udp receive error ret=<{1}>", LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), re.Message);
+                    }
+                }
             }
             catch (Exception e)
             {
