@@ -99,12 +99,12 @@ namespace Talsaro.App.CalleRel
             if( status == 0 ) 
             {
                 byte[] bytes = null;
-                using (MemoryStream foo = new MemoryStream())
+                using (MemoryStream xmlStream = new MemoryStream())
                 using(MemoryStream outStream = new MemoryStream())
                 {
-					doc.Save(foo);
-					byte[] bytes3 = foo.ToArray();
-					string xmlString = Encoding.UTF8.GetString(bytes3,3,bytes3.Length-3);
+					doc.Save(xmlStream);
+					byte[] xmlBytes = xmlStream.ToArray();
+					string xmlString = Encoding.UTF8.GetString(xmlBytes,3,xmlBytes.Length-3);
 					bytes = Encoding.UTF8.GetBytes(xmlString);
 					outStream.Write(bytes, 0, bytes.Length);
                     projectConfigString = ConvertUtil.GetStringFromStream(outStream);
