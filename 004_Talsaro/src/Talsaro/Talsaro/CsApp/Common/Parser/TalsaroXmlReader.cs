@@ -4776,7 +4776,7 @@ namespace Talsaro.App.Parser
                 return;
             }
 
-            string streadhere = string.Empty;
+            string readingPath = string.Empty;
 
             while (talsaroXmlNodeReader.Read())
             {
@@ -4785,23 +4785,23 @@ namespace Talsaro.App.Parser
                     switch (talsaroXmlNodeReader.LocalName)
                     {
                         case "azure_connect_setting":
-                            streadhere = "azure_connect_setting";
+                            readingPath = "azure_connect_setting";
                             break;
                         case "device_setting":
-                            if ("azure_connect_setting" != streadhere)
+                            if ("azure_connect_setting" != readingPath)
                             {
                                 break;
                             }
-                            streadhere = "azure_connect_setting/device_setting";
+                            readingPath = "azure_connect_setting/device_setting";
                             break;
                         case "connect_string":
                             // 全体入れ子構造が "project/cloud_setting/azure_connect_setting/device_setting" になっていないと
                             // タグ名が同じ別タグの文字列を読み込んでしまうため、識別文字列を見て処理を振り分ける
-                            if ("azure_connect_setting/device_setting" == streadhere)
+                            if ("azure_connect_setting/device_setting" == readingPath)
                             {
                                 projectConfig.AzureDeviceConnetSetting = talsaroXmlNodeReader.ReadString();
                             }
-                            streadhere = string.Empty;
+                            readingPath = string.Empty;
                             break;
                         // --- クラウドに登録するデータの収集対象登録に使う入れ子構造 ---
                         case "src_regist_target":
@@ -4814,14 +4814,14 @@ namespace Talsaro.App.Parser
                             break;
                         // --- クラウドのデータの保存先フォルダ設定に使う入れ子構造 ---
                         case "dst_regist_target":
-                            streadhere = "dst_regist_target";
+                            readingPath = "dst_regist_target";
                             break;
                         case "target_folder":
-                            if ("dst_regist_target" == streadhere)
+                            if ("dst_regist_target" == readingPath)
                             {
                                 projectConfig.CloudTargetFolder = talsaroXmlNodeReader.ReadString();
                             }
-                            streadhere = string.Empty;
+                            readingPath = string.Empty;
                             break;
                         case "auto_delete":
                             var strAutoDeleteMode =             talsaroXmlNodeReader.GetAttribute(0);
