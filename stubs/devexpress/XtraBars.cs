@@ -27,7 +27,7 @@ namespace DevExpress.XtraBars
 
         public BarDockControls DockControls { get; } = new BarDockControls();
 
-        public BarManagerItems Items { get; } = new BarManagerItems();
+        public BarItems Items { get; } = new BarItems();
 
         public Control Form { get; set; }
 
@@ -46,7 +46,7 @@ namespace DevExpress.XtraBars
     {
     }
 
-    public class BarManagerItems : Collection<BarItem>
+    public class BarItems : Collection<BarItem>
     {
         public void AddRange(BarItem[] items)
         {
