@@ -362,7 +362,7 @@ namespace Talsaro.App.HistManager
             }
             uselineList.Add(((ushort)dataUse).ToString());
 
-            if (dataUse == DataUseEnum.TalsaroTrendData || (int)dataUse == 504)
+            if (dataUse == DataUseEnum.TalsaroTrendData || dataUse == DataUseEnum.SpuLoggingDataTrendData)
             {
                 namelineList.Add(ConvertCsvField(string.Format(this.TREND_SIGNAL_DATA_HEADER_STRING, sc.SignalName, sc.DeviceAddress, sc.Unit)));
             }
