@@ -96,7 +96,7 @@ namespace Talsaro.App.CalleRel
             }
 
             // XMLを先頭3バイトを除いて文字列に変換
-            if( status == 0 ) 
+            if( status == (int)CloudDefine.ResponceStatusEnum.Successful )
             {
                 byte[] bytes = null;
                 using (MemoryStream xmlStream = new MemoryStream())
