@@ -293,8 +293,7 @@ namespace Talsaro.App.UDPConnectionUtility
 
                 if (header == null || !header.GetIsValid(serverType))
                 {
-                    IPEndPoint ipEndPoint = endPoint;
-                    logWriter.Info("{0} udp receive:illegal client address=<{1}>", LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), ipEndPoint.Address.ToString());
+                    logWriter.Info("{0} udp receive:illegal client address=<{1}>", LogWriter.GetMethodName(MethodBase.GetCurrentMethod()), endPoint.Address.ToString());
                     stat.Client.BeginReceive(new AsyncCallback(AsyncReceiveCallBackAction), stat);
                     return;
                 }
