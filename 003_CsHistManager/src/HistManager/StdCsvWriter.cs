@@ -294,10 +294,10 @@ namespace Talsaro.App.HistManager
                         }
                         csvDataType += row["dataUse"];
 
-                        if ((DataUseEnum)dataUse == DataUseEnum.HsdlEventLoggingMonitoringData ||
-                            (DataUseEnum)dataUse == DataUseEnum.GOTRecipeDeviceValue ||
-                            (DataUseEnum)dataUse == DataUseEnum.TalsaroTrendData ||
-                            (DataUseEnum)dataUse == DataUseEnum.SpuLoggingDataTrendData)
+                        if (dataUse == DataUseEnum.HsdlEventLoggingMonitoringData ||
+                            dataUse == DataUseEnum.GOTRecipeDeviceValue ||
+                            dataUse == DataUseEnum.TalsaroTrendData ||
+                            dataUse == DataUseEnum.SpuLoggingDataTrendData)
                         {
                             csvHeaderFmt += ConvertCsvField(
                                 String.Format(
