@@ -335,11 +335,21 @@ namespace Talsaro.Tests
 
         [DllImport("libc", EntryPoint = "close")] static extern int close(int fd);
 
-        [Fact]
-        public void SearchesAsynchronouslyWithProgressAndStop()
+        [Theory]
+        [InlineData("HistSearch")]
+        [InlineData("HistValueSearch")]
+        [InlineData("CreateBatchCsvHistData")]
+        public void SearchesAsynchronouslyWithProgressAndStop(string command)
         {
             var f = Folder();
             f.Add(0, 1, 0, T0, 5);
+            SearchCondition c = f.Cond();
+            c.targetAllSignals = true;
+            c.numberOfRows = 3;
+            c.valueSearchList = new List<VALUE_SEARCH_CONDITION> { new VALUE_SEARCH_CONDITION
+            {
+                SignalID = 1, DevAddress = "D100", DataType = Define.DATA_TYPE.WORD, TermID = ValueSearchInfo.CONDITION_OPERATOR.GE, ConditionValue = 40L,
+            } };
             // the next list file is a pipe: the server's search waits in it until the test closes its other end
             string pipe = Path.Combine(f.GroupDir, "TalsaroHistory0001.lst");
             Process.Start("mkfifo", "\"" + pipe + "\"").WaitForExit();
@@ -347,15 +357,18 @@ namespace Talsaro.Tests
             var ends = new List<HistoryAccessor.RESULT_ENUM>();
             var ended = new SemaphoreSlim(0);
             remote.finishSearchCallback = form => { ends.Add(remote.SearchResult); ended.Release(); };
-            Assert.Null(remote.SearchHistSummary(f.Cond()));
+            Assert.Null(command == "HistSearch" ? remote.SearchHistSummary(c) : command == "HistValueSearch" ? remote.SearchHistValueSummary(c) : remote.CreateBatchCsvHist(c));
             int writer = -1;
             for (int i = 0; i < 200 && writer < 0; i++, Thread.Sleep(50)) writer = open(pipe, 1 | 0x800);   // O_WRONLY|O_NONBLOCK: once the server reads
             Assert.True(writer >= 0);
             try
             {
                 // the running search's progress, as the watch thread asks for it
-                var progress = (HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest());
-                Assert.Equal(new[] { 0, 0, 0 }, new[] { progress.Status, progress.SummaryPos, progress.SummaryCount });
+                if (command == "HistSearch")
+                {
+                    var progress = (HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest());
+                    Assert.Equal(new[] { 0, 0, 0 }, new[] { progress.Status, progress.SummaryPos, progress.SummaryCount });
+                }
                 remote.IsCancel = true;     // the watch thread sends HistSearchStop: the caller hears CANCEL
                 Assert.True(ended.Wait(5000));
             }
@@ -363,9 +376,9 @@ namespace Talsaro.Tests
             {
                 close(writer);
             }
-            Assert.True(ended.Wait(5000));  // then the server's answer to the cancelled search
-            Assert.Equal(new[] { HistoryAccessor.RESULT_ENUM.CANCEL, HistoryAccessor.RESULT_ENUM.NG }, ends.ToArray());
-            Assert.Empty(remote.GetHistSummaryList());
+            Assert.False(ended.Wait(2000));  // the server's answer to the cancelled search ends it no second time
+            Assert.Equal(new[] { HistoryAccessor.RESULT_ENUM.CANCEL }, ends.ToArray());
+            Assert.Equal(HistoryAccessor.RESULT_ENUM.CANCEL, remote.SearchResult);
             Assert.Equal(34, ((HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest())).Status);
         }
 

@@ -130,6 +130,12 @@ namespace Talsaro.App.HistManager
                 {
                     searchAutoEvent.WaitOne();
 
+                    // 中止は監視スレッドが通知済み
+                    if (SearchResult == RESULT_ENUM.CANCEL)
+                    {
+                        return;
+                    }
+
                     // リモート側での照会処理終了通知
                     searchResult = RESULT_ENUM.STOP;
 
@@ -348,6 +354,12 @@ namespace Talsaro.App.HistManager
                 try
                 {
                     searchAutoEvent.WaitOne();
+
+                    // 中止は監視スレッドが通知済み
+                    if (SearchResult == RESULT_ENUM.CANCEL)
+                    {
+                        return;
+                    }
 
                     // リモート側での照会処理終了通知
                     searchResult = RESULT_ENUM.STOP;
@@ -1301,6 +1313,12 @@ namespace Talsaro.App.HistManager
                 {
                     searchAutoEvent.WaitOne();
 
+                    // 中止は監視スレッドが通知済み
+                    if (SearchResult == RESULT_ENUM.CANCEL)
+                    {
+                        return;
+                    }
+
                     // リモート側での照会処理終了通知
                     searchResult = RESULT_ENUM.STOP;
 
@@ -1762,6 +1780,12 @@ namespace Talsaro.App.HistManager
                 try
                 {
                     searchAutoEvent.WaitOne();
+
+                    // 中止は監視スレッドが通知済み
+                    if (SearchResult == RESULT_ENUM.CANCEL)
+                    {
+                        return;
+                    }
 
                     // リモート側での照会処理終了通知
                     searchResult = RESULT_ENUM.STOP;
