@@ -53,6 +53,8 @@ namespace Talsaro.Tests
             Assert.True(back.IsMissingData(2));
             Assert.Same(Range, back.GetEngValConf(1));
             Assert.Equal("L-001", GraphPlotInfo.GetDispLotNoString(back, true));
+            // a truncated line is no plot
+            Assert.Throws<IndexOutOfRangeException>(() => back.convertCSVStringToGraphPlotInfo(line.Substring(0, line.IndexOf(",(")), ref back));
         }
 
         [Theory]

@@ -429,6 +429,7 @@ namespace Talsaro.App.Common
             catch (Exception e)
             {
                  LogWriter.Error("GraphPlotInfo::convertCSVStringToGraphPlotInfo() catch Exception={0}, StackTrace=<{1}>", e.Message, e.StackTrace); 
+                throw;
             }
         }
 

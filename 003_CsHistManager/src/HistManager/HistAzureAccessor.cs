@@ -1260,6 +1260,11 @@ namespace Talsaro.App.HistManager
                     this.OnSearchEnd(RESULT_ENUM.NG);
                 }
             }
+            catch (Exception ex)
+            {
+                LogWriter.Error("HistCloudAccessor::DoGetLongTermHistData() error exception=<{0}>", ex.Message);
+                this.OnSearchEnd(RESULT_ENUM.NG);
+            }
             finally
             {
                 searchAutoEvent.Set();
