@@ -369,7 +369,7 @@ namespace Talsaro.Tests
                     var progress = (HistSearchProgressResponse)server.Command().HistSearchProgress(new HistSearchProgressRequest());
                     Assert.Equal(new[] { 0, 0, 0 }, new[] { progress.Status, progress.SummaryPos, progress.SummaryCount });
                 }
-                remote.IsCancel = true;     // the watch thread sends HistSearchStop: the caller hears CANCEL
+                remote.IsCancel = true;     // the watch thread sends the command's Stop: the caller hears CANCEL
                 Assert.True(ended.Wait(5000));
             }
             finally
